@@ -1,0 +1,8 @@
+namespace SyreTia.DataDefine
+{
+    interface IDormancyDeal
+    {
+        void DormancyClose();
+        void DormancyOpen();
+    }
+}

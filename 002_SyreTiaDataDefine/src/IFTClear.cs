@@ -1,0 +1,9 @@
+namespace SyreTia.DataDefine
+{
+    public interface IFTClear
+    {
+        void Clear();
+
+        void AnyRedrectModeClear();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyreTia.DataDefine
+{
+    public interface IFTInstance
+    {
+        string FTInstanceName { get; set; }
+    }
+}

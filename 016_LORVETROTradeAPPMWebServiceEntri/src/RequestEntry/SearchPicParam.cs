@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace LORVETRO.Trade.APPMWebService.Entries.RequestEntry
+{
+    [DataContract]
+    public class SearchPicParam : TokenIdParam
+    {
+        [DataMember]
+        public long busiId { get; set; }
+        [DataMember]
+        public string code { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+namespace DradaRio.Business
+{
+    /// <summary>
+    /// 会诊业务类型
+    /// </summary>
+    public enum ValmeViaType
+    {
+        /// <summary>
+        /// 默认值
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// 会诊医生
+        /// </summary>
+        Doctor = 1,
+
+        /// <summary>
+        /// 会诊药师
+        /// </summary>
+        Phar = 2,
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace DradaRio.Flow
+{
+    public enum FlowStepAttrInfoTypeEnum
+    {
+        String,
+        Object,
+        Uint,
+        Int,
+        UShort,
+    }
+}

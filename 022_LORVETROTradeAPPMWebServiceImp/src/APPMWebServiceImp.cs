@@ -1,0 +1,11 @@
+namespace LORVETRO.Trade.APPMWebServiceImp
+{
+    class APPMWebServiceImp : Imp.TradeImpBase
+    {
+        public APPMWebServiceImp()
+        {
+
+        }
+    }
+
+}

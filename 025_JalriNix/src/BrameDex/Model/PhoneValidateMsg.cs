@@ -1,0 +1,11 @@
+using GalaSoft.MvvmLight;
+
+namespace JalriNix.BrameDex.Model
+{
+    public class PhoneValidateMsg
+    {
+        public bool status;
+        public string msg;
+    }
+
+}

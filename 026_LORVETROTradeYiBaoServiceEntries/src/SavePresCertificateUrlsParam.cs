@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace LORVETRO.Trade.YiBaoService.Entries
+{
+    /// <summary>
+    ///  URL :/pres/savePresCertificateUrls<br />
+    ///请求方式：POST<br />
+    ///请求头：<br />
+    ///{<br />
+    ///   token:xxx<br />
+    ///}<br />
+    ///请求体(JSON）：<br />
+    ///{<br />
+    ///"presId":1867270118175555584,//电子处方id<br />
+    ///"certificateUrls":[]//生成的凭证url<br />
+    ///}
+    /// </summary>
+    [DataContract]
+    public class SavePresCertificateUrlsParam : TokenIdParam
+    {
+        /// <summary>
+        /// 电子处方id
+        /// </summary>
+        [DataMember(Name = "presId")]
+        public long presId { get; set; }
+
+        /// <summary>
+        /// 凭证列表
+        /// </summary>
+        [DataMember(Name = "certificateUrls")]
+        public List<string> certificateUrls { get; set; }
+    }
+}

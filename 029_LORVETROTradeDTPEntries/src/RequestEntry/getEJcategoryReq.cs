@@ -1,0 +1,10 @@
+using LORVETRO.Trade.Interface;
+using System.Runtime.Serialization;
+
+namespace LORVETRO.Trade.DTP.Entries.RequestEntry
+{
+    [DataContract]
+    public class getEJcategoryReq : IRequestEntry
+    {
+    }
+}

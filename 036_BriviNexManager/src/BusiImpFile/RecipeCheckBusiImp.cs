@@ -1,0 +1,24 @@
+using DradaRio.Business;
+using DradaRio.WorkRelevant;
+using LORVETRO.Trade;
+using LORVETRO.Trade.Interface;
+using JalriNix;
+
+namespace BriviNex.Manager.BusiImpFile
+{
+    public class RecipeCheckBusiImp : BusinessBaseImp
+    {
+        public RecipeCheckBusiImp(EntryType busiType)
+            : base(busiType)
+        {
+        }
+
+        public override int ConsultSDKType
+        {
+            get
+            {
+                return 7;
+            }
+        }
+    }
+}
