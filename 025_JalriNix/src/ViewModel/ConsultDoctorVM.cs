@@ -10,7 +10,7 @@ using LORVETRO.Trade;
 using JalriNix.Component;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using JalriNix.PC.GenericArch;
 using DradaRio.Load;
 using DradaRio;

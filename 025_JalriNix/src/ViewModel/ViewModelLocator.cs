@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Ioc;
 using JalriNix.BrameDex.ViewModel;
 using JalriNix.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace JalriNix.ViewModel
 {

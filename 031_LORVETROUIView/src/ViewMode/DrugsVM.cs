@@ -768,7 +768,7 @@ namespace LORVETRO.UI.View.ViewMode
     {
         public ViewModelLocator()
         {
-            Microsoft.Practices.ServiceLocation.ServiceLocator.SetLocatorProvider(() => GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
+            CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
             GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.Register<DrugsVM>();
             GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.Register<LORVETRO.UI.View.ViewMode.Home.LoginVM>();
             GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.Register<LORVETRO.UI.View.ViewMode.DTP.SelectedDrugsViewModel>();
@@ -793,7 +793,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<DrugsVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<DrugsVM>();
             }
         }
 
@@ -801,7 +801,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.Home.LoginVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.Home.LoginVM>();
             }
         }
 
@@ -812,7 +812,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DTP.SelectedDrugsViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DTP.SelectedDrugsViewModel>();
             }
         }
 
@@ -823,7 +823,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ConfirmDrugOrderVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ConfirmDrugOrderVM>();
             }
         }
 
@@ -834,7 +834,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<MedicineOrderVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<MedicineOrderVM>();
             }
         }
 
@@ -845,7 +845,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DrugstoreCenter.DtpLogisticsVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DrugstoreCenter.DtpLogisticsVM>();
             }
         }
 
@@ -856,7 +856,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DrugstoreCenter.ERPOrderVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DrugstoreCenter.ERPOrderVM>();
             }
         }
 
@@ -867,7 +867,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DrugstoreCenter.ERPPayVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DrugstoreCenter.ERPPayVM>();
             }
         }
 
@@ -878,7 +878,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.Home.ChooseDrugVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.Home.ChooseDrugVM>();
             }
         }
 
@@ -886,7 +886,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ConsultRecordViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ConsultRecordViewModel>();
             }
         }
 
@@ -894,7 +894,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ConsultDetailsViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ConsultDetailsViewModel>();
             }
         }
 
@@ -902,7 +902,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ChooseReasonVM>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ChooseReasonVM>();
             }
         }
 
@@ -913,7 +913,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ReminderOfArrearsViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ReminderOfArrearsViewModel>();
             }
         }
 
@@ -924,7 +924,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DTP.SelectedDrugsViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.DTP.SelectedDrugsViewModel>();
             }
         }
 
@@ -935,7 +935,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ForeignPrescriptionViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ForeignPrescriptionViewModel>();
             }
         }
 
@@ -946,7 +946,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.HuNanMedicalInsurance.HuNanYBHomeViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.HuNanMedicalInsurance.HuNanYBHomeViewModel>();
             }
         }
     }
