@@ -92,7 +92,7 @@ namespace LORVETRO.Trade.ERPImp
         {
             Dictionary<string, object> inDic = new Dictionary<string, object>();
 
-            Result<GetTokenRsp> result = new Result<GetTokenRsp>();
+            Compliance.Entries.Result<GetTokenRsp> result = new Compliance.Entries.Result<GetTokenRsp>();
 
             try
             {

@@ -31,12 +31,12 @@ namespace LORVETRO.Trade.Imp
             string fullUrl = _tradeInfo.FullUrl + urlPara;
             if (_tradeInfo.TimeOut > 0)
             {
-                httpWebServiceImp.GetHttpData(fullUrl, out rsp, _tradeInfo.IsWriteLog, _tradeInfo.IsCompress,
+                httpWebServiceImp.GetHttpData(fullUrl, ref rsp, _tradeInfo.IsWriteLog, _tradeInfo.IsCompress,
                 _tradeInfo.TimeOut*1000);
             }
             else
             {
-                httpWebServiceImp.GetHttpData(fullUrl, out rsp, _tradeInfo.IsWriteLog, _tradeInfo.IsCompress);
+                httpWebServiceImp.GetHttpData(fullUrl, ref rsp, _tradeInfo.IsWriteLog, _tradeInfo.IsCompress);
             }
             SaveRspInfo(rsp);
         }
@@ -47,12 +47,12 @@ namespace LORVETRO.Trade.Imp
             InitReq(req);
             if (_tradeInfo.TimeOut > 0)
             {
-                httpWebServiceImp.PostHttpData(_tradeInfo.FullUrl, req, out rsp, _tradeInfo.IsWriteLog,
+                httpWebServiceImp.PostHttpData(_tradeInfo.FullUrl, req, ref rsp, _tradeInfo.IsWriteLog,
                 _tradeInfo.IsCompress, _tradeInfo.TimeOut * 1000);
             }
             else
             {
-                httpWebServiceImp.PostHttpData(_tradeInfo.FullUrl, req, out rsp, _tradeInfo.IsWriteLog,
+                httpWebServiceImp.PostHttpData(_tradeInfo.FullUrl, req, ref rsp, _tradeInfo.IsWriteLog,
                 _tradeInfo.IsCompress);
             }
             SaveRspInfo(rsp);

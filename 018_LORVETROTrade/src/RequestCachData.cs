@@ -19,7 +19,7 @@ namespace LORVETRO.Trade
             get {
                 if (string.IsNullOrEmpty(_storeName))
                 {
-                    _storeName = Common.Utility.AppConfigSetting.GetValue("storeName");
+                    _storeName = SyreTia.Utility.AppConfigSetting.GetValue("storeName");
                 }
 
                 return _storeName;
@@ -37,7 +37,7 @@ namespace LORVETRO.Trade
             {
                 if (string.IsNullOrEmpty(_storeAddress))
                 {
-                    _storeAddress = Common.Utility.AppConfigSetting.GetValue("storeAddress");
+                    _storeAddress = SyreTia.Utility.AppConfigSetting.GetValue("storeAddress");
                 }
 
                 return _storeAddress;
@@ -56,7 +56,7 @@ namespace LORVETRO.Trade
             {
                 if (string.IsNullOrEmpty(_storeTel))
                 {
-                    _storeTel = Common.Utility.AppConfigSetting.GetValue("storeTel");
+                    _storeTel = SyreTia.Utility.AppConfigSetting.GetValue("storeTel");
                 }
 
                 return _storeTel;
@@ -76,7 +76,7 @@ namespace LORVETRO.Trade
             get {
                 if (string.IsNullOrEmpty(_regionId))
                 {
-                    _regionId = Common.Utility.AppConfigSetting.GetValue("regionId");
+                    _regionId = SyreTia.Utility.AppConfigSetting.GetValue("regionId");
                 }
 
                 return _regionId;
@@ -96,7 +96,7 @@ namespace LORVETRO.Trade
             {
                 if (string.IsNullOrEmpty(_store_id))
                 {
-                    _store_id = Common.Utility.AppConfigSetting.GetValue("storeID");
+                    _store_id = SyreTia.Utility.AppConfigSetting.GetValue("storeID");
                 }
 
                 return _store_id;
@@ -127,7 +127,7 @@ namespace LORVETRO.Trade
             {
                 if (string.IsNullOrEmpty(_tokenId))
                 {
-                    _tokenId = Common.Utility.AppConfigSetting.GetValue("tokenID");
+                    _tokenId = SyreTia.Utility.AppConfigSetting.GetValue("tokenID");
                 }
 
                 return _tokenId;
@@ -160,13 +160,13 @@ namespace LORVETRO.Trade
         public string chainId {
             get {
                 if (string.IsNullOrEmpty(_chainId)) {
-                    _chainId = Common.Utility.AppConfigSetting.GetValue("chainId");
+                    _chainId = SyreTia.Utility.AppConfigSetting.GetValue("chainId");
                 }
                 return _chainId;
             }
             set {
                 _chainId = value;
-                Common.Utility.AppConfigSetting.SetValue("chainId",value);
+                SyreTia.Utility.AppConfigSetting.SetValue("chainId",value);
                 RaisePropertyChanged(() => chainId);
             }
         }
@@ -179,13 +179,13 @@ namespace LORVETRO.Trade
             get {
                 if (string.IsNullOrEmpty(_chainName))
                 {
-                    _chainName = Common.Utility.AppConfigSetting.GetValue("chainName");
+                    _chainName = SyreTia.Utility.AppConfigSetting.GetValue("chainName");
                 }
                 return _chainName;
             }
             set {
                 _chainName = value;
-                Common.Utility.AppConfigSetting.SetValue("chainName", value);
+                SyreTia.Utility.AppConfigSetting.SetValue("chainName", value);
                 RaisePropertyChanged(() => chainName);
             }
         }
@@ -208,7 +208,7 @@ namespace LORVETRO.Trade
         /// <returns></returns>
         public string getCorrectMacOrDefault(string defaultValue="")
         {
-            if (!Common.Utility.MACHelper.IsCorrectFormat(Instance.MacId))
+            if (!SyreTia.Utility.MACHelper.IsCorrectFormat(Instance.MacId))
             {
                 return defaultValue;
             }

@@ -46,7 +46,7 @@ namespace LORVETRO.Trade.ComplianceImp
 
         public override void SaveRspInfo(IResponseEntry rsp)
         {
-            if (string.Equals(InstanceAnalyze.Instance.GetPropertyValueRecursion<string>(rsp, "returnCode\\key"), "C00030001"))
+            if (string.Equals(InstanceAnalyze.Instance.GetPropertyValueRecursion(rsp, "returnCode\\key"), "C00030001"))
             {
                 GetToken();
                 RetryCount = 1;
@@ -58,8 +58,8 @@ namespace LORVETRO.Trade.ComplianceImp
         private void GetToken()
         {
             Dictionary<string, object> dic = new Dictionary<string, object>();
-            Result<GetTokenRsp> rst = new Result<GetTokenRsp>();
-            tradeImp.ExcTrade<Result<GetTokenRsp>>("ComplianceGetTokenService", "getInsideToken", dic, out rst);
+            Compliance.Entries.Result<GetTokenRsp> rst = new Compliance.Entries.Result<GetTokenRsp>();
+            tradeImp.ExcTrade<Compliance.Entries.Result<GetTokenRsp>>("ComplianceGetTokenService", "getInsideToken", dic, ref rst);
             // The token is replaced only on code C00010000 with data present; on any other outcome
             // the previous value, possibly null, stays and InitReq keeps sending it.
             if (rst != null && string.Equals(rst.returnCode.key, "C00010000") && rst.data != null)

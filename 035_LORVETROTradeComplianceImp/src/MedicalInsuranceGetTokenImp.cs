@@ -44,7 +44,7 @@ namespace LORVETRO.Trade.ComplianceImp
 
         public override void SaveRspInfo(IResponseEntry rsp)
         {
-            string code=InstanceAnalyze.Instance.GetPropertyValueRecursion<string>(rsp, "returnCode\\key");
+            string code=InstanceAnalyze.Instance.GetPropertyValueRecursion(rsp, "returnCode\\key") as string;
             if (string.Equals(code, "C00010005")
                 || string.Equals(code, "C00010006"))
             {
@@ -58,11 +58,11 @@ namespace LORVETRO.Trade.ComplianceImp
         private void GetToken()
         {
             Dictionary<string, object> dic = new Dictionary<string, object>();
-            Result<GetTokenRsp> rst=new Result<GetTokenRsp>();
+            Compliance.Entries.Result<GetTokenRsp> rst=new Compliance.Entries.Result<GetTokenRsp>();
             // The parameter dictionary is empty, so this call adds no parameters of its own;
             // because rst is an out argument, ExcTrade must assign it, which replaces the empty
             // instance created above.
-            tradeImp.ExcTrade<Result<GetTokenRsp>>("ComplianceGetTokenService", "getInsideToken", dic,out rst);
+            tradeImp.ExcTrade<Compliance.Entries.Result<GetTokenRsp>>("ComplianceGetTokenService", "getInsideToken", dic, ref rst);
             if (rst != null && string.Equals(rst.returnCode.key, "C00010000") && rst.data != null)
             {
                 ComplianceTradeConstData.tokenValue = rst.data.token;
