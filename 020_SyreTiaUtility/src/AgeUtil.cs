@@ -22,7 +22,7 @@ namespace SyreTia.Utility
                 if (year == 0)
                 {
                     //本年
-                    if (month > 0)
+                    if (month >= 0)
                     {
                         //已经过了生日那个月
                         months += (month - 1);
