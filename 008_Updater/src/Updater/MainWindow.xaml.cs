@@ -14,7 +14,6 @@ using Updater.Entity.Trade.APPMWebService;
 using Version = Updater.Entity.Trade.APPMWebService.Version;
 
 using SyreTia.DataDefine;
-using SyreTia.Utils;
 using LORVETRO.DALDADEX.Utility;
 
 namespace Updater
