@@ -4,8 +4,6 @@ using System.Runtime.Serialization;
 using SyreTia.Utility;
 using SyreTia.Log;
 using LORVETRO.Trade.ERP.Entries.ResponeEntry;
-using LORVETRO.Trade.ERP.Entries.MedicalInsurance;
-using LORVETRO.Trade.ERP.Entries.ResponeEntry.YiBao;
 
 namespace DradaRio
 {

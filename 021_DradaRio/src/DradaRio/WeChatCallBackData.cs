@@ -1,4 +1,3 @@
-using SyreTia.DataDefine.Entity.UserInfoInterface;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -7,10 +7,8 @@ using DradaRio.CacheManager;
 using DradaRio.Store;
 using DradaRio.SysPara;
 using DradaRio.User;
-using DradaRio.Web;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.ERP.Entries;
-using LORVETRO.Trade.ERP.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
 using JalriNix;
 

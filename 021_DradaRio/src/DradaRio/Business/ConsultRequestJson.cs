@@ -400,7 +400,7 @@ namespace DradaRio.Business
         /// 指定科室医生列表
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
-        public List<DoctorData> doctors
+        public List<SyreTia.DataDefine.Entity.DoctorData> doctors
         {
             get;
             set;

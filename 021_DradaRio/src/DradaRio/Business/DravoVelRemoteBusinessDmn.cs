@@ -5,8 +5,6 @@ using DradaRio.CacheManager;
 using DradaRio.Store;
 using DradaRio.SysPara;
 using DradaRio.User;
-using DradaRio.Web;
-using LORVETRO.Trade.Imp.BusinessServers;
 using LORVETRO.Trade.Interface;
 using LORVETRO.Trade.DravoVel.Entries;
 using LORVETRO.Trade.DravoVelWebServiceImp;
@@ -203,9 +201,9 @@ namespace DradaRio.Business
                     {
                         this.Name = rsp.name;
                         this.BirthDay = rsp.birthday;
-                        this.Height = NumberConvertHelper.StringToDouble(rsp.height);
+                        this.Height = NumberConvertHelper.StringToDouble(rsp.height, 0);
                         this.Sex = rsp.sex;
-                        this.Weight = NumberConvertHelper.StringToDouble(rsp.weight);
+                        this.Weight = NumberConvertHelper.StringToDouble(rsp.weight, 0);
                         IsGetUserInfoSuccess = true;
                         PelveNo.Instance.WriteLog("获取徕康用户信息成功 ");
                         break;

@@ -3,9 +3,7 @@ using SyreTia.DataDefine;
 using SyreTia.Log;
 using DradaRio.CacheManager;
 using DradaRio.User;
-using DradaRio.Web;
 using LORVETRO.Trade.ERP.Entries;
-using LORVETRO.Trade.Imp.BusinessServers;
 using LORVETRO.Trade.Interface;
 
 namespace DradaRio.Business

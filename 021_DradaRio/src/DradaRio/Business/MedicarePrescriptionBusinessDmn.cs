@@ -3,7 +3,6 @@ using SyreTia.DataDefine;
 using SyreTia.Log;
 using DradaRio.CacheManager;
 using DradaRio.User;
-using DradaRio.Web;
 using LORVETRO.Trade.ERP.Entries;
 using LORVETRO.Trade.Interface;
 

@@ -6,8 +6,6 @@ using DradaRio.CacheManager;
 using DradaRio.Store;
 using DradaRio.SysPara;
 using DradaRio.User;
-using DradaRio.Web;
-using LORVETRO.Trade.Imp.BusinessServers;
 using LORVETRO.Trade.Interface;
 using System.Threading;
 

@@ -5,7 +5,6 @@ using SyreTia.DataDefine;
 using SyreTia.DataDefine.Entity.Drug;
 using SyreTia.Log;
 using DradaRio.CacheManager;
-using DradaRio.Web;
 using LORVETRO.Trade.ERP.Entries;
 using LORVETRO.Trade.Interface;
 

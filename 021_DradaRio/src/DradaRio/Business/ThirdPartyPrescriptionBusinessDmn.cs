@@ -2,8 +2,6 @@ using System.Threading;
 using SyreTia.DataDefine;
 using SyreTia.Log;
 using DradaRio.CacheManager;
-using DradaRio.Web;
-using LORVETRO.Trade.Imp.BusinessServers;
 using LORVETRO.Trade.Interface;
 
 namespace DradaRio.Business

@@ -4,7 +4,6 @@ using SyreTia.Utility;
 using DradaRio.SysPara;
 using DradaRio.User;
 using LORVETRO.Trade.ERP.Entries;
-using LORVETRO.Trade.Imp.BusinessServers;
 using LORVETRO.Trade.Interface;
 using LORVETRO.Trade.YiBaoService.Entries;
 using System.Collections.Generic;

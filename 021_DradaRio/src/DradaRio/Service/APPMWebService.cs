@@ -1,7 +1,6 @@
 using LORVETRO.APP.IocFactory;
 using SyreTia.Log;
 using DradaRio;
-using DradaRio.DBAccess;
 using DradaRio.SysPara;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using LORVETRO.Trade;
 using System.Linq;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
-using LORVETRO.Trade.DTP.Entries;
 using System.Linq.Expressions;
 using System.Runtime.Serialization.Formatters.Binary;
 using LORVETRO.Trade.Interface;

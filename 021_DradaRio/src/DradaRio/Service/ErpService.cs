@@ -96,7 +96,7 @@ namespace DradaRio.Service
             // before this call.
             GetYibaoStorePayRequest req = new GetYibaoStorePayRequest()
             {
-                storeId=Trade.RequestCachData.Instance.storeIDLong,
+                storeId=LORVETRO.Trade.RequestCachData.Instance.storeIDLong,
             };
             string commondName = "getYibaoStorePay";
 

@@ -37,7 +37,7 @@ namespace DradaRio.Service
         /// <param name="req"></param>
         /// <param name="rsp"></param>
         /// <returns></returns>
-        public int CallService<T>(string commondName, IRequestEntry req, ref Result<T> rsp)
+        public int CallService<T>(string commondName, IRequestEntry req, ref LORVETRO.Trade.YiBaoService.Entries.Result<T> rsp)
         {
             try
             {
@@ -89,11 +89,11 @@ namespace DradaRio.Service
             // The interface is fetched outside the try. If the cast yields null, the ExcTrade call
             // below throws inside the try and the method returns -10001.
             var tradeIface = TradeIocFactory.GetTradeServiceInstance(false) as ITradeInterface;
-            Result<GetYibaoHospitalDoctorsData<Dcotor>> rsp = new Result<GetYibaoHospitalDoctorsData<Dcotor>>();
+            LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<Dcotor>> rsp = new LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<Dcotor>>();
             try
             {
                 // The return value of ExcTrade is discarded, so the outcome depends only on rsp.
-                tradeIface.ExcTrade<GetDoctorsReq, Result<GetYibaoHospitalDoctorsData<Dcotor>>>(
+                tradeIface.ExcTrade<GetDoctorsReq, LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<Dcotor>>>(
                     SERVICE_NAME, commondCode,
                     req, ref rsp);
 
@@ -141,7 +141,7 @@ namespace DradaRio.Service
                 var req = new YiBaoShowRecipeParam();
                 req.presId = busiId;
 
-                var rsp = new Result<SearchPicRsp>();
+                var rsp = new LORVETRO.Trade.YiBaoService.Entries.Result<SearchPicRsp>();
                 var ret = CallService("YiBaoShowRecipe", req, ref rsp);
                 // res is written only on success and then takes rsp.result, which may be null. On
                 // failure the caller's value is left as it was.
@@ -183,7 +183,7 @@ namespace DradaRio.Service
                 req.page = pageIndex;
                 req.rows = rowCnt;
 
-                var rsp = new Result<YiBaoWaitPresListData>();
+                var rsp = new LORVETRO.Trade.YiBaoService.Entries.Result<YiBaoWaitPresListData>();
                 var ret = CallService("YiBaoShowWaitPresList", req, ref rsp);
                 if (ret == 0)
                 {

@@ -7,15 +7,12 @@ using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.ERP.Entries.RequestEntry;
 using LORVETRO.Trade.ERP.Entries.ResponeEntry;
-using LORVETRO.Trade.GetRemoteServerTime.Entries.RequestEntry;
 using LORVETRO.Trade.GetRemoteServerTime.Entries.ResponeEntry;
 using LORVETRO.Trade.Interface;
 using LORVETRO.Trade.WeChatSer.Entries.RequestEntry;
-using LORVETRO.Trade.WeChatSer.Entries.ResponseEntry;
 using System;
 using System.Collections.Generic;
 using LORVETRO.APP.IocFactory;
-using LORVETRO.Trade.YiBaoService.Entries.ResponseEntry;
 using System.Text;
 
 namespace DradaRio.Store

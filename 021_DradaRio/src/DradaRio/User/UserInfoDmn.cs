@@ -1,5 +1,4 @@
 using SyreTia.DataDefine;
-using SyreTia.DataDefine.Entity.UserInfoInterface;
 using DradaRio.CacheManager;
 using System.Windows.Media.Imaging;
 
