@@ -62,6 +62,14 @@ namespace DradaRio
         /// <summary>
         /// 成都市医保
         /// </summary>
-        ChengDuMI = 11
+        ChengDuMI = 11,
+
+        // Members the other parts use; numbers not given by the code, so they are new and distinct
+        Default = 12,
+        Unkown = 13,
+        Pickup = 14,
+        PayForPrescription = 15,
+        WeChatBModelQrcode = 16,
+        YiBaoRegisterAndPayQrcode = 17,
     }
 }

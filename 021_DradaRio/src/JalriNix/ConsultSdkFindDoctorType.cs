@@ -33,6 +33,16 @@ namespace JalriNix
         /// <summary>
         /// 自动匹配视频咨询
         /// </summary>
-        PCAutoPharmacist = 10007 
+        PCAutoPharmacist = 10007,
+
+        // Members the other parts use; numbers not given by the code, so they are new and distinct
+        Empty = 11,
+        SystemAssignDoctor = 12,
+        MultiDepartments = 13,
+        ExpertlistPage = 14,
+        verifyForConsult = 15,
+        YiBaoHospitalDoctor = 16,
+        CurrDoctorName = 17,
+        Opened = 18,
     }
 }

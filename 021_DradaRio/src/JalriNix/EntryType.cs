@@ -77,6 +77,39 @@ namespace JalriNix
         /// </summary>
         JiangSuMiAuditPrescription = 200002,
 
-        AutoVideoConsult = 101001 //免费自动匹配视频咨询
+        AutoVideoConsult = 101001, //免费自动匹配视频咨询
+
+        // Members the other parts use. QuickPres, ThirdParty and DTP are the server-defined entries above (101001 is sent as QuickPres); the rest have no number in the code, so they are new and distinct
+        QuickPres = QuickPrescription,
+        ThirdParty = ThirdPartyPrescription,
+        DTP = DtpDrugstore,
+        NONE = None,
+        Doctor = 14,
+        手机接方 = 15,
+        Client = 16,
+        Pharmacist = 17,
+        Pharmanit = 18,
+        ArtificialService = 19,
+        SheBao = 20,
+        KYXT = 21,
+        KYTAIJI = 22,
+        LaoNian = 23,
+        Mentality = 24,
+        ThirdPartyClient = 25,
+        ThirdPartyConsult = 26,
+        EntryTypeMedicalInsurance = 27,
+        EntryTypeMedicalInsuranceMobile = 28,
+        EntryTypeRCLinkageAID = 29,
+        GetAuitStatus = 30,
+        CONSULT_T186_REQ186 = 31,
+        WESTERN = 32,
+        HYP = 33,
+        CalreTor = 34,
+        ZiJunJianGou = 35,
+        Clinic_DPConsultDoctor = 36,
+        Mental_ConsultDoctor = 37,
+        Mental_RealNameConsultDoctor = 38,
+        DTP_MedicineAdivceDoctor = 39,
+        ConsultPrescriptionUpload = 40,
     }
 }

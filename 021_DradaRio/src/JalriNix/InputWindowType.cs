@@ -14,5 +14,14 @@ namespace JalriNix
         /// 手机验证
         /// </summary>
         PhoneValidate = 1,
+
+        // Members the other parts use; numbers not given by the code, so they are new and distinct
+        UserValidateWindow = 2,
+        IdentityValidate = 3,
+        MobilePhone = 4,
+        PhoneAkey = 5,
+        Phone = 6,
+        PhoneInput = 7,
+        FenreLioCheck = 8,
     }
 }

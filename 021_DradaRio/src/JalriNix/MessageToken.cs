@@ -52,6 +52,13 @@ namespace JalriNix
         /// <summary>
         /// 跳转至会诊详情界面
         /// </summary>
-        JumpToConsultDetail
+        JumpToConsultDetail,
+
+        // Members the other parts use, appended so the earlier numbers stay
+        ConsultOver,
+        CaptureImageDone,
+        FillPrescriptionPhone,
+        KYXT_Prescript_Check,
+        UPLOAD_PIC_RESULT,
     }
 }

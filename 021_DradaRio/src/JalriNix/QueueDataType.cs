@@ -74,6 +74,20 @@ namespace JalriNix
         /// <summary>
         /// 获取功能模块配置信息【确认是否开通视频上传身份证功能】
         /// </summary>
-        GetFunctionConfig
+        GetFunctionConfig,
+
+        // Members the other parts use, appended so the earlier numbers stay
+        init_url,
+        init_data,
+        init_UI,
+        heartbeat,
+        heartbeat_Task,
+        HomeState,
+        ConsultStart,
+        CheckWindowSize,
+        GetStoreStatusInfo,
+        UploadOperationRecord,
+        RETRIAL_TIMEOUT,
+        exit_app,
     }
 }

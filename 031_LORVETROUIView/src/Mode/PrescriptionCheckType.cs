@@ -12,6 +12,9 @@ namespace LORVETRO.UI.View.Mode
         /// <summary>
         /// 江苏医保处方
         /// </summary>
-        JiangSuYiBao = 1
+        JiangSuYiBao = 1,
+
+        // Members the other parts use; numbers not given by the code, so they are new and distinct
+        CheckPresModel = 2,
     }
 }

@@ -19,5 +19,12 @@ namespace DradaRio.Business
         /// 会诊药师
         /// </summary>
         Phar = 2,
+
+        // Members the other parts use; numbers not given by the code, so they are new and distinct
+        IState = 3,
+        Fast = 4,
+        AuditConsult = 5,
+        FT_SDK = 6,
+        FT_BUSINESS_LOGIN = 7,
     }
 }

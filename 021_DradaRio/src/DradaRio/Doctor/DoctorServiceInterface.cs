@@ -14,6 +14,8 @@ namespace DradaRio.Doctor
         /// 3.1.3.	通知报销 
         /// </summary>
         InsuranceDoctor,
-     
+
+        // Members the other parts use, appended so the earlier numbers stay
+        ApiDoctorService,
     }
 }

@@ -24,5 +24,9 @@ namespace DradaRio.Flow
         /// 跳转到首界面（老流程），跳转方式：退出
         /// </summary>
         RedrectHome = 4,
+
+        // Other names the other parts use for the same directions
+        PRE = RedrectPrevious,
+        ForeWard = RedrectNext,
     }
 }

@@ -34,5 +34,17 @@ namespace DradaRio.Flow
         /// 外部强制退出（包含其客户流程被强制退出）
         /// </summary>
         ExternalExit = 5,
+
+        // Members the other parts use; numbers not given by the code, so they are new and distinct
+        SkipAllStepReCreateProcess = 6,
+        ExceptionReCreateProcess = 7,
+        ReFinishReCreateProcess = 8,
+        NoReDrect = 9,
+        GotoReciprocalPageAsRoutine = 10,
+        GotoReciprocalPageFromAbnormalTranser = 11,
+        ExcuteMainFlowNode = 12,
+        AssembleFlowMode = 13,
+        Default = 14,
+        不执行步骤 = 15,
     }
 }

@@ -9,5 +9,8 @@ namespace DradaRio.Flow
         Uint,
         Int,
         UShort,
+
+        // Members the other parts use, appended so the earlier numbers stay
+        EntityValue,
     }
 }
