@@ -47,7 +47,7 @@ namespace Tests.TestSupport
                 using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) req.Body = r.ReadToEnd();
                 lock (Requests) Requests.Add(req);
                 string text;
-                try { text = answer(req) ?? ""; } catch (Exception e) { text = ""; ctx.Response.StatusCode = 500; Console.WriteLine(e); }
+                try { text = answer(req) ?? ""; } catch (Exception e) { text = ""; ctx.Response.StatusCode = 500; }
                 byte[] data = Encoding.UTF8.GetBytes(text);
                 ctx.Response.ContentType = text.StartsWith("<") ? "text/xml; charset=utf-8" : "application/json; charset=utf-8";
                 ctx.Response.ContentLength64 = data.Length;
