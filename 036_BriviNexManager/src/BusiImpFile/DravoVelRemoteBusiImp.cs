@@ -56,8 +56,8 @@ namespace BriviNex.Manager.BusiImpFile
             {
                 try
                 {
-                    DateTime remoteDateTime;
-                    if (!StoreInfoDmn.Instance.GetCacheRemoteTime(out remoteDateTime, 1, 10000))
+                    DateTime remoteDateTime = new DateTime();
+                    if (!StoreInfoDmn.Instance.GetCacheRemoteTime(ref remoteDateTime, 1, 10000))
                     {
                         remoteDateTime = DateTime.Now;
                     }

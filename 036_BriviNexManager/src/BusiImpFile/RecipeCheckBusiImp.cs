@@ -1,5 +1,4 @@
 using DradaRio.Business;
-using DradaRio.WorkRelevant;
 using LORVETRO.Trade;
 using LORVETRO.Trade.Interface;
 using JalriNix;
