@@ -32,7 +32,7 @@ namespace LORVETRO.Device.VideoSdk
         public static int CustomLogin(string server_ip, int server_port, string name,
             string mac, string drugstore_id, int need_strategy, string need_druggist_id,
             int hospital_id, int prescription_checking, int busi_id, string json_str, string device_type,
-            ClientEventCallback callback, IntPtr user_data, bool open_heart)
+            ClientEventCallback callback, IntPtr user_data = default(IntPtr), bool open_heart = false)
         {
             PelveNo.Instance.WriteLog("ConsultSdk CustomLogin parameters={"
                     + string.Format(@"=(server_ip={0},server_port={1},name={2},mac={3},drugstore_id={4},need_strategy={5},", server_ip, server_port, name, mac, drugstore_id, need_strategy)

@@ -48,11 +48,13 @@ namespace LORVETRO.Device.VideoSdk
         public static void FTInit()
         {
             ZenlaviaConsultSdk.Instance.FTInit();
+            AgoraSdk.Instance.FTInit();
         }
 
         public static void FTUnInit()
         {
             ZenlaviaConsultSdk.Instance.FTUnInit();
+            AgoraSdk.Instance.FTUnInit();
         }
 
 

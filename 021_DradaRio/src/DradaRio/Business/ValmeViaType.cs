@@ -24,7 +24,7 @@ namespace DradaRio.Business
         IState = 3,
         Fast = 4,
         AuditConsult = 5,
-        FT_SDK = 6,
+        FT_SDK = IState, // the SDK consult: ConsultBussinessControl.InitProgress sets IState, ConsultPage reads FT_SDK
         FT_BUSINESS_LOGIN = 7,
     }
 }
