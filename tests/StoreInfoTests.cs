@@ -13,7 +13,7 @@ namespace Tests
             int calls = 0;
             using (var server = new LocalHttpServer(r => { if (++calls == 1) return new LocalHttpServer.Reply { Status = 500 }; return LocalHttpServer.Reply.Json("{\"timeStamp\":86400}"); }))
             {
-                TradeSetup.Trade().SetTradeServiceUrl("GetRemoteServerTimeService", server.Url);
+                ProgramEntry.Point("GetRemoteServerTimeService", server.Url);
                 DateTime dt = default(DateTime);
 
                 Assert.True(StoreInfoDmn.Instance.GetRemoteTime(ref dt, 3));
