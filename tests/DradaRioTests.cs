@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DradaRio.Business;
 using DradaRio.CacheManager;
+using DradaRio.Service;
 using DradaRio.SysPara;
 using Tests.TestSupport;
 using Xunit;
@@ -13,8 +14,16 @@ namespace Tests
         [Fact]
         public void HomeMenuShowsTheItemsTheServerSwitchesOn()
         {
-            SystemParasContainer.Instance.AddSysPara("KQuickPrescriptionEnable", 1);
-            SystemParasContainer.Instance.AddSysPara("KHuNanMedicalInsuranceEnable", 0);
+            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json("{\"resultCode\":\"0\",\"result\":[{\"key\":\"KQuickPrescriptionEnable\",\"value\":1},"
+                + "{\"key\":\"KHuNanMedicalInsuranceEnable\",\"value\":0},{\"key\":\"storeName\",\"value\":0,\"strValue\":\"一号店\"}]}")))
+            {
+                ProgramEntry.Point("APPMWebService", server.Url);
+
+                Assert.Equal(0, APPMWebService.Instance.LoadFunctionConfigFromServer());
+
+                Assert.Equal("/GetFunctionConfig", server.Requests.Single().Path);
+                Assert.Equal("一号店", LORVETRO.Trade.RequestCachData.Instance.storeName);
+            }
 
             var names = ParasConditionContainer.Instance.FunctionItems.Select(i => i.displayName).ToList();
 
