@@ -817,6 +817,7 @@ namespace DradaRio
                 if (string.IsNullOrEmpty(yiBaoData.PayAuthNo) && !string.IsNullOrEmpty(businessData.PayAuthNo))
                 {
                     yiBaoData.PayAuthNo = businessData.PayAuthNo;
+                    ConsultBusinessDmn.Instance.yiBaoTerminalData = yiBaoData;
                 }
 
                 UserInfoDmn.Instance.AgeMonth = businessData.custMonth;
