@@ -1,5 +1,4 @@
 using LORVETRO.UI.StepNode;
-using LORVETRO.UI.View.View.CalreTor;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using SyreTia.Log;
 using DradaRio;
 using DradaRio.Business;
-using DradaRio.ControlCost;
 using DradaRio.Doctor;
 using DradaRio.Service;
 using DradaRio.Store;
@@ -12,6 +11,7 @@ using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Common;
 using LORVETRO.UI.View.Views;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Linq;

@@ -6,6 +6,7 @@ using GalaSoft.MvvmLight.Threading;
 using DradaRio.Service;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.Trade;
 using DradaRio.Store;
 

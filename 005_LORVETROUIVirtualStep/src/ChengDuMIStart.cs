@@ -1,6 +1,5 @@
 using DradaRio.Business;
 using LORVETRO.UI.StepNode;
-using LORVETRO.UI.View.View.GPCommon;
 
 namespace LORVETRO.UI.VirtualStep
 {

@@ -1,6 +1,5 @@
 using SyreTia.Log;
 using DradaRio.Business;
-using DradaRio.Initializer;
 using DradaRio.Store;
 using LORVETRO.UI.StepNode;
 using System;

@@ -3,8 +3,8 @@ using System.Linq;
 using System.Windows;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Common;
-using LORVETRO.UI.View.View.HuNanMedicalInsurance;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance;
 namespace LORVETRO.UI.VirtualStep
 {

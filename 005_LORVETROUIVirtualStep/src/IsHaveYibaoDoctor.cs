@@ -8,7 +8,6 @@ using DradaRio.Prescription;
 using DradaRio.Service;
 using LORVETRO.Trade;
 using LORVETRO.Trade.ReciveSerImp;
-using LORVETRO.Trade.ResultEntry;
 using LORVETRO.UI.StepNode;
 using JalriNix;
 using GalaSoft.MvvmLight.Messaging;
@@ -84,7 +83,7 @@ namespace LORVETRO.UI.VirtualStep
             if (data?.baseDoctors?.Count > 0)
                 DoctorDmn.Instance.baseDoctors = data.baseDoctors;
 
-            string accountStr = APPMWebService.Instance.GetDoctorAccountStrByDoctorInfo(data?.doctors);
+            string accountStr = DradaRio.Service.APPMWebService.Instance.GetDoctorAccountStrByDoctorInfo(data?.doctors);
             if (string.IsNullOrEmpty(accountStr))
             {
 

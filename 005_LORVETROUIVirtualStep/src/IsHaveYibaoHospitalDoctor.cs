@@ -84,7 +84,7 @@ namespace LORVETRO.UI.VirtualStep
                 }
                 //===end===
 
-                Result<GetYibaoHospitalDoctorsData<DoctorInfo>> fung = new Result<GetYibaoHospitalDoctorsData<DoctorInfo>>();
+                LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<DoctorInfo>> fung = new LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<DoctorInfo>>();
                 int er = YiBaoService.Instance.CallService("GetYibaoHospitalDoctors", reqParm, ref fung);
                 errorMsg = fung?.msg;
                 if (er != 0)
@@ -100,7 +100,7 @@ namespace LORVETRO.UI.VirtualStep
                 }
 
                 doctor = new DoctorInfo();
-                doctor.account = APPMWebService.Instance.GetDoctorAccountStrByDoctorInfo(fung.result?.doctors);
+                doctor.account = DradaRio.Service.APPMWebService.Instance.GetDoctorAccountStrByDoctorInfo(fung.result?.doctors);
 
                 if (string.IsNullOrEmpty(doctor.account))
                 {
@@ -111,7 +111,7 @@ namespace LORVETRO.UI.VirtualStep
             }
             catch (Exception err)
             {
-                Common.Log.PelveNo.Instance.WriteLog("d模式医生获取医生失败：", err);
+                SyreTia.Log.PelveNo.Instance.WriteLog("d模式医生获取医生失败：", err);
             }
             return -1;
         }

@@ -12,6 +12,7 @@ using LORVETRO.Trade.ReciveSerImp;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Common;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;

@@ -65,7 +65,7 @@ namespace LORVETRO.UI.VirtualStep
             if (0 != GetDoctorResultCode)
             {
                 PelveNo.Instance.WriteLog(string.Format("APPMWebService searchDoctorWithServiceArea resultCode={0}", GetDoctorResultCode));
-                View.Views.Home.PromptWindow4.Instance.SetPromptText("获取医生失败！", true, "确定");
+                View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("获取医生失败！", true, "确定");
                 return false;
             }
 
@@ -98,7 +98,7 @@ namespace LORVETRO.UI.VirtualStep
                 SetFlowResource("DoctorInfo", dInfo);
                 return true;
             }
-            View.Views.Home.PromptWindow4.Instance.SetPromptText("没有医生在线！", true, "确定");
+            View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("没有医生在线！", true, "确定");
             return false;
         }
     }

@@ -2,6 +2,7 @@ using SyreTia.Log;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using System;
 using System.Windows;
 

@@ -1,5 +1,6 @@
 using SyreTia.Log;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using System;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using DradaRio.Initializer;
 using DradaRio.Store;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views;

@@ -15,6 +15,7 @@ using LORVETRO.Trade.Interface;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.Home.Control;
 using LORVETRO.Trade.ReciveSerImp;
 using GalaSoft.MvvmLight.Messaging;
@@ -22,6 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using LORVETRO.APP.IocFactory;
+using QrCodeControl = LORVETRO.UI.View.Views.Home.Control.QrCodeControl;
 namespace LORVETRO.UI.VirtualStep
 {
     public class ScanQrcodeWait : StepNodeBase
@@ -357,7 +359,7 @@ namespace LORVETRO.UI.VirtualStep
             QuickPrescriptionBusinessDmn.Instance.WechatCallBackData = data;
             ConsultBusinessDmn.Instance.mInsuranceType = data.mInsuranceType;
             ConsultBusinessDmn.Instance.wxToDoctorWorkstationJson = data.wxToDoctorWorkstationJson;
-            QrCodeDmn.Instance.ParseScanQrcodeData(data, data.data);
+            QrCodeDmn.Instance.ParseScanQrcodeData<WeChatCallBackData<QuickPrescriptionData<PcDrug>>, QuickPrescriptionData<PcDrug>, PcDrug>(data, data.data);
 
 
             //微信回调中含dpmtId代表 需要有默认医生  须在QrCodeDmn.Instance.ParseScanQrcodeData(data, data.data);之后

@@ -15,6 +15,7 @@ using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Views.Common;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.Trade.ReciveSerImp;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
@@ -155,7 +156,7 @@ namespace LORVETRO.UI.VirtualStep
                           return;
                       }
 
-                      QrCodeDmn.Instance.ParseScanQrcodeData(data, null);
+                      QrCodeDmn.Instance.ParseScanQrcodeData<WeChatCallBackData<object>, object, object>(data, null);
 
                       //数据存储
                       SetFlowResource("ScanBackData", wechatData);

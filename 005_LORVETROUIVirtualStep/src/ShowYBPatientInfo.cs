@@ -1,11 +1,10 @@
 using LORVETRO.UI.StepNode;
-using LORVETRO.UI.View.Home;
-using LORVETRO.UI.View.View.HuNanMedicalInsurance;
 using LORVETRO.UI.View.ViewMode.HuNanMedicalInsurance;
 using System;
 using System.Windows;
 using LORVETRO.UI.View.Common;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance;
 
 namespace LORVETRO.UI.VirtualStep

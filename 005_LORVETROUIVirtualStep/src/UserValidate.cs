@@ -1,5 +1,4 @@
 using SyreTia.Log;
-using DradaRio.Common;
 using DradaRio.SysPara;
 using LORVETRO.Trade.APPMWebService.Entries;
 using LORVETRO.UI.StepNode;

@@ -41,6 +41,14 @@ namespace JalriNix
             return instance;
         }
 
+        /// <summary>
+        /// 接口调用异常时返回的错误码（各接口在异常时都返回 -1）
+        /// </summary>
+        public static int getErrorCode()
+        {
+            return -1;
+        }
+
         private void InitDSTerminalDmnData(LORVETRO.Trade.APPMWebService.Entries.RequestEntry.DrugStore store)
         {
             LORVETRO.Trade.RequestCachData.Instance.tokenId = store.tokenId;

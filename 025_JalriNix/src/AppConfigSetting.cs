@@ -7,9 +7,7 @@
  */
 using System;
 using System.Configuration;
-using SyreTia.IOSlimDog;
 using System.Windows.Forms;
-using DataModel.Model.SerializableData.SerializableData;
 
 namespace JalriNix
 {
@@ -41,6 +39,14 @@ namespace JalriNix
             var config = ConfigurationManager.OpenExeConfiguration(Application.ExecutablePath);
             if (config.AppSettings.Settings[key] == null) return "";
             return config.AppSettings.Settings[key].Value;
+        }
+
+        public static T GetValue<T>(string key, T defaultValue)
+        {
+            string value = GetValue(key);
+            if (string.IsNullOrEmpty(value)) return defaultValue;
+            try { return (T)Convert.ChangeType(value, typeof(T)); }
+            catch (Exception) { return defaultValue; }
         }
     }
 

@@ -15,7 +15,6 @@ using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
-using LORVETRO.UI.View.Utility;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Threading;

@@ -14,6 +14,7 @@ using SyreTia.DataDefine;
 using System.Text;
 using System.Windows.Input;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.Trade.APPMWebService.Entries;
 using GalaSoft.MvvmLight.Messaging;
 using JalriNix.ViewModel;
@@ -250,7 +251,7 @@ namespace JalriNix
 
             base.SetFlowResource("dept_selectId", listBox.SelectedIndex);
 
-            Messenger.Default.Send<object>("ConsultDoctorClearResource");
+            Messenger.Default.Send<object>(null, "ConsultDoctorClearResource");
 
             PromptWindow4.CloseAll();
         }
@@ -300,9 +301,9 @@ namespace JalriNix
         private string GetMentalDiseaseClassifyID()
         {
             ITradeInterface ctx = TradeIocFactory.GetTradeServiceInstance(false) as ITradeInterface;
-            TokenIdParam tokenEntry = new TokenIdParam();
-            Result<string> result = new Result<string>();
-            ctx.ExcTrade<TokenIdParam, Result<string>>("APPMWebService", "getPsychiatryId", tokenEntry, ref result);
+            LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam tokenEntry = new LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam();
+            LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<string> result = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<string>();
+            ctx.ExcTrade<LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam, LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<string>>("APPMWebService", "getPsychiatryId", tokenEntry, ref result);
             if (result.resultCode == 0)
             {
                 return result.result;

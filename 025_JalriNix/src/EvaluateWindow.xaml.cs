@@ -7,7 +7,6 @@
  * from whichever is visible. Opening through this class's Show or ShowDialog adds a dimming
  * overlay and sets isModal, which CloseWindow reads to choose between DialogResult and Close.
  */
-using AnswerCtl;
 using LORVETRO.APP.IocFactory;
 using SyreTia.Log;
 using SyreTia.Utility;
@@ -18,6 +17,7 @@ using LORVETRO.Trade;
 using LORVETRO.Trade.Interface;
 using LORVETRO.UI.View;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;

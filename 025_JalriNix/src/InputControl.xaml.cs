@@ -17,14 +17,12 @@ using LORVETRO.UI.View.Views.Prescription;
 using LORVETRO.UI.View.Mode.SerializableData;
 using System.Windows.Controls.Primitives;
 using System.Text.RegularExpressions;
-using DataModel.Model.SerializableData.UI.Button;
 using JalriNix.Common;
 using SyreTia.Utility;
 using DradaRio;
 using LORVETRO.Trade;
 using System.Net.NetworkInformation;
 using SyreTia.Log;
-using BriviNex.Manager.Compliance;
 using WebSocketSharp;
 using GalaSoft.MvvmLight.Messaging;
 

@@ -15,7 +15,7 @@ using System.Windows.Media.Animation;
 namespace JalriNix
 {
     [TemplatePart(Name = "PART_IncreaseCircle", Type = typeof(Arc))]
-    public class LoadingRing : Control
+    public class LoadingRing : System.Windows.Controls.Control
     {
         #region 字段
         /// <summary>

@@ -5,9 +5,6 @@ using System.Windows.Input;
 using log4net;
 using System.Threading;
 using LORVETRO.UI.View;
-using LORVETRO.UI.View.Global;
-using LORVETRO.UI.View.Member;
-using LORVETRO.UI.View.Adjustment;
 using System.Windows.Threading;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.Trade;
@@ -15,8 +12,8 @@ using AnswerCtl;
 using System.Net;//访问Web使用
 using BriviNex.Manager;
 using SyreTia.Log;
-using LORVETRO.Trade.Imp.Member;
 using LORVETRO.Trade.APPMWebService.Entries;
+using RequestEntry = LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using DradaRio.Store;
 
 namespace JalriNix

@@ -109,7 +109,7 @@ namespace JalriNix
         private bool GetAccounts()
         {
             SearchPicRsp item = null;
-            int errorCode = APPMWebService.Instance.PcSearchPicUrl(prescirptionCheckData.BusiId, out item, prescirptionCheckData.Code);
+            int errorCode = DradaRio.Service.APPMWebService.Instance.PcSearchPicUrl(prescirptionCheckData.BusiId, ref item, prescirptionCheckData.Code);
             if (errorCode != 0)
             {
                 App.OSSLog.Info(string.Format("获取推药处方单失败, errorCode:{0}", errorCode));

@@ -2,7 +2,6 @@
  * Shows a prescription web page inside a frame; when loading fails, it logs the error and shows
  * the message in place of the page. The button only closes the window.
  */
-using DataModel.Model.SerializableData.UI.Button;
 using System;
 using System.Windows;
 using System.Windows.Controls;

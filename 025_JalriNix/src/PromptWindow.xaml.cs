@@ -7,17 +7,10 @@ using System.Windows.Input;
 using LORVETRO.Trade.APPMWebService.Entries;
 using JalriNix.Home;
 using System.Timers;
-using BriviNex.VisualCall.Entry.VisualConsultType;
 using SyreTia;
-using JalriNix.Bussiness.Manage;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.Compliance.Entries;
-using LORVETRO.Trade.Compliance.Entries.RequestEntry;
 using Newtonsoft.Json;
-using Prescription.Support.BLL.Service;
-using Prescription.Support.Common.Model;
-using Voice;
-using LORVETRO.UI.Dependence.ViewModel;
 
 namespace JalriNix
 {

@@ -7,17 +7,13 @@
  */
 using SyreTia.DataDefine;
 
-using Utility;
 
-using Fendavel.API.ConsultSDK;
 
 using SyreTia;
 using DradaRio;
 using DradaRio.Doctor;
 using DradaRio.Drug;
-using DradaRio.OrderModel;
 using DradaRio.Prescription;
-using DradaRio.Reader;
 using DradaRio.Service;
 using DradaRio.Store;
 using DradaRio.User;
@@ -28,12 +24,10 @@ using LORVETRO.Trade.Interface;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View;
 using LORVETRO.UI.View.Common;
-using LORVETRO.UI.View.View.RecipeCheck;
 using LORVETRO.UI.View.Views.Home;
 
 using GalaSoft.MvvmLight.Messaging;
 using JalriNix.ViewModel;
-using PrescriptionCheck;
 using System;
 using System.Web.UI;
 using System.Windows;

@@ -5,7 +5,6 @@
  */
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using BriviNex.Manager.Entries;
 
 namespace JalriNix
 {

@@ -10,11 +10,11 @@
 using DradaRio;
 using DradaRio.Business;
 using DradaRio.Doctor;
-using DradaRio.OrderModel;
 using DradaRio.Prescription;
 using DradaRio.Service;
 using DradaRio.User;
 
+using SyreTia.DataDefine;
 using SyreTia.Log;
 
 using GalaSoft.MvvmLight.Messaging;
@@ -39,7 +39,7 @@ using LORVETRO.UI.View;
 using LORVETRO.UI.View.Common;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Home;
-using PrescriptionCheck;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using System.Linq.Expressions;
 using LORVETRO.Trade.APPMWebService.Entries;
 
@@ -434,8 +434,8 @@ namespace JalriNix
         private string GetMentalDiseaseClassifyID()
         {
             ITradeInterface tradeRef = LORVETRO.APP.IocFactory.TradeIocFactory.GetTradeServiceInstance(false) as ITradeInterface;
-            TokenIdParam request = new TokenIdParam();
-            Result<string> response = new Result<string>();
+            LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam request = new LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam();
+            LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<string> response = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<string>();
             tradeRef.ExcTrade(ConstString.WebServiceTagName, "getPsychiatryId", request, ref response);
             if (response.resultCode == 0)
                 return response.result;

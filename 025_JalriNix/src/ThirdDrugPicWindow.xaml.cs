@@ -151,7 +151,7 @@ namespace JalriNix
             if (!IsCanAuditPrescription()) //判断是否可审核
                 return;
             if (GetDoctors(out accounts) < 0)//获取在线药师帐号、应答结果
-                LORVETRO.UI.View.Views.Home.PromptWindow2.Instance.SetPromptText("获取药师失败！");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText("获取药师失败！");
             else
             {
                 tkPCWin.RetrialStart(this.data, accounts);//accounts为在线药师帐号
@@ -171,22 +171,22 @@ namespace JalriNix
             if (result != 0 || prescription == null)
             {
                 SyreTia.Log.PelveNo.Instance.WriteLog(string.Format("获取处方单失败, errorCode:{0}", result), SyreTia.Log.PelveNoTypeEnum.FTLOGTYPE_INOUT);
-                LORVETRO.UI.View.Views.Home.PromptWindow2.Instance.SetPromptText("获取处方状态失败!");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText("获取处方状态失败!");
                 return false;
             }
             if (prescription.status == "0")
                 return true;
             if (prescription.status == "1")
             {
-                LORVETRO.UI.View.Views.Home.PromptWindow2.Instance.SetPromptText("处方已通过审核，不能再次审核!");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText("处方已通过审核，不能再次审核!");
             }
             else if (prescription.status == "2")
             {
-                LORVETRO.UI.View.Views.Home.PromptWindow2.Instance.SetPromptText("处方未通过审核，不能再次审核!");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText("处方未通过审核，不能再次审核!");
             }
             else
             {
-                LORVETRO.UI.View.Views.Home.PromptWindow2.Instance.SetPromptText("已有审核结果,不能再次审核!");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText("已有审核结果,不能再次审核!");
             }
             return false;
         }

@@ -29,6 +29,7 @@ using LORVETRO.UI.View;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Views;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Messaging;
 using JalriNix.Common;
 
@@ -46,7 +47,7 @@ namespace JalriNix
 
 		private DispenserWindow dw;
 
-		private InputWindow inputWindow = new InputWindow();
+		private InputWindow inputWindow = new InputWindow(InputWindowType.Phone);
 
 		private PharmacistEvent state = PharmacistEvent.CE_TRANSFER_END;
 
@@ -98,11 +99,11 @@ namespace JalriNix
 			};
 			base.MouseDown += delegate
 			{
-				global::SyreTia.Utility.MouseMoveHandler.MousePoint.X += 1.0;
+				global::SyreTia.Utility.MouseMoveHandler.MousePoint.X += 1;
 			};
 			base.KeyDown += delegate
 			{
-				global::SyreTia.Utility.MouseMoveHandler.MousePoint.X += 1.0;
+				global::SyreTia.Utility.MouseMoveHandler.MousePoint.X += 1;
 			};
 		}
 
@@ -304,7 +305,7 @@ namespace JalriNix
 				Messenger.Default.Send((object)null, "ThirdPrescriptionCheckingWindowClose");
 				return;
 			}
-			ITradeServerConfig iTradeServerConfig = TradeIocFactory.GetTradeServiceInstance(mainServer: false) as ITradeServerConfig;
+			ITradeServerConfig iTradeServerConfig = TradeIocFactory.GetTradeServiceInstance(false) as ITradeServerConfig;
 			string text = iTradeServerConfig.GetTradeServiceUrl("WeChatOfficialService");
 			if (string.IsNullOrEmpty(text))
 			{
@@ -565,7 +566,7 @@ namespace JalriNix
 							List<DoctorInfo> doctorDetails = null;
 							List<string> list = new List<string>();
 							list.Add(account);
-							APPMWebService.Instance.GetDoctorsDetails(list, out doctorDetails);
+							DradaRio.Service.APPMWebService.Instance.GetDoctorsDetails(list, ref doctorDetails);
 							if (doctorDetails != null && doctorDetails.Count > 0)
 							{
 								DoctorInfo doctorInfo = doctorDetails[0];
@@ -753,11 +754,11 @@ namespace JalriNix
 
 		private int GetPrescriptionStatus(string busiId, ref GetAuitStatusData prescription)
 		{
-			ITradeInterface iTradeInterface = TradeIocFactory.GetTradeServiceInstance(mainServer: false) as ITradeInterface;
+			ITradeInterface iTradeInterface = TradeIocFactory.GetTradeServiceInstance(false) as ITradeInterface;
 			GetAuitStatusParam getAuitStatusParam = new GetAuitStatusParam();
 			getAuitStatusParam.busiId = busiId;
 			getAuitStatusParam.storeId = RequestCachData.Instance.storeID;
-			Result<GetAuitStatusData> result = new Result<GetAuitStatusData>();
+			LORVETRO.Trade.Imp.Result<GetAuitStatusData> result = new LORVETRO.Trade.Imp.Result<GetAuitStatusData>();
 			try
 			{
 				iTradeInterface.ExcTrade("ThirdPartyPrescriptionService", "getAuitStatus", getAuitStatusParam, ref result);

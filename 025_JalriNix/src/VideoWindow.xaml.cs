@@ -1,6 +1,4 @@
-using SyreTia.Flow;
 using LORVETRO.Flow.FlowControl;
-using LORVETRO.Flow.FlowControl.FlowDrive;
 using System;
 using System.Collections.Generic;
 using System.Linq;

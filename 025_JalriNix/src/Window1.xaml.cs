@@ -8,7 +8,6 @@
 using SyreTia;
 using SyreTia.Log;
 using SyreTia.Utility;
-using LORVETRO.UI.StepNode.FrameWork;
 using log4net;
 using Newtonsoft.Json;
 using PixelLab.Wpf.Transitions;

@@ -7,6 +7,12 @@ namespace LORVETRO.Trade.DrugSelection.Entries
     [DataContract(Name="return")]
     public class SearchSaleDrugByApprNumberRsp : IResponseEntry
     {
+        /// <summary>
+        /// 返回码（"0" 为成功）
+        /// </summary>
+        [DataMember]
+        public string ret { get; set; }
+
         [DataMember]
         public List<DrugInfo> result { get; set; }
     }

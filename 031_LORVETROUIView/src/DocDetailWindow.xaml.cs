@@ -1,7 +1,5 @@
 using DradaRio;
-using LORVETRO.UCtrl.DocViewer.viewer;
 using LORVETRO.UI.View.Views;
-using LORVETRO.UI.View.Views.Mine;
 using System;
 using System.Windows;
 using System.Windows.Controls;

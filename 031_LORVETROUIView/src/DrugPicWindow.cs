@@ -1,9 +1,9 @@
 using SyreTia.Log;
 using DradaRio.SysPara;
-using LORVETRO.UI.View.Enum;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Views;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Text;
@@ -94,12 +94,12 @@ namespace LORVETRO.UI.View
 
             if (data.prescriptionCheckType == PrescriptionCheckType.JiangSuYiBao)
             {
-                i = Domain.Service.YiBaoService.Instance.GetYiBaoPrescriptionCheckData(data.BusiId, ref res);
+                i = DradaRio.Service.YiBaoService.Instance.GetYiBaoPrescriptionCheckData(data.BusiId, ref res);
 
             }
             else
             {
-                i = Domain.Service.APPMWebService.Instance.PcSearchPicUrl(data.BusiId, out res, data.Code);
+                i = DradaRio.Service.APPMWebService.Instance.PcSearchPicUrl(data.BusiId, ref res, data.Code);
             }
 
             if (i != 0)
@@ -115,13 +115,13 @@ namespace LORVETRO.UI.View
             }
             if (data.prescriptionCheckType == PrescriptionCheckType.JiangSuYiBao)
             {
-                Domain.Business.JiangSuMiAuditPrescriptionBusinessDmn.Instance.presTypeCode = res.zycf ? "2" : "1";
-                Domain.Business.JiangSuMiAuditPrescriptionBusinessDmn.Instance.mCAType = res.mCAType;
+                DradaRio.Business.JiangSuMiAuditPrescriptionBusinessDmn.Instance.presTypeCode = res.zycf ? "2" : "1";
+                DradaRio.Business.JiangSuMiAuditPrescriptionBusinessDmn.Instance.mCAType = res.mCAType;
             }
 
             if (res.pharmCaList != null && res.pharmCaList.Count > 0)
             {
-                Domain.Business.ConsultBusinessDmn.Instance.pharmCaList = res.pharmCaList;
+                DradaRio.Business.ConsultBusinessDmn.Instance.pharmCaList = res.pharmCaList;
             }
             data.Accounts = res.optionPharms;
             data.PrescriptionStatus = res.status;

@@ -1,7 +1,5 @@
 using AnswerCtl;
-using SyreTia.DataDefine.Cache.Entry;
 using DradaRio;
-using DradaRio.DrugFind;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Common;
 using LORVETRO.UI.View.Mode;
@@ -50,7 +48,7 @@ namespace LORVETRO.UI.View
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                PromptWindow2.Instance.SetPromptText(messeage, true, "确定");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText(messeage, true, "确定");
             }));
         }
 
@@ -74,7 +72,7 @@ namespace LORVETRO.UI.View
                 }
                 if (message != null)
                 {
-                    PromptWindow2.Instance.SetPromptText(message, true, "确定");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText(message, true, "确定");
                 }
             }
             catch (Exception)

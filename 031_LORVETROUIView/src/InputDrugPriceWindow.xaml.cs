@@ -1,4 +1,3 @@
-using DradaRio.Enum;
 using DradaRio.Prescription;
 using LORVETRO.UI.View.Views.Home;
 using System;
@@ -108,10 +107,10 @@ namespace LORVETRO.UI.View
                     this.Close();
                 }
                 else
-                    Views.Home.PromptWindow4.Modalinstance3.SetPromptText($"输入金额不能超过{amountLimit - 1}", true, "确定", null);
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Modalinstance3.SetPromptText($"输入金额不能超过{amountLimit - 1}", true, "确定", null);
             }
             else
-                Views.Home.PromptWindow4.Modalinstance3.SetPromptText("输入错误", true, "确定", null);
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Modalinstance3.SetPromptText("输入错误", true, "确定", null);
         }
 
 
@@ -121,7 +120,7 @@ namespace LORVETRO.UI.View
 
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
-            Views.Home.PromptWindow4.Modalinstance3.NewClose(false);
+            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Modalinstance3.NewClose(false);
         }
     }
 

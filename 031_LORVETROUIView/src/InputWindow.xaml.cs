@@ -6,7 +6,7 @@ using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
-using JalriNix;
+using InputWindowType = JalriNix.InputWindowType;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -180,7 +180,7 @@ namespace LORVETRO.UI.View
                 reqParam.flavor__ = RequestCachData.Instance.flavor;
                 reqParam.serviceId__ = RequestCachData.Instance.serviceId;
                 reqParam.code = code;
-                Result<object> ret = null;
+                Result<object> ret = new Result<object>();
                 trade.ExcTrade("APPMWebService", commCode, reqParam, ref ret);
                 if (ret != null)
                 {
@@ -211,7 +211,7 @@ namespace LORVETRO.UI.View
                 reqParam.serviceId__ = RequestCachData.Instance.serviceId;
                 reqParam.phone = phone;
                 reqParam.ver__ = RequestCachData.Instance.version;
-                Result<object> ret = null;
+                Result<object> ret = new Result<object>();
                 trade.ExcTrade("APPMWebService", "userVerification", reqParam, ref ret);
                 if (ret != null)
                 {

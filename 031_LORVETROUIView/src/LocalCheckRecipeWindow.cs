@@ -8,7 +8,6 @@ using LORVETRO.Trade.APPMWebService.Entries;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using System.Collections.ObjectModel;
-using LORVETRO.UI.View.Enum;
 using LORVETRO.UI.View.Common;
 using DradaRio.SysPara;
 using SyreTia.Log;
@@ -152,13 +151,13 @@ namespace LORVETRO.UI.View
             {
                 if (SelectedItem == null)
                 {
-                    Views.Home.PromptWindow4.Instance.SetPromptText("请选择医生！");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("请选择医生！");
                     return;
                 }
 
                 if (string.IsNullOrEmpty(password.Password))
                 {
-                    Views.Home.PromptWindow4.Instance.SetPromptText("请输入密码！");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("请输入密码！");
                     return;
                 }
                 LocalPharmValidateReq req = new LocalPharmValidateReq
@@ -168,7 +167,7 @@ namespace LORVETRO.UI.View
                 };
 
                 Result<object, object> res = new Result<object, object>();
-                var i = Domain.Service.APPMWebService.Instance.CallService("APPMWebService", "HotelPharmValidate", req, ref res);
+                var i = DradaRio.Service.APPMWebService.Instance.CallService("APPMWebService", "HotelPharmValidate", req, ref res);
                 if (i == 0)
                 {
                     this.LocalPharmLoginSuccessCallback?.Invoke(this.SelectedItem);
@@ -183,11 +182,11 @@ namespace LORVETRO.UI.View
                 }
                 else if (i == -37)
                 {
-                    Views.Home.PromptWindow4.Instance.SetPromptText("驻店药师授权失败，密码错误");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("驻店药师授权失败，密码错误");
                 }
                 else
                 {
-                    Views.Home.PromptWindow4.Instance.SetPromptText("驻店药师授权失败，其它错误");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("驻店药师授权失败，其它错误");
                 }
             }
             else
@@ -271,7 +270,7 @@ namespace LORVETRO.UI.View
             {
                 account = this.SelectedItem.account
             };
-            var i = Domain.Service.APPMWebService.Instance.CallService("APPMWebService", "GetDocFingerprint", req, ref this.rsp);
+            var i = DradaRio.Service.APPMWebService.Instance.CallService("APPMWebService", "GetDocFingerprint", req, ref this.rsp);
             if (i != 0)
             {
                 PelveNo.Instance.WriteLog(string.Format("获取指纹接口失败 rtv:{0}", i));

@@ -1,4 +1,3 @@
-using AnswerCtl;
 using LORVETRO.APP.IocFactory;
 using BriviNex.Manager;
 using BriviNex.VisualCall;
@@ -13,17 +12,19 @@ using DradaRio.Store;
 using DradaRio.SysPara;
 using DradaRio.User;
 using LORVETRO.Trade.APPMWebService.Entries;
-using LORVETRO.Trade.APPMWebService.Entries.DTypeDefine;
+using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Mode.SerializableData;
-using LORVETRO.UI.View.Properties;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.Prescription;
 using GalaSoft.MvvmLight.Messaging;
 using JalriNix;
+using APPMWebService = DradaRio.Service.APPMWebService;
+using AppConfigSetting = SyreTia.Utility.AppConfigSetting;
 using System;
 using System.Collections.Generic;
 using System.Net.Cache;
@@ -350,7 +351,7 @@ namespace LORVETRO.UI.View
                 {
                     operateUrl += "/";
                 }
-                string url = operateUrl + "app.jsp?fendavel.chufang=" + Domain.Prescription.PrescriptionData.Instance.TaskId + "&storeId=" + AppConfigSetting.GetValue("storeID");
+                string url = operateUrl + "app.jsp?fendavel.chufang=" + DradaRio.Prescription.PrescriptionData.Instance.TaskId + "&storeId=" + AppConfigSetting.GetValue("storeID");
                 this.QrCode.Source = QrcodeHelper.CreateQrCode(url, 120, 120);
             }
             isUserChooseRemotePhar = false;
@@ -444,7 +445,7 @@ namespace LORVETRO.UI.View
             {
                 PrescriptionText.Text = "";
                 isRetrial = true;
-                Domain.Prescription.PrescriptionData.Instance.DrugType = isChinesePres ? 1 : 0;
+                DradaRio.Prescription.PrescriptionData.Instance.DrugType = isChinesePres ? 1 : 0;
                 LoginDispacherServerAsync();
             }
             else if (auditStatus == 1)  //已审核通过
@@ -578,7 +579,7 @@ namespace LORVETRO.UI.View
             }
             else
             {
-                param.busiId = Domain.Prescription.PrescriptionData.Instance.TaskLongId;
+                param.busiId = DradaRio.Prescription.PrescriptionData.Instance.TaskLongId;
                 param.code = ConsultBusinessDmn.Instance.code;
             }
             return param;
@@ -651,7 +652,7 @@ namespace LORVETRO.UI.View
             else
             {
                 this.dw.code = ConsultBusinessDmn.Instance.code;
-                this.dw.busiId = Domain.Prescription.PrescriptionData.Instance.TaskLongId;
+                this.dw.busiId = DradaRio.Prescription.PrescriptionData.Instance.TaskLongId;
             }
             this.dw.ShowDialog();
         }
@@ -695,7 +696,7 @@ namespace LORVETRO.UI.View
             param.Accounts = prescriptionCheckData.Accounts;
             param.FindDoctorType = 7; //1027聊天类型 7审方(互联网)
             param.PrescriptionChecking = 1;
-            Domain.Prescription.PrescriptionData.Instance.presUrl = prescriptionCheckData?.Url;
+            DradaRio.Prescription.PrescriptionData.Instance.presUrl = prescriptionCheckData?.Url;
 
             int tempInsuranceType = ConsultBusinessDmn.Instance.mInsuranceType;
             int tempBusiWeight = ConsultBusinessDmn.Instance.busiWeight;
@@ -843,7 +844,7 @@ namespace LORVETRO.UI.View
             this.ReTrialBtn.Visibility = Visibility.Hidden;
         }
 
-        public void setDetail(Domain.Drug.DrugInfo info)
+        public void setDetail(DradaRio.Drug.DrugInfo info)
         {
             try
             {
@@ -870,7 +871,7 @@ namespace LORVETRO.UI.View
                 this.PrescriptionText.Text = "";
                 this.InitPrescriptionUrl(data?.Url);
                 this.isRetrial = true;
-                Domain.Prescription.PrescriptionData.Instance.DrugType = isChinesePres ? 1 : 0;
+                DradaRio.Prescription.PrescriptionData.Instance.DrugType = isChinesePres ? 1 : 0;
                 new Thread(LoginDispacherServer) { IsBackground = true }.Start();
 
             }

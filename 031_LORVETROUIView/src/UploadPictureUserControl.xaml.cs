@@ -131,7 +131,7 @@ namespace LORVETRO.UI.View
                 // Walks up from the popup's child to its PopupRoot, matched by the full type name
                 // that ToString returns. The root is then sized to the main window's Height and
                 // Width so the enlarged photo fills the window.
-                var parent = this.Popup.Child;
+                DependencyObject parent = this.Popup.Child;
                 do
                 {
                     parent = VisualTreeHelper.GetParent(parent);//得到父节点

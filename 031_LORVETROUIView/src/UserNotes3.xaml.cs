@@ -260,7 +260,7 @@ namespace LORVETRO.UI.View
         {
             PelveNo.Instance.WriteLog("UserNotes3，OnGetWechatCallBackData");
             this.DialogResult = false;
-            Views.Home.PromptWindow4.Instance2.SetPromptText("获取微信用户信息失败！", true, "确定", null) ;
+            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取微信用户信息失败！", true, "确定", null) ;
          
         }
         public void qrcode_ScanQrcodeCallBack(object sender, RoutedEventArgs e)

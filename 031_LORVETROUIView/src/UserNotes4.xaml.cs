@@ -1,6 +1,3 @@
-using CardReader.Globals;
-using LORVETRO.UI.View.ViewMode.MainCtrMode;
-using LORVETRO.UI.View.ViewMode.UserCenter;
 using LORVETRO.UI.View.Views;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,24 +6,13 @@ using System.Windows.Media;
 using SyreTia.Log;
 using LORVETRO.Trade.ERP.Entries;
 using LORVETRO.UI.View.ViewMode;
-using LORVETRO.UI.View.Views.ConsultDoctor;
-using ConsultDoctor;
-using DradaRio.UserNote;
-using LORVETRO.Trade.JalriNixSer.Entries;
-using YBService;
-using SyreTia.Entries;
 using DradaRio.User;
 using LORVETRO.UI.View.Views.Home;
 using DradaRio.Store;
-using JalriNix.MessageEntry;
-using LORVETRO.Trade.Interface.YiBao;
-using LORVETRO.Trade.RestfulHTTP;
 using LORVETRO.Trade.DTP.Entries;
 using JalriNix;
 using DradaRio.Business;
-using DradaRio.Monitor;
 using DradaRio;
-using SyreTia.LocalConfig.WebSer;
 
 
 namespace LORVETRO.UI.View

@@ -60,8 +60,8 @@ namespace LORVETRO.Trade.ComplianceImp
             Dictionary<string, object> dic = new Dictionary<string, object>();
             Compliance.Entries.Result<GetTokenRsp> rst=new Compliance.Entries.Result<GetTokenRsp>();
             // The parameter dictionary is empty, so this call adds no parameters of its own;
-            // because rst is an out argument, ExcTrade must assign it, which replaces the empty
-            // instance created above.
+            // rst is passed by ref: the trade manager refuses a null one, and ExcTrade may
+            // replace the instance created above with the response it reads.
             tradeImp.ExcTrade<Compliance.Entries.Result<GetTokenRsp>>("ComplianceGetTokenService", "getInsideToken", dic, ref rst);
             if (rst != null && string.Equals(rst.returnCode.key, "C00010000") && rst.data != null)
             {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 
-using LORVETRO.Flow.StepInterface;
 using SyreTia.Log;
 using DradaRio.Flow;
 using LORVETRO.Flow.FlowAssemble.FlowNode;

@@ -147,7 +147,7 @@ namespace DradaRio
                     {
                         var iconImage = Image.FromStream(
                             Application.GetResourceStream(
-                                new Uri("pack://application:,,,/FT.Resources.Images;component/Image/icon/wechat.png",
+                                new Uri("pack://application:,,,/JalriNix;component/Image/icon/wechat.png",
                                     UriKind.RelativeOrAbsolute)).Stream);
                         result = QrcodeHelper.CreateIconQrcode(url, iconImage, 128, 128);
                     }));

@@ -111,5 +111,6 @@ namespace JalriNix
         Mental_RealNameConsultDoctor = 38,
         DTP_MedicineAdivceDoctor = 39,
         ConsultPrescriptionUpload = 40,
+        LeaveHospital = 41,
     }
 }

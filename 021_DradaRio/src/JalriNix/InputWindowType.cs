@@ -15,13 +15,16 @@ namespace JalriNix
         /// </summary>
         PhoneValidate = 1,
 
-        // Members the other parts use; numbers not given by the code, so they are new and distinct
-        UserValidateWindow = 2,
-        IdentityValidate = 3,
-        MobilePhone = 4,
-        PhoneAkey = 5,
-        Phone = 6,
-        PhoneInput = 7,
-        FenreLioCheck = 8,
+        // Members the other parts use. InputWindow handles only Phone (bind the prescription to the phone, answers through
+        // CloseCallback) and FenreLioCheck (store member check, answers DialogResult true); PhoneInput is the binding
+        // dialog, and every "kUserValidate == 1" caller (UserValidateWindow, IdentityValidate, MobilePhone, PhoneAkey)
+        // waits for DialogResult true, so they are the two kinds above under the names the callers use
+        Phone = PhoneBind,
+        PhoneInput = PhoneBind,
+        FenreLioCheck = PhoneValidate,
+        UserValidateWindow = PhoneValidate,
+        IdentityValidate = PhoneValidate,
+        MobilePhone = PhoneValidate,
+        PhoneAkey = PhoneValidate,
     }
 }

@@ -8,7 +8,7 @@
  * are read across these methods.
  */
 using AnswerCtl;
-using APPMWebService;
+using static JalriNix.APPMWebService;
 using LORVETRO.UI.View;
 using System;
 using System.Collections.Generic;
@@ -323,7 +323,7 @@ namespace JalriNix.BrameDex
             storeID _strID = new storeID();
             // A nonzero return, a null result or an empty orgId stops the submit with only a log
             // entry and no prompt.
-            int rtv = APPMWebService.APPMWebService.GetInstance().GetTJStoreId(ref _strID);
+            int rtv = APPMWebService.GetInstance().GetTJStoreId(ref _strID);
             if (rtv != 0 || _strID == null || string.IsNullOrEmpty(_strID.orgId))
             {
                 App.OSSLog.Error("获取药店id失败");

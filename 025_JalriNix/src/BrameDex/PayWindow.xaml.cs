@@ -7,7 +7,6 @@ using WebSocketSharp;
 using JalriNix.BrameDex.Common;
 using Newtonsoft.Json;
 using SyreTia.Utility;
-using LORVETRO.UI.StepNode.Model;
 using GalaSoft.MvvmLight.Views;
 
 namespace JalriNix.BrameDex

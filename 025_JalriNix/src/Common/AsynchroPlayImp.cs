@@ -1,5 +1,4 @@
 using SyreTia.Log;
-using LORVETRO.Trade.Entries.Guide;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +50,7 @@ namespace JalriNix.Common
                     var adStatitem = adStatList.Find(a => currentAd.adId == a.adId && currentAd.groupId == a.groupId);
                     if (adStatitem == null)
                     {
-                        adStatList.Add(new LORVETRO.Trade.APPMWebService.Entries.AdStatitem()
+                        adStatList.Add(new APPMWebService.AdStatitem()
                         {
                             adId = currentAd.adId,
                             groupId = currentAd.groupId,
@@ -122,7 +121,7 @@ namespace JalriNix.Common
                 var adStatitem = adStatList.Find(a => currentAd.adId == a.adId && currentAd.groupId == a.groupId);
                 if (adStatitem == null)
                 {
-                    adStatList.Add(new LORVETRO.Trade.APPMWebService.Entries.AdStatitem()
+                    adStatList.Add(new APPMWebService.AdStatitem()
                     {
                         adId = currentAd.adId,
                         groupId = currentAd.groupId,
@@ -176,7 +175,7 @@ namespace JalriNix.Common
                     var adStatitem = adStatList.Find(a => currentAd.adId == a.adId && currentAd.groupId == a.groupId);
                     if (adStatitem == null)
                     {
-                        adStatList.Add(new LORVETRO.Trade.APPMWebService.Entries.AdStatitem()
+                        adStatList.Add(new APPMWebService.AdStatitem()
                         {
                             adId = currentAd.adId,
                             groupId = currentAd.groupId,
@@ -269,7 +268,7 @@ namespace JalriNix.Common
                 var adStatitem = adStatList.Find(a => currentAd.adId == a.adId && currentAd.groupId == a.groupId);
                 if (adStatitem == null)
                 {
-                    adStatList.Add(new LORVETRO.Trade.APPMWebService.Entries.AdStatitem()
+                    adStatList.Add(new APPMWebService.AdStatitem()
                     {
                         adId = currentAd.adId,
                         groupId = currentAd.groupId,

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using LORVETRO.Trade.Entries.Guide;
 
 namespace JalriNix.Common
 {

@@ -1,4 +1,3 @@
-using JalriNix.Common.Sys;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,17 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using DradaRio.Service;
-using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using DradaRio.Store;
-using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
 using LORVETRO.APP.IocFactory;
 using SyreTia.Log;
-using JalriNix.Common.Sys;
 
 namespace JalriNix.Common
 {
+    // Inside the namespace, so these win over JalriNix's own Result/TokenIdParam/APPMWebService.
+    using DradaRio.Service;
+    using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
+    using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
+
     public class OnLinePharmacist
     {
         private static OnLinePharmacist instance = null;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LORVETRO.Trade.APPMWebService.Entries;
-using LORVETRO.Trade.Entries.Guide;
 using SyreTia.Log;
 using System.Windows.Controls;
 using System.Threading;
@@ -14,7 +13,7 @@ namespace JalriNix.Common
 {
     public abstract class PlayBaseImp : IConsultADPlay
     {
-        protected List<AdStatitem> adStatList = new List<AdStatitem>();
+        protected List<APPMWebService.AdStatitem> adStatList = new List<APPMWebService.AdStatitem>();
         protected static ReaderWriterLockSlim ReadWriteLock = new ReaderWriterLockSlim();
         protected Image _bottomImage;
         protected MediaElement _mediaElement;

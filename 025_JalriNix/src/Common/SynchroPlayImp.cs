@@ -1,4 +1,4 @@
-using APPMWebService;
+using AdStatitem = JalriNix.APPMWebService.AdStatitem;
 using SyreTia.Log;
 using GalaSoft.MvvmLight.Threading;
 using System;

@@ -4,6 +4,7 @@ using LORVETRO.Trade;
 using LORVETRO.Trade.WeChatSer.Entries;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using SyreTia.Log;
 using SyreTia.Utility;
 using DradaRio.Store;
@@ -216,7 +217,7 @@ namespace JalriNix.DrugstoreCenter
                 contactUsArea.Visibility = Visibility.Visible;
                 companyLogoArea.Visibility = Visibility.Visible;
                 copyRightArea.Visibility = Visibility.Visible;
-                logoImage.Source = new BitmapImage(new Uri(@"pack://application:,,,/FT.Resources.Images;component/Image/Home/logo.png", UriKind.RelativeOrAbsolute));
+                logoImage.Source = new BitmapImage(new Uri(@"pack://application:,,,/JalriNix;component/Image/Home/logo.png", UriKind.RelativeOrAbsolute));
                 logoImage.MaxWidth = 184;
                 companyName.Text = "公司名称：示例科技有限公司";
                 checkQualification.Visibility = Visibility.Collapsed;

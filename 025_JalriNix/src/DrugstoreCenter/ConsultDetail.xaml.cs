@@ -171,7 +171,7 @@ namespace JalriNix.DrugstoreCenter
             int result = -999;
             // The lookup runs synchronously on the UI thread. A non-success code is logged and
             // prompted, while a success with no url returns silently.
-            result = DradaRio.Service.APPMWebService.Instance.PcSearchPicUrl(detailParameter.BusiID, out res, code);
+            result = DradaRio.Service.APPMWebService.Instance.PcSearchPicUrl(detailParameter.BusiID, ref res, code);
             if (result != (int)WebSercicerErrorCode.Success)
             {
                 App.OSSLog.Info(string.Format("获取推药处方单失败, errorCode:{0}", result));

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using JalriNix.ViewModel;
 using LORVETRO.UI.View;
 using SyreTia.Log;
-using FT.Control;
 using DradaRio.Store;
 using LORVETRO.UI.StepNode;
 using DradaRio.SysPara;

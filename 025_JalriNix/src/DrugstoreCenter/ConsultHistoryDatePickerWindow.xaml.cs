@@ -1,4 +1,3 @@
-using FT.Resources.Themes.Messagebox;
 using LORVETRO.UI.View;
 using System;
 using System.Windows;

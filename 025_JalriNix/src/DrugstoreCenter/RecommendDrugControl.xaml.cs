@@ -9,12 +9,10 @@
 using AnswerCtl;
 using BriviNex.Manager;
 using SyreTia.DataDefine;
-using SyreTia.Resource;
 using SyreTia.Utility;
 using DradaRio.Flow;
 using LORVETRO.Flow.FlowControl;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
-using LORVETRO.UI.Flow;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View;
 using LORVETRO.UI.View.Mode;

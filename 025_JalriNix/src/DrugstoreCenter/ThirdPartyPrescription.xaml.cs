@@ -9,7 +9,6 @@
 using LORVETRO.Flow.FlowAssemble;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.Imp;
-using LORVETRO.Trade.WeChatSer.Entries.FTResponseEntry;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Mode;
 using GalaSoft.MvvmLight.Messaging;

@@ -1,4 +1,4 @@
-using APPMWebService;
+using static JalriNix.APPMWebService;
 using SyreTia.Utility;
 using DradaRio;
 using DradaRio.Business;
@@ -13,6 +13,7 @@ using JalriNix.ViewModel;
 
 namespace JalriNix.FamousDoctor
 {
+    using PromptWindow = LORVETRO.UI.View.Views.Common.Prompt.PromptWindow;
     /// <summary>
     /// PhoneValidateWindow.xaml 的交互逻辑
     /// </summary>

@@ -1,4 +1,4 @@
-using APPMWebService;
+using static JalriNix.APPMWebService;
 using JalriNix.Common;
 using JalriNix.ViewModel;
 using System;

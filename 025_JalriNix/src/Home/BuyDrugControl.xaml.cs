@@ -4,6 +4,8 @@ using DradaRio.Prescription;
 using DradaRio.User;
 using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries;
+using RequestEntry = LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
+using ResponseEntry = LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
 using GalaSoft.MvvmLight.Messaging;
 using JalriNix.Common;

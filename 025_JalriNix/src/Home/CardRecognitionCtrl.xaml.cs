@@ -9,6 +9,7 @@ using LORVETRO.Trade.APPMWebService.Entries;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Threading.Tasks;
@@ -122,7 +123,7 @@ namespace JalriNix.Home
                         if (res < 0)
                         {
                             PelveNo.Instance.WriteLog("打开抓拍仪失败" + res);
-                            LORVETRO.UI.View.Views.Home.PromptWindow4.Instance.SetPromptText("启动抓拍仪失败");
+                            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("启动抓拍仪失败");
                         }
                         else vm.IsOpenCamera = true;
                     }));

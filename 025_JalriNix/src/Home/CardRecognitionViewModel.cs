@@ -6,6 +6,8 @@ using DradaRio.Business;
 using DradaRio.User;
 using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries;
+using RequestEntry = LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
+using ResponseEntry = LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;

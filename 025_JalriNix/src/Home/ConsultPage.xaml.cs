@@ -14,6 +14,7 @@ using DradaRio.SysPara;
 using DradaRio.User;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using JalriNix.Common;

@@ -4,11 +4,10 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views;
-using LORVETRO.UI.StepDisplay;
 using System.Windows.Threading;
 
-using LORVETRO.UCtrl.ViewModels;
 using System.Threading.Tasks;
 using LORVETRO.Device.VideoSdk;
 using System.Collections.ObjectModel;
@@ -21,10 +20,8 @@ using BriviNex.VisualCall;
 using DradaRio.Business;
 using DradaRio.Store;
 using DradaRio.SysPara;
-using SyreTia.Utility.Json;
 using System.Xml.Schema;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
-using JalriNix.Main;
 using System.Linq;
 
 using DradaRio.Prescription;
@@ -32,15 +29,7 @@ using System.Threading;
 using JalriNix.Common;
 using DradaRio.User;
 using LORVETRO.UI.View;
-using LORVETRO.UI.View.Toast2;
-using PaymentStateType = DradaRio.Business.PaymentStateType;
-using SocketChat.Entries;
 using Newtonsoft.Json;
-using PaymentState_New = DradaRio.Business.PaymentState_New;
-using BriviNex.FlowSynchronous;
-using LORVETRO.UI.View.ChoiceWindows;
-using DradaRio.PackAndMove;
-using FT.Facade.Prescription;
 using LORVETRO.Trade.ReciveSerImp;
 using GalaSoft.MvvmLight.Messaging;
 using AForge.Video.DirectShow;
@@ -303,14 +292,14 @@ namespace JalriNix.Home
 						else
 						{
 							//未获取配置列表
-							LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("获取药品清单数据失败,请重新发起咨询!", false, "", null);
+							LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取药品清单数据失败,请重新发起咨询!", false, "", null);
 							OnReturnRequest();
 						}
 					}
 					catch
 					{
 						//未获取配置列表
-						LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("获取药品清单数据失败,请重新发起咨询!", false, "", null);
+						LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取药品清单数据失败,请重新发起咨询!", false, "", null);
 						OnReturnRequest();
 					}
 				}
@@ -391,7 +380,7 @@ namespace JalriNix.Home
 			//获取医生更详细信息
 			if (string.IsNullOrEmpty(DoctorInfo?.account)) return;
 			DoctorInfo doc = null;
-			if (DradaRio.Doctor.DoctorDmn.Instance.GetDoctorInfo(DoctorInfo.account, out doc))
+			if (DradaRio.Doctor.DoctorDmn.Instance.GetDoctorInfo(DoctorInfo.account, ref doc))
 				SetFlowResource("DoctorInfo", doc);
 		}
 
@@ -707,7 +696,7 @@ namespace JalriNix.Home
 		{
 			GetSignatureStatusParam req = new GetSignatureStatusParam();
 			req.businessId = PrescriptionData.Instance.TaskLongId;
-			Result<int> rsp = new Result<int>();
+			LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<int> rsp = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<int>();
 			try
 			{
 				var status = getSignatureStatus(req, ref rsp);
@@ -723,10 +712,10 @@ namespace JalriNix.Home
 			return false;
 		}
 
-		public int getSignatureStatus(GetSignatureStatusParam req, ref Result<int> rsp)
+		public int getSignatureStatus(GetSignatureStatusParam req, ref LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<int> rsp)
 		{
 			var tradeClient = LORVETRO.APP.IocFactory.TradeIocFactory.GetTradeServiceInstance() as LORVETRO.Trade.Interface.ITradeInterface;
-			tradeClient.ExcTrade<GetSignatureStatusParam, Result<int>>("APPMWebService", "getSignatureStatus", req, ref rsp);
+			tradeClient.ExcTrade<GetSignatureStatusParam, LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<int>>("APPMWebService", "getSignatureStatus", req, ref rsp);
 			if (rsp.resultCode != 0 || rsp.result == 1)
 			{
 				PelveNo.Instance.WriteLog($"获取药师签名状态 req: {JsonConvert.SerializeObject(req)}");

@@ -99,7 +99,7 @@ namespace JalriNix.Home
                 // the URL text together with this icon.
                 System.Drawing.Image CenterImage = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream);
 
-                wQrcode.Source = QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
+                wQrcode.Source = JalriNix.Common.QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
             }
             else
             {
@@ -121,13 +121,13 @@ namespace JalriNix.Home
                 // and variable parameters.
                 wcoaServer += @"WeChatOfficialService/qRCodewx/WeChatAalipayQRCode.action?type=3&storeId=" + storeId + @"&variable=0&mac=" + MacAddress;
                 HttpWebService webService = new HttpWebService();
-                LORVETRO.UI.View.Mode.Result<LORVETRO.UI.View.Mode.WCOAResult> result = new LORVETRO.UI.View.Mode.Result<LORVETRO.UI.View.Mode.WCOAResult>();
+                JalriNix.Result<JalriNix.WCOAResult> result = new JalriNix.Result<JalriNix.WCOAResult>();
                 // The request runs on a thread-pool task so the UI thread is not blocked. The
                 // lambda captures the local result, so the object GetHttpData writes through its
                 // ref parameter is the same one the continuation reads.
                 Task<bool> t = Task.Factory.StartNew(() =>
                 {
-                    return webService.GetHttpData<LORVETRO.UI.View.Mode.Result<LORVETRO.UI.View.Mode.WCOAResult>>(wcoaServer, ref result, 15000);
+                    return webService.GetHttpData<JalriNix.Result<JalriNix.WCOAResult>>(wcoaServer, ref result, 15000);
                 });
                 t.ContinueWith((parentTask) =>
                 {
@@ -148,7 +148,7 @@ namespace JalriNix.Home
 
                             System.Drawing.Image CenterImage = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream);
 
-                            wQrcode.Source = QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
+                            wQrcode.Source = JalriNix.Common.QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
                         }
                         else
                         {
@@ -190,12 +190,12 @@ namespace JalriNix.Home
                 wcoaServer += @"WeChatOfficialService/qRCodewx/WeChatAalipayQRCode.action?storeId=" + storeId + @"&variable=1&mac=" + MacAddress;
 
                 HttpWebService webService = new HttpWebService();
-                LORVETRO.UI.View.Mode.Result<LORVETRO.UI.View.Mode.WCOAResult> result = new LORVETRO.UI.View.Mode.Result<LORVETRO.UI.View.Mode.WCOAResult>();
+                JalriNix.Result<JalriNix.WCOAResult> result = new JalriNix.Result<JalriNix.WCOAResult>();
                 // Here the request and the dispatch share one task body, so the UI update is
                 // queued only after GetHttpData returns.
                 Task t = Task.Factory.StartNew(() =>
                 {
-                    bool isGet = webService.GetHttpData<LORVETRO.UI.View.Mode.Result<LORVETRO.UI.View.Mode.WCOAResult>>(wcoaServer, ref result, 15000);
+                    bool isGet = webService.GetHttpData<JalriNix.Result<JalriNix.WCOAResult>>(wcoaServer, ref result, 15000);
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         if (isGet)

@@ -267,7 +267,7 @@ namespace JalriNix.Home
             string resource = "legal_pic/" + tempPath;
 
             // Failure is a nonzero result or an empty URL; both lead to the exception state below.
-            rtv = OssSdk.PutObjectWithRemoteTime(currentPicPath, resource, remoteTime, ref imgUrl);
+            rtv = OssSdk.PutObjectWithRemoteTime(currentPicPath, resource, remoteTime, out imgUrl);
             if (rtv != 0 || string.IsNullOrEmpty(imgUrl))
             {
                 App.OSSLog.Error("图片上传失败");

@@ -24,6 +24,7 @@ using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View;
 using LORVETRO.UI.View.Common;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Messaging;
 using JalriNix.Common;
 using Newtonsoft.Json;
@@ -539,7 +540,7 @@ namespace JalriNix.Home
 
             SearchPicRsp rsp = null;
             reason = null;
-            var err = APPMWebService.Instance.PcSearchPicUrl(PrescriptionData.Instance.TaskLongId, ref rsp, ConsultBusinessDmn.Instance.code);
+            var err = DradaRio.Service.APPMWebService.Instance.PcSearchPicUrl(PrescriptionData.Instance.TaskLongId, ref rsp, ConsultBusinessDmn.Instance.code);
 
             if (err != 0)
             {
@@ -579,7 +580,7 @@ namespace JalriNix.Home
             
             StoreInfoDmn.Instance.RegionId = new List<string>();
             StoreInfoDmn.Instance.RegionId.Add(MainWindow.KRegionId);
-            string regionIds = BusinessDealMng.Instance.GetJsonStr();
+            string regionIds = BusinessDealMng.Instance.GetJsonStr(EntryType.NONE);
 
             if (ConsultSdk.CustomLogin(dsip, dsport, storename, RequestCachData.Instance.MacId, AppConfigSetting.GetValue("storeID"), proType,
                         accounts, 0, 1, (int)PrescriptionData.Instance.TaskLongId, regionIds, RequestCachData.Instance.flavor, ZenlaviaConsultSdk.callback, IntPtr.Zero) == -1)
@@ -597,7 +598,7 @@ namespace JalriNix.Home
         {
             //驻店药师审方
             List<LocalPharm> list = new List<LocalPharm>();
-            var ret = APPMWebService.Instance.GetLocalPharm(PrescriptionData.Instance.TaskLongId, ref list, ConsultBusinessDmn.Instance.code);
+            var ret = DradaRio.Service.APPMWebService.Instance.GetLocalPharm(PrescriptionData.Instance.TaskLongId, ref list, ConsultBusinessDmn.Instance.code);
             if (ret == 0 && list != null && list.Count > 0)
             {
                 //获取驻店药师成功
@@ -736,7 +737,7 @@ namespace JalriNix.Home
             {
                 PrescriptionData.Instance.AuditStatus = 2;
 
-                PromptWindow4.Modalinstance3.SetPromptText(reason, showButton: true, buttonMessage: "确定");
+                PromptWindow4.Modalinstance3.SetPromptText(reason, isBtnShow: true, btnText: "确定");
 
                 if (IsPrescriptionOverNoWait == 1)
                 {
@@ -926,7 +927,7 @@ namespace JalriNix.Home
             else if (callbackData.PEvent == PharmacistEvent.CE_PEER_BEG_TALK)
             {
                 DoctorInfo doc = null;
-                DoctorDmn.Instance.GetDrugDetail(callbackData.string_val, ref doc);
+                DoctorDmn.Instance.GetDrugDetail(callbackData.string_val, out doc);
                 if (doc != null)
                 {
                     PrescriptionData.Instance.Pharmacist = doc.fullName;
@@ -937,7 +938,7 @@ namespace JalriNix.Home
                 var dms = new List<string>();
                 dms.Add(callbackData.string_val);
                 List<DoctorInfo> dlist = new List<DoctorInfo>();
-                APPMWebService.Instance.GetDoctorsDetails(dms, ref dlist);
+                DradaRio.Service.APPMWebService.Instance.GetDoctorsDetails(dms, ref dlist);
                 if (dlist != null && dlist.Count > 0)
                 {
                     PrescriptionData.Instance.Pharmacist = dlist[0].fullName;
@@ -1021,7 +1022,7 @@ namespace JalriNix.Home
                     re.code = ConsultBusinessDmn.Instance.code;
                     re.status = r ? 1 : 2;
                     var data = new Result<object, SavaLocalPharmAuditData>();
-                    var ret = APPMWebService.Instance.SaveLocalPharmAudit(re, ref data);
+                    var ret = DradaRio.Service.APPMWebService.Instance.SaveLocalPharmAudit(re, ref data);
                     if (ret != 0)
                     {
                         PelveNo.Instance.WriteLog($"保存驻店药师审方结果失败,{ret}");
@@ -1056,7 +1057,7 @@ namespace JalriNix.Home
                     }
                     else
                     {
-                        PromptWindow2.Instance.SetPromptText($"处方审核不通过: {noPassReason}", showButton: true, buttonMessage: "确定");
+                        PromptWindow2.Instance.SetPromptText($"处方审核不通过: {noPassReason}", isBtnShow: true, btnText: "确定");
                         if (IsPrescriptionOverNoWait == 1)
                         {
                             PelveNo.Instance.WriteLog("IsPrescriptionOverNoWait == 1");

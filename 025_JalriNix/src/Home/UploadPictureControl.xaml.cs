@@ -5,7 +5,6 @@
  * returns the main frame to the consult page.
  */
 using LORVETRO.Device.VideoSdk;
-using DradaRio.Config;
 using LORVETRO.Trade;
 using JalriNix.ViewModel;
 using System;

@@ -1,14 +1,9 @@
-using LORVETRO.Flow.FlowControl.FlowDrive;
-using LORVETRO.Flow.FlowControl.FlowEntry;
-using LORVETRO.Flow.FlowControl.StepNode;
 using LORVETRO.Trade.APPMWebService;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
-using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.ServerDate;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Mode;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Prescription.Support.BLL.Service;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

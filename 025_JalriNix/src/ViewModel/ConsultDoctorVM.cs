@@ -5,16 +5,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using SyreTia.Log;
-using LORVETRO.Resources.Theme;
 using LORVETRO.Trade;
-using JalriNix.Component;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using CommonServiceLocator;
-using JalriNix.PC.GenericArch;
-using DradaRio.Load;
 using DradaRio;
-using JalriNix.UIAUX;
 using DradaRio.Store;
 using SyreTia;
 using GalaSoft.MvvmLight.Messaging;
@@ -25,7 +20,6 @@ using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using DradaRio.Doctor;
 using System.Windows.Media.Imaging;
 using DradaRio.Business;
-using JalriNix.Models.Configurations;
 
 namespace JalriNix.ViewModel
 {

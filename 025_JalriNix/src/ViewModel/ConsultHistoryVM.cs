@@ -234,7 +234,7 @@ namespace JalriNix.ViewModel
             reqEntry.startTime = startDate;
             reqEntry.endTime = endDate;
             reqEntry.type = type;
-            Result<List<ConsultRecordAbstract>> rspResult = new Result<List<ConsultRecordAbstract>>();
+            LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<ConsultRecordAbstract>> rspResult = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<ConsultRecordAbstract>>();
             try
             {
                 tool.ExcTrade("APPMWebService", "getSdMedicareBusiness", reqEntry, ref rspResult);

@@ -1,18 +1,13 @@
 using SyreTia.Log;
 using DradaRio;
-using DradaRio.AccountManage;
 using DradaRio.Business;
 using DradaRio.Prescription;
-using FT.Resources.Themes.I18N;
 using LORVETRO.UI.View.Views;
-using LORVETRO.UI.View.Views.Business;
-using LORVETRO.UI.View.Views.Payment;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.Windows;
 using SyreTia.Reflex;
-using JalriNix.Home.TempWindow;
 namespace JalriNix.ViewModel
 {
     public class ConsultPageVM : ViewModelBase

@@ -9,6 +9,7 @@ using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.Interface;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -58,13 +59,13 @@ namespace JalriNix.ViewModel
             {
                 if (!int.TryParse(storeId, out iStoreId))
                 {
-                    PromptWindow2.Instance.SetPromptText("获取药店Id失败！", true, okContent: "确定");
+                    PromptWindow2.Instance.SetPromptText("获取药店Id失败！", true, btnText: "确定");
                     return;
                 }
             }
             else
             {
-                PromptWindow2.Instance.SetPromptText("获取药店Id失败！", true, okContent: "确定");
+                PromptWindow2.Instance.SetPromptText("获取药店Id失败！", true, btnText: "确定");
                 return ;
             }
 
@@ -103,10 +104,10 @@ namespace JalriNix.ViewModel
             param.storeId = storeId;
             param.startTime = startTime;
             param.endTime = endTime;
-            Result<List<GetRegisterRecordListRsp>> tmpRsp = new Result<List<GetRegisterRecordListRsp>>();
+            LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<GetRegisterRecordListRsp>> tmpRsp = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<GetRegisterRecordListRsp>>();
             try
             {
-                iTrade.ExcTrade<GetRegisterRecordListParam, Result<List<GetRegisterRecordListRsp>>>("APPMWebService", "GetRegisterRecordList", param, ref tmpRsp);
+                iTrade.ExcTrade<GetRegisterRecordListParam, LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<GetRegisterRecordListRsp>>>("APPMWebService", "GetRegisterRecordList", param, ref tmpRsp);
                 if (tmpRsp != null && tmpRsp.resultCode == 0)
                 {
                     refRsp = tmpRsp.result;
@@ -118,12 +119,12 @@ namespace JalriNix.ViewModel
                 {
                     PelveNo.Instance.WriteLog("RecommendDrugVM.cs GetRegisterRecordList() " + tmpRsp.msg);
                 }
-                PromptWindow2.Instance.SetPromptText("获取药品登记列表失败!", true, okContent: "确定");
+                PromptWindow2.Instance.SetPromptText("获取药品登记列表失败!", true, btnText: "确定");
             }
             catch (Exception e)
             {
                 PelveNo.Instance.WriteLog("RecommendDrugVM.cs GetRegisterRecordList() ", e);
-                PromptWindow2.Instance.SetPromptText("获取药品登记列表失败!", true, okContent: "确定");
+                PromptWindow2.Instance.SetPromptText("获取药品登记列表失败!", true, btnText: "确定");
             }
             return false;
         }
@@ -224,8 +225,8 @@ namespace JalriNix.ViewModel
                 SearchPicParam param = new SearchPicParam();
                 param.busiId = businessId;
                 param.code = code;
-                Result<SearchPicRsp> tmpRsp = new Result<SearchPicRsp>();
-                iTrade.ExcTrade<SearchPicParam, Result<SearchPicRsp>>("APPMWebService", tradeCommandCode, param, ref tmpRsp);
+                LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<SearchPicRsp> tmpRsp = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<SearchPicRsp>();
+                iTrade.ExcTrade<SearchPicParam, LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<SearchPicRsp>>("APPMWebService", tradeCommandCode, param, ref tmpRsp);
 
                 if (tmpRsp != null && tmpRsp.resultCode == 0)
                 {

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Threading;
 using SyreTia.Log;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using DradaRio.Service;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using DradaRio;
@@ -15,6 +16,7 @@ using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 
 namespace JalriNix.ViewModel
 {
+    using FamousDoctor = DradaRio.FamousDoctor;
     public class FamousDoctorVM : ViewModelBase
     {
         private RelayCommand _hoemCommand;

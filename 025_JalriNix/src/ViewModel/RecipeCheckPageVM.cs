@@ -1,7 +1,6 @@
 using SyreTia.Log;
 using LORVETRO.Device.VideoSdk;
 using DradaRio;
-using DradaRio.Common;
 using DradaRio.Doctor;
 using DradaRio.Service;
 using DradaRio.Store;
@@ -11,12 +10,7 @@ using LORVETRO.UI.View;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Threading;
-using Fendavel.BLL.Doctor;
-using Fendavel.Common.Command;
 using JalriNix.Common;
-using JalriNix.DialogView.RecipePurchase;
-using JalriNix.UsefulDevice.StethoscopeService;
-using JalriNix.UsefulDevice.VideoView;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -388,7 +382,7 @@ namespace JalriNix.ViewModel
         /// </summary>
         private void GetOnlinePharStatus()
         {
-            int ret = JalriNix.Common.OnLinePharmacist.Instance.GetChainAndWWZPharmacistStatus();
+            int ret = JalriNix.Common.OnLinePharmacist.Instance.GetChainAndWWZPharmacistStatus(null);
             if (ret < 0)
             {
                 PelveNo.Instance.WriteLog("RecipeCheckPageVM 获取微问诊药师状态失败,且获取连锁药师状态失败", SyreTia.Log.PelveNoTypeEnum.IOS);
@@ -487,11 +481,11 @@ namespace JalriNix.ViewModel
             StoreInfoDmn.Instance.IsGetChainPharmacistConfig = false;
             StoreInfoDmn.Instance.PharmacistConfigs = null;
             ITradeInterface tradeSer = LORVETRO.APP.IocFactory.TradeIocFactory.GetTradeServiceInstance(false) as LORVETRO.Trade.Interface.ITradeInterface;
-            TokenIdParam req = new TokenIdParam();
-            Result<List<PharmacistConfigRsp>> rsp = new Result<List<PharmacistConfigRsp>>();
+            LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam req = new LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam();
+            LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<PharmacistConfigRsp>> rsp = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<PharmacistConfigRsp>>();
             try
             {
-                tradeSer.ExcTrade<TokenIdParam, Result<List<PharmacistConfigRsp>>>("APPMWebService", "GetPharmacistConfig", req, ref rsp);
+                tradeSer.ExcTrade<LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam, LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<PharmacistConfigRsp>>>("APPMWebService", "GetPharmacistConfig", req, ref rsp);
                 if (rsp != null)
                 {
                     if (rsp.resultCode == 0)
@@ -527,11 +521,11 @@ namespace JalriNix.ViewModel
         private int GetWWZPharmacistStatus(ref List<DoctorStatus> doctorStatuses)
         {
             ITradeInterface tradeSer = LORVETRO.APP.IocFactory.TradeIocFactory.GetTradeServiceInstance(false) as LORVETRO.Trade.Interface.ITradeInterface;
-            TokenIdParam req = new TokenIdParam();
-            Result<List<DoctorStatus>> rsp = new Result<List<DoctorStatus>>();
+            LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam req = new LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam();
+            LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<DoctorStatus>> rsp = new LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<DoctorStatus>>();
             try
             {
-                tradeSer.ExcTrade<TokenIdParam, Result<List<DoctorStatus>>>("APPMWebService", "GetWWZPharmacistStatus", req, ref rsp);
+                tradeSer.ExcTrade<LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam, LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<List<DoctorStatus>>>("APPMWebService", "GetWWZPharmacistStatus", req, ref rsp);
                 if (rsp != null)
                 {
                     if (rsp.resultCode == 0)

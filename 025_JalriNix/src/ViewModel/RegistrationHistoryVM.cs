@@ -1,4 +1,3 @@
-using LORVETRO.UI.View.Models;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Threading;

@@ -1,7 +1,5 @@
 using DradaRio;
-using LORVETRO.UI.View.Models;
 using LORVETRO.UI.View.Views.Home;
-using LORVETRO.UI.ViewModel;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -13,6 +11,7 @@ using System.Windows.Media;
 
 namespace JalriNix.ViewModel
 {
+    using FamousDoctor = DradaRio.FamousDoctor;
     public class ReserveConsultPayVM : ViewModelBase
     {
       

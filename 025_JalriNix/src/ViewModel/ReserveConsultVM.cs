@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using DradaRio;
-using LORVETRO.UI.View.Models;
 using LORVETRO.UI.View.Views.Home;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -12,6 +11,7 @@ using GalaSoft.MvvmLight.Messaging;
 
 namespace JalriNix.ViewModel
 {
+    using FamousDoctor = DradaRio.FamousDoctor;
     public class ReserveConsultVM : ViewModelBase
     {
         #region Field

@@ -3,7 +3,6 @@ using SyreTia.Utility;
 using DradaRio;
 using DradaRio.Business;
 using DradaRio.Doctor;
-using DradaRio.ImageExtensionMethods;
 using DradaRio.Prescription;
 using DradaRio.Service;
 using DradaRio.Store;
@@ -344,7 +343,7 @@ namespace JalriNix.ViewModel
         void RefreshDoctorStatus()
         {
             List<DoctorStatus> infoList = new List<DoctorStatus>();
-            int result = APPMWebService.Instance.GetInsuranceDoctors(1, 1, ref infoList);
+            int result = DradaRio.Service.APPMWebService.Instance.GetInsuranceDoctors(1, 1, ref infoList);
             if (result != 0)
             {
                 PelveNo.Instance.WriteLog(string.Format("SpecialSelectDoctorVM 获取医生状态列表失败,{0}", result), PelveNoTypeEnum.Diag);
@@ -391,7 +390,7 @@ namespace JalriNix.ViewModel
                     PelveNo.Instance.WriteLog("SpecialSelectDoctorVM newDoctors.Count=" + newDoctors?.Count, PelveNoTypeEnum.Diag);
                     //获取多个医生详情
                     List<DoctorInfo> diList = null;
-                    int resault = APPMWebService.Instance.GetDoctorsDetails(newDoctors, ref diList);
+                    int resault = DradaRio.Service.APPMWebService.Instance.GetDoctorsDetails(newDoctors, ref diList);
                     if (resault != 0 || diList == null)
                     {
                         PelveNo.Instance.WriteLog("SpecialSelectDoctorVM 获取多个医生详情失败:" + resault, PelveNoTypeEnum.Diag);
@@ -617,7 +616,7 @@ namespace JalriNix.ViewModel
             List<DoctorStatus> doctorStatuses = DoctorStatuses;//处方转接获取过医生列表的话直接赋值
             if (doctorStatuses == null || doctorStatuses.Count == 0)
             {
-                int getDoctorListResult = APPMWebService.Instance.GetInsuranceDoctors(1, 0, ref doctorStatuses);
+                int getDoctorListResult = DradaRio.Service.APPMWebService.Instance.GetInsuranceDoctors(1, 0, ref doctorStatuses);
                 if (getDoctorListResult != 0)
                 {
                     PelveNo.Instance.WriteLog(string.Format("APPMWebService searchDoctorWithServiceArea getAccountsResult={0}", getDoctorListResult), PelveNoTypeEnum.Diag);
@@ -644,7 +643,7 @@ namespace JalriNix.ViewModel
             for (int i = 0; i < reqCount; i++)
             {
                 List<DoctorInfo> pagedoctors = new List<DoctorInfo>();
-                APPMWebService.Instance.GetDoctorsDetail(AccountNames.Skip(i * perReqCount).Take(perReqCount).ToList(), ref pagedoctors);
+                DradaRio.Service.APPMWebService.Instance.GetDoctorsDetail(AccountNames.Skip(i * perReqCount).Take(perReqCount).ToList(), ref pagedoctors);
                 if (pagedoctors != null)
                     foreach (var pagedoc in pagedoctors) doctors.Add(pagedoc);
             }

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.APP.IocFactory;
 using LORVETRO.Trade.Imp;
 using DradaRio.Business;
@@ -77,8 +78,8 @@ namespace JalriNix.ViewModel
         {
             #region 请求服务器
 
-            ITradeInterface iTInterface = IocFactory.TradeIocFactory.GetTradeServiceInstance(false) as ITradeInterface;
-            Result<GetCBusiListData> result = new Result<GetCBusiListData>();
+            ITradeInterface iTInterface = TradeIocFactory.GetTradeServiceInstance(false) as ITradeInterface;
+            LORVETRO.Trade.Imp.Result<GetCBusiListData> result = new LORVETRO.Trade.Imp.Result<GetCBusiListData>();
             try
             {
                 iTInterface.ExcTrade("ThirdPartyPrescriptionService", "getCBusiList", req, ref result);

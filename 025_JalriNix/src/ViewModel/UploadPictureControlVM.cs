@@ -12,6 +12,7 @@ using LORVETRO.Trade.YiBaoService.Entries;
 using LORVETRO.UI.View;
 using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -213,7 +214,7 @@ namespace JalriNix.ViewModel
             int result = -1;
             string suffix = remoteTime.Year.ToString() + "/" + remoteTime.Month.ToString() + "/" + remoteTime.Day.ToString() + "/";
             string fileName = "auth_pic/" + suffix;
-            result = OssSdk.PutObjectWithRemoteTime(this.currentPicPath, fileName, remoteTime, ref imgUrl);
+            result = OssSdk.PutObjectWithRemoteTime(this.currentPicPath, fileName, remoteTime, out imgUrl);
             PelveNo.Instance.WriteLog(string.Format("UploadPictureControl OssSdk.PutObjectWithRemoteTime result={0} ,imgUrl==", result) + imgUrl);
             if (result != 0 || string.IsNullOrEmpty(imgUrl))
             {
@@ -301,7 +302,7 @@ namespace JalriNix.ViewModel
                 param.certificateUrls.Add(imgUrl);
                 param.presId = long.Parse(PrescriptionData.Instance.TaskId);
                 var result = new LORVETRO.Trade.YiBaoService.Entries.Result<object>();
-                var _tradeService = TradeIocFactory.GetTradeServiceInstance().CurrentITradeInterface as ITradeInterface;
+                var _tradeService = TradeIocFactory.GetTradeServiceInstance() as ITradeInterface;
                 _tradeService.ExcTrade<SavePresCertificateUrlsParam, LORVETRO.Trade.YiBaoService.Entries.Result<object>>("YiBaoService", "SavePresCertificateUrls",
                     param, ref result);
                 if (result != null && result.resultCode == 0)

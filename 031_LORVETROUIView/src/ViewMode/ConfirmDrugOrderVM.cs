@@ -33,7 +33,7 @@ namespace LORVETRO.UI.View.ViewMode
 			{
 				if (string.IsNullOrEmpty(RequestCachData.Instance.chainName))
 				{
-					Common.Log.PelveNo.Instance.WriteLog("获取药店连锁名失败");
+					SyreTia.Log.PelveNo.Instance.WriteLog("获取药店连锁名失败");
 					return "";
 				}
 				return RequestCachData.Instance.chainName;
@@ -338,7 +338,7 @@ namespace LORVETRO.UI.View.ViewMode
 			}
 			catch (Exception ex)
 			{
-				Common.Log.PelveNo.Instance.WriteLog("DTP,提交订单失败", ex);
+				SyreTia.Log.PelveNo.Instance.WriteLog("DTP,提交订单失败", ex);
 				Messenger.Default.Send("提交订单失败！", "dtpAddOrderFailed");
 			}
 		}
@@ -433,28 +433,28 @@ namespace LORVETRO.UI.View.ViewMode
 					else if (rsp?.code == "301")
 					{
 						Messenger.Default.Send("收货地址信息不全，请联系设备维护人员", "DTPsel_clerkFaild");
-						Common.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp?.msg=" + rsp?.msg);
+						SyreTia.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp?.msg=" + rsp?.msg);
 					}
 					else if (rsp?.code == "304")
 					{
 						Messenger.Default.Send("该地区不支持冷链配送,无法配送药品", "DTPsel_clerkFaild");
-						Common.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp?.msg=" + rsp?.msg);
+						SyreTia.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp?.msg=" + rsp?.msg);
 					}
 					else
 					{
 						Messenger.Default.Send(rsp?.msg, "DTPsel_clerkFaild");
-						Common.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp?.msg=" + rsp?.msg);
+						SyreTia.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp?.msg=" + rsp?.msg);
 					}
 				}
 				else
 				{
 					Messenger.Default.Send("获取配送方式失败", "DTPsel_clerkFaild");
-					Common.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp == null");
+					SyreTia.Log.PelveNo.Instance.WriteLog("ConfirmDrugOrderVM.cs GetDeliveryType rsp == null");
 				}
 			}
 			catch (Exception ex)
 			{
-				Common.Log.PelveNo.Instance.WriteLog("DTP,获取药品详情失败", ex);
+				SyreTia.Log.PelveNo.Instance.WriteLog("DTP,获取药品详情失败", ex);
 				Messenger.Default.Send("获取配送方式失败", "DTPsel_clerkFaild");
 			}
 		}
@@ -487,7 +487,7 @@ namespace LORVETRO.UI.View.ViewMode
 			}
 			catch (Exception ex)
 			{
-				Common.Log.PelveNo.Instance.WriteLog(ex.Message);
+				SyreTia.Log.PelveNo.Instance.WriteLog(ex.Message);
 				return -1;
 			}
 
@@ -523,7 +523,7 @@ namespace LORVETRO.UI.View.ViewMode
 			}
 			catch (Exception ex)
 			{
-				Common.Log.PelveNo.Instance.WriteLog(ex.Message);
+				SyreTia.Log.PelveNo.Instance.WriteLog(ex.Message);
 			}
 		}
 
@@ -536,7 +536,7 @@ namespace LORVETRO.UI.View.ViewMode
 			var region = new Region();
 			if (!string.IsNullOrEmpty(str))
 			{
-				var collection = Common.Utility.AddressExtraction.GetAddressFromString(str.Replace("\"", "").Trim());
+				var collection = SyreTia.Utility.AddressExtraction.GetAddressFromString(str.Replace("\"", "").Trim());
 				if (collection != null)
 				{
 					region.province = collection[0];

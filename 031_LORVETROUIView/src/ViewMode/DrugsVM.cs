@@ -1,10 +1,4 @@
 using LORVETRO.APP.IocFactory;
-using BriviNex.Manager.Enums;
-using BriviNex.Manager.Events;
-using BriviNex.Manager.ModuleTransfer;
-using BriviNex.Manager.Tips;
-using SyreTia.BaseData;
-using SyreTia.Enums;
 using SyreTia.Log;
 using DradaRio;
 using LORVETRO.Trade.DTP.Entries;

@@ -67,7 +67,7 @@ namespace LORVETRO.UI.View.ViewMode
         {
             get
             {
-                if (Domain.SysPara.SystemParasContainer.Instance["IsClinic"] == 1)
+                if (DradaRio.SysPara.SystemParasContainer.Instance["IsClinic"] == 1)
                 {
                     return true;
                 }

@@ -183,7 +183,7 @@ namespace LORVETRO.UI.View.ViewMode
             {
                 countTimer.Stop();
             }
-            if (Domain.Store.StoreInfoDmn.Instance.storeERPInfo != null)
+            if (DradaRio.Store.StoreInfoDmn.Instance.storeERPInfo != null)
             {
                 TotalPrice = StoreInfoDmn.Instance.storeERPInfo.OweAmount;//费用回显
             }
@@ -218,7 +218,7 @@ namespace LORVETRO.UI.View.ViewMode
                 ERPPackgePayRequest req = new ERPPackgePayRequest();
                 req.type = type ;
                 req.Amount = (long)totalPrice;
-                req.monthlyType = Domain.Store.StoreInfoDmn.Instance.storeERPInfo?.MonthlyType;
+                req.monthlyType = DradaRio.Store.StoreInfoDmn.Instance.storeERPInfo?.MonthlyType;
                 if (req?.monthlyType != "1" && req?.monthlyType != "2")
                 {
                     PelveNo.Instance.WriteLog("ReminderOfArrearsViewModel OnSelectedPayType getPackgePay erpInfo.MonthlyType=" + req?.monthlyType, PelveNoTypeEnum.File);

@@ -9,17 +9,14 @@
  */
 using SyreTia.Log;
 using DradaRio.Business;
-using DradaRio.Global;
 using DradaRio.User;
 using LORVETRO.Trade.ERP.Entries;
-using LORVETRO.UI.View.Config;
-using LORVETRO.UI.View.Helper;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using LORVETRO.UI.View.ViewModels.DrugStoreCenter;
 using LORVETRO.UI.View.Views.DTP;
 
 namespace LORVETRO.UI.View.Views
@@ -160,6 +157,11 @@ namespace LORVETRO.UI.View.Views
             // Submit is made visible on every entry, because an earlier visit may have left it
             // collapsed or hidden.
             submit.Visibility = Visibility.Visible;
+            // 药品由药品资讯步骤（Drugs）以流程资源 "Drugs" 传入
+            if (GetFlowResource("Drugs") is System.Collections.ObjectModel.ObservableCollection<LORVETRO.UI.View.Mode.ConfirmDrugItem> drugs)
+            {
+                CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.ConfirmDrugOrderVM>().Drugs = drugs;
+            }
         }
 
         private void StepNodeBase_Loaded(object sender, RoutedEventArgs e)

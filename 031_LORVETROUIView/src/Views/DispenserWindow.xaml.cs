@@ -33,7 +33,7 @@ namespace LORVETRO.UI.View.Views
 
         public ObservableCollection<string> Dispensers { get; set; } = new ObservableCollection<string>();
 
-        AnswerInput ai = LORVETRO.UI.View.Views.AnswerInputProxy.Instance.InputFrom;
+        AnswerInput ai = LORVETRO.UI.View.AnswerInputProxy.Instance.InputFrom;
 
         public int titleKey = (int)TitleType.配药人员;
 
@@ -76,13 +76,13 @@ namespace LORVETRO.UI.View.Views
                     Dispensers.RemoveAt(2);
                 Dispensers.Insert(0, tbx.Text);
                 SaveDispenserToXml();
-                LORVETRO.UI.View.Views.Home.PromptWindow4.Instance.SetPromptText("保存配药人员信息成功");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("保存配药人员信息成功");
                 this.DialogResult = true;
             }
             else
             {
                 PelveNo.Instance.WriteLog($"保存配药人员失败 rtv{ret}");
-                LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("保存配药人员信息失败", false, null, this);
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("保存配药人员信息失败", false, null, this);
             }
         }
 
@@ -143,25 +143,25 @@ namespace LORVETRO.UI.View.Views
                         Dispensers.RemoveAt(2);
                     Dispensers.Insert(0, tbx.Text);
                     SaveDispenserToXml();
-                    LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("保存审核人员信息成功");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("保存审核人员信息成功");
                     this.DialogResult = true;
                 }
                 else
                 {
                     PelveNo.Instance.WriteLog("ConsultDetail 保存审核人员 msg=" + rsp.msg + "rsp.resultCode="+ rsp.resultCode);
-                    LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("保存审核人员信息失败", false, null, this);
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("保存审核人员信息失败", false, null, this);
                 }
             }
             catch (Exception err)
             {
                 SyreTia.Log.PelveNo.Instance.WriteLog("ConsultDetail 保存审核人员", err);
-                LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("保存审核人员信息失败", false, null, this);
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("保存审核人员信息失败", false, null, this);
             }
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
-            LORVETRO.UI.View.Views.Home.PromptWindow4.CloseAll();
+            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.CloseAll();
             Close();
         }
 
@@ -261,7 +261,7 @@ namespace LORVETRO.UI.View.Views
 
             if (result.Length > wordLimitCount)
             {
-                LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("超过字数限制", false, null, this);
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("超过字数限制", false, null, this);
                 return;
             }
             tbx.Text = result;
@@ -303,7 +303,7 @@ namespace LORVETRO.UI.View.Views
             grid.Children.Add(border);
             grid.Children.Add(content);
             Content = grid;
-            LORVETRO.UI.View.Views.AnswerInputProxy.Instance.ShowDialogOpen();
+            LORVETRO.UI.View.AnswerInputProxy.Instance.ShowDialogOpen();
 
             return base.ShowDialog();
         }
@@ -311,7 +311,7 @@ namespace LORVETRO.UI.View.Views
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
             SaveDispenserCallBack = null;
-            LORVETRO.UI.View.Views.AnswerInputProxy.Instance.ShowDialogClose();
+            LORVETRO.UI.View.AnswerInputProxy.Instance.ShowDialogClose();
         }
 
         /// <summary>
@@ -331,7 +331,7 @@ namespace LORVETRO.UI.View.Views
 
             if (count > wordLimitCount)
             {
-                LORVETRO.UI.View.Views.Home.PromptWindow4.Instance2.SetPromptText("超过字数限制", false, null, this);
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("超过字数限制", false, null, this);
                 return false;
             }
 

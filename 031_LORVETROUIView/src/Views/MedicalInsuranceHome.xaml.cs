@@ -4,12 +4,11 @@
  */
 using SyreTia.Log;
 using LORVETRO.Trade;
-using LORVETRO.UI.View.Config;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.StepNode;
 using System.Windows;
 using System.Windows.Controls;
-using LORVETRO.UI.View.Helper;
 
 namespace LORVETRO.UI.View.Views
 {

@@ -7,6 +7,7 @@ using LORVETRO.Trade.Interface;
 using LORVETRO.Trade;
 using LORVETRO.Trade.WeChatSer.Entries;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.Home.Control;
 using Newtonsoft.Json;
 using System;

@@ -5,14 +5,9 @@
  * no further.
  */
 using DradaRio.Business;
-using DradaRio.Global;
 using DradaRio.User;
 using LORVETRO.Trade.ERP.Entries;
-using LORVETRO.UI.View.Config;
 using LORVETRO.UI.View.Mode.DTP;
-using LORVETRO.UI.View.Mode.ERP;
-using LORVETRO.UI.View.ViewModels.CacheImage;
-using LORVETRO.UI.View.ViewModels.DrugStoreCenter;
 using LORVETRO.UI.View.Views.DrugstoreCenter;
 using LORVETRO.UI.View.Views.Home;
 using LORVETRO.UI.StepNode;

@@ -9,16 +9,10 @@ using LORVETRO.Trade.ERP.Entries.ResponeEntry;
 using DradaRio.User;
 using GalaSoft.MvvmLight.Messaging;
 using LORVETRO.UI.View.ViewMode.DrugstoreCenter;
-using LORVETRO.UI.View.Views.Global;
 using GalaSoft.MvvmLight.CommandWpf;
 using LORVETRO.UI.View.Views.Home;
 using Newtonsoft.Json;
-using JalriNix.MessageEntry;
-using SyreTia.LocalConfig.WebSer;
 using LORVETRO.UI.View.Common;
-using BriviNex.NetSafety;
-using LORVETRO.UI.View.Views.ConsultDoctor;
-using LORVETRO.UI.View.Views.Other;
 
 namespace LORVETRO.UI.View.Views
 {

@@ -1,6 +1,4 @@
-using LORVETRO.UI.View.ViewMode.CDAIMode;
 using LORVETRO.UI.View.ViewMode.DrugstoreCenter;
-using LORVETRO.UI.View.Views.ConsultDoctor.AIMes.VMView;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Windows;
@@ -28,7 +26,7 @@ namespace LORVETRO.UI.View.Views
         {
             Dispatcher.Invoke(new Action(() =>
             {
-                if (status == ERPPayStatusEnum.Success)
+                if (status == ERPPayStatusEnum.success)
                 {
                     if (successWindow != null && successWindow.IsActive) successWindow.Close();
                     successWindow = new PaySuccessWindow();
@@ -38,7 +36,7 @@ namespace LORVETRO.UI.View.Views
                 }
                 else if (status == ERPPayStatusEnum.failure)
                 {
-                    Views.Home.PromptWindow2.Instance.SetPromptText("支付失败！", null, "确定");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText("支付失败！", null, "确定");
                 }
                 else if (status == ERPPayStatusEnum.timeout || status == ERPPayStatusEnum.PayTimeOut)
                 {

@@ -36,7 +36,7 @@ namespace LORVETRO.UI.View.Views
             content.Width = this.Width;
             content.Height = this.Height;
 
-            Owner = Owner ?? App.Current.MainWindow;
+            Owner = Owner ?? Application.Current.MainWindow;
             if (Owner.WindowState == WindowState.Maximized)
             {
                 WindowState = WindowState.Maximized;

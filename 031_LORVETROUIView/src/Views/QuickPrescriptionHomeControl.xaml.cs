@@ -4,6 +4,7 @@ using DradaRio;
 using DradaRio.User;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.Home.Control;
 using System;
 using System.Windows;

@@ -1,6 +1,7 @@
 using DradaRio.Store;
 using LORVETRO.UI.View.ViewMode.DrugstoreCenter;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Windows;
@@ -64,7 +65,7 @@ namespace LORVETRO.UI.View.Views
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
-                if (messenge.status == ERPGetQrcodeResultEnum.success)
+                if (messenge.status == ERPGetQrcodeResultEnum.Success)
                 {
                     if (payWindow != null && payWindow.IsActive)
                     {
@@ -76,7 +77,7 @@ namespace LORVETRO.UI.View.Views
                 }
                 else if (messenge.status == ERPGetQrcodeResultEnum.other)
                 {
-                    PromptWindow2.Instance.SetPromptText(messenge.messenge, owner: this);
+                    PromptWindow2.Instance.SetPromptText(messenge.messenge, theOwner: this);
                 }
             }));
         }
@@ -88,7 +89,7 @@ namespace LORVETRO.UI.View.Views
             content.Width = this.Width;
             content.Height = this.Height;
 
-            Owner = Owner ?? App.Current.MainWindow;
+            Owner = Owner ?? Application.Current.MainWindow;
             if (Owner.WindowState == WindowState.Maximized)
             {
                 WindowState = WindowState.Maximized;

@@ -88,7 +88,7 @@ namespace LORVETRO.UI.View.Views
             Result<String> rsp = new Result<string>();
             try
             {
-                tradeService.ExcTrade("APPMWebService", "GetStoreDialogConfig", req, out rsp);
+                tradeService.ExcTrade("APPMWebService", "GetStoreDialogConfig", req, ref rsp);
                 if (rsp != null && rsp.resultCode == 0)
                 {
                     int temp;
@@ -128,7 +128,7 @@ namespace LORVETRO.UI.View.Views
             ERPResult<InitChargeRSP> rsp = new ERPResult<InitChargeRSP>();
             try
             {
-                tradeService.ExcTrade("ERPService", "initCharge", req, out rsp);
+                tradeService.ExcTrade("ERPService", "initCharge", req, ref rsp);
                 if (rsp != null)
                 {
                     if (rsp.returnCode == 0 && rsp.data != null)
@@ -196,7 +196,7 @@ namespace LORVETRO.UI.View.Views
             ERPResult<GetPackageInfoRSP> rsp = new ERPResult<GetPackageInfoRSP>();
             try
             {
-                tradeService.ExcTrade("ERPService", "getPackageInfo", req, out rsp);
+                tradeService.ExcTrade("ERPService", "getPackageInfo", req, ref rsp);
                 if (rsp?.data != null)
                 {
                     if (rsp.returnCode == 0)
@@ -259,7 +259,7 @@ namespace LORVETRO.UI.View.Views
             content.Width = this.Width;
             content.Height = this.Height;
 
-            Owner = Owner ?? App.Current.MainWindow;
+            Owner = Owner ?? Application.Current.MainWindow;
             if (Owner.WindowState == WindowState.Maximized)
             {
                 WindowState = WindowState.Maximized;

@@ -1,5 +1,3 @@
-using LORVETRO.Flow.StepInterface.Common;
-using LORVETRO.Flow.StepInterface;
 using DradaRio.Flow;
 using SyreTia.Log;
 using DradaRio.CacheManager;

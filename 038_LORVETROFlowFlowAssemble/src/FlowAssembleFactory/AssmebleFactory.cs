@@ -517,7 +517,7 @@ namespace LORVETRO.Flow.FlowAssemble.FlowAssembleFactory
                             if (step == null) step = "-1";
                             UInt16 b = 0;
                             UInt16.TryParse(step, out b);
-                            info.NextContionSkip.Add(new ConditionSkipInfo { ConditionKey = conditionKey, SkipStepNodeNumber = b });
+                            info.BackConditionSkip.Add(new ConditionSkipInfo { ConditionKey = conditionKey, SkipStepNodeNumber = b });
                         }
                     }
 

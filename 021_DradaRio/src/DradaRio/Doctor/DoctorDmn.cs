@@ -97,7 +97,7 @@ namespace DradaRio.Doctor
             }
             for (int i = times; i > 0; i--)
             {
-                int ret = APPMWebService.Instance.GetDoctorInfo(account, ref doctor);
+                int ret = DradaRio.Service.APPMWebService.Instance.GetDoctorInfo(account, ref doctor);
                 if (ret == 0)
                 {
                     return true;

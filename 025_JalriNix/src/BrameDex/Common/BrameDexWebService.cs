@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net;
 using System.Windows.Media.Imaging;
 using SyreTia.Log;
-using JalriNix.OptimizeModule.CommonTools;
 using Newtonsoft.Json;
 
 #endregion

@@ -146,7 +146,7 @@ namespace JalriNix.BrameDex.UserControls
             };
             ConsultStatusResponse consultStatusResponse = new ConsultStatusResponse();
             int resultcode = -1;
-            resultcode = BrameDexWebService.GetInstance().ConsultStatus(consultStatus, out consultStatusResponse);
+            resultcode = BrameDexWebService.GetInstance().ConsultStatus(consultStatus, ref consultStatusResponse);
             if (consultStatusResponse == null || consultStatusResponse.result != "success")
             {
                 App.OSSLog.Error("咨询状态修改失败 QueuePromptVM.StartConsult");
@@ -181,7 +181,7 @@ namespace JalriNix.BrameDex.UserControls
             };
             ConsultStatusResponse consultStatusResponse = new ConsultStatusResponse();
 
-            int resultcode = BrameDexWebService.GetInstance().ConsultStatus(consultStatus, out consultStatusResponse);
+            int resultcode = BrameDexWebService.GetInstance().ConsultStatus(consultStatus, ref consultStatusResponse);
             if (consultStatusResponse == null || consultStatusResponse.result != "success")
             {
                 App.OSSLog.Error("咨询状态修改失败 QueuePromptVM.NormalEnd" +id);
@@ -208,7 +208,7 @@ namespace JalriNix.BrameDex.UserControls
             };
             ConsultStatusResponse consultStatusResponse = new ConsultStatusResponse();
 
-            int resultcode = BrameDexWebService.GetInstance().ConsultStatus(consultStatus, out consultStatusResponse);
+            int resultcode = BrameDexWebService.GetInstance().ConsultStatus(consultStatus, ref consultStatusResponse);
             if (consultStatusResponse == null || consultStatusResponse.result != "success")
             {
                 App.OSSLog.Error("咨询状态修改失败  QueuePromptVM.AbNormalEnd");

@@ -2,6 +2,7 @@ using SyreTia.Log;
 using DradaRio.Drug;
 using LORVETRO.Trade.DTP.Entries.ResponeEntry;
 using LORVETRO.UI.View.Mode;
+using DrugItem = LORVETRO.Trade.DTP.Entries.ResponeEntry.DrugItem;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -139,7 +140,7 @@ namespace LORVETRO.UI.View.ViewMode.DTP
                 }
             }
 
-            Domain.Business.DTPBusinessDmn.Instance.DrugDetails = drugDetailList;
+            DradaRio.Business.DTPBusinessDmn.Instance.DrugDetails = drugDetailList;
 
             Messenger.Default.Send<List<ConfirmDrugItem>>(confirmDrugItem, "DtpConsult");
         }

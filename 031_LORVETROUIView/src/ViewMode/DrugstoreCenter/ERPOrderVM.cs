@@ -1,5 +1,4 @@
 using LORVETRO.APP.IocFactory;
-using SyreTia.BillMessage;
 using SyreTia.Log;
 using DradaRio;
 using DradaRio.Business;

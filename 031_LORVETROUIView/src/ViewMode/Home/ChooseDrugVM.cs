@@ -12,6 +12,7 @@ using LORVETRO.Trade.Interface;
 using LORVETRO.UI.View.Mode.Home;
 using LORVETRO.UI.View.Mode.SerializableData;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

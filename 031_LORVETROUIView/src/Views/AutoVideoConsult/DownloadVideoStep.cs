@@ -9,12 +9,9 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
     using System.Windows;
     using System.Windows.Threading;
     using SyreTia.DataDefine.Entity.Drug;
-    using SyreTia.DataDefine.Entity.VisualCall.AutoVideoConsults;
     using SyreTia.Log;
     using SyreTia.Utility;
     using DradaRio;
-    using DradaRio.AppData;
-    using DradaRio.AutoVideo;
     using DradaRio.Business;
     using DradaRio.Service;
     using LORVETRO.Trade;
@@ -44,7 +41,7 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
                         new Action(
                             () =>
                         {
-                            LORVETRO.UI.View.Views.Home.PromptWindow4.InstanceWithBackgroundNoClose.SetPromptText("正在查找医生请稍等！");
+                            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.InstanceWithBackgroundNoClose.SetPromptText("正在查找医生请稍等！");
                         }));
 
                 isSuccess = this.ChooseCVideoDoctor(quickPrescriptionData, ref rsp);
@@ -57,8 +54,8 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
                            Console.WriteLine("ChooseCVideoDoctor 失败， 关闭instanceWithBackgroundNoClose");
                            PelveNo.Instance.WriteLog("自动视频咨询，调接口失败。");
 
-                           LORVETRO.UI.View.Views.Home.PromptWindow4.Instance.SetPromptText("获取医生失败", true, "确定", null);
-                           LORVETRO.UI.View.Views.Home.PromptWindow4.InstanceWithBackgroundNoClose.NewClose(false);
+                           LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("获取医生失败", true, "确定", null);
+                           LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.InstanceWithBackgroundNoClose.NewClose(false);
                            this.OnReturnRequest();
                        }));
                     return;
@@ -87,10 +84,10 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
                             () =>
                         {
                             Console.WriteLine("没有医生在线 关闭instanceWithBackgroundNoClose");
-                            LORVETRO.UI.View.Views.Home.PromptWindow4.InstanceWithBackgroundNoClose.NewClose(false);
+                            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.InstanceWithBackgroundNoClose.NewClose(false);
                           
 
-                            LORVETRO.UI.View.Views.Home.PromptWindow4.Instance.SetPromptText("没有医生在线", true, "确定", null);
+                            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("没有医生在线", true, "确定", null);
                             this.OnReturnRequest();
                         }));
                     return;
@@ -107,8 +104,8 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
                           Console.WriteLine("下载视频失败 关闭instanceWithBackgroundNoClose");
                           PelveNo.Instance.WriteLog("自动视频咨询，下载视频失败。");
 
-                          LORVETRO.UI.View.Views.Home.PromptWindow4.InstanceWithBackgroundNoClose.NewClose(false);
-                          LORVETRO.UI.View.Views.Home.PromptWindow4.Instance.SetPromptText("获取医生失败", true, "确定", null);
+                          LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.InstanceWithBackgroundNoClose.NewClose(false);
+                          LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText("获取医生失败", true, "确定", null);
                           this.OnReturnRequest();
                       }));
                     return;

@@ -9,6 +9,7 @@ using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.UI.StepNode;
 using JalriNix;
+using APPMWebService = DradaRio.Service.APPMWebService;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -28,7 +29,7 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
         {
             base.InitResource();
 
-            var data = Domain.Business.QuickPrescriptionBusinessDmn.Instance.QuickPrescriptionData;
+            var data = DradaRio.Business.QuickPrescriptionBusinessDmn.Instance.QuickPrescriptionData;
             Task.Factory.StartNew(() =>
             {
                 ChooseCVideoDoctorData chooseCVideoDoctorData = null;
@@ -47,7 +48,7 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
                     if (chooseCVideoDoctorData == null)
                     {
                         PelveNo.Instance.WriteLog($"自动视频咨询，调接口失败。");
-                        View.Views.Home.PromptWindow4.Instance.SetPromptText($"获取医生失败", true);
+                        LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText($"获取医生失败", true);
 
                         OnNextRequest();
                         return;

@@ -9,6 +9,7 @@ using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.UI.StepNode;
 using JalriNix;
+using APPMWebService = DradaRio.Service.APPMWebService;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -41,14 +42,14 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
 
                     Console.WriteLine("保存业务失败 关闭instanceWithBackgroundNoClose");
 
-                    View.Views.Home.PromptWindow4.InstanceWithBackgroundNoClose.NewClose();
-                    Home.PromptWindow4.Instance2.SetPromptText($"获取业务数据失败，请重试。", false, null);
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.InstanceWithBackgroundNoClose.NewClose(false);
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText($"获取业务数据失败，请重试。", false, null);
                     OnReturnRequest();
                 }));
             });
         }
 
-        private SaveCVideoBusiParam ConvertQuickScanDataToSaveCVideoParam(Domain.WeChatCallBackData<Domain.QuickPrescriptionData<PcDrug>> wechatData)
+        private SaveCVideoBusiParam ConvertQuickScanDataToSaveCVideoParam(DradaRio.WeChatCallBackData<DradaRio.QuickPrescriptionData<PcDrug>> wechatData)
         {
             var data = wechatData.data;
 

@@ -7,11 +7,11 @@ using SyreTia.Log;
 using GalaSoft.MvvmLight.Messaging;
 using DradaRio;
 using DradaRio.User;
-using LORVETRO.UI.View.Views.ChineseMedicine;
 using LORVETRO.UI.StepNode;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using SearchPicRsp = LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.SearchPicRsp;
 using DradaRio.Service;
 

@@ -3,6 +3,7 @@ using DradaRio;
 using DradaRio.Store;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.Home.Control;
 using System;
 using System.Windows;
@@ -27,7 +28,7 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
         public override void InitResource()
         {
             base.InitResource();
-            Domain.User.UserInfoDmn.Instance.Clear();
+            DradaRio.User.UserInfoDmn.Instance.Clear();
             IsWait = false;
             var type = StoreInfoDmn.Instance.RealNameRegisterType;
             if (type == 1 || type == 3)

@@ -3,7 +3,6 @@ using LORVETRO.Trade.DTP.Entries;
 using LORVETRO.Trade.DTP.Entries.RequestEntry;
 using LORVETRO.Trade.DTP.Entries.ResponeEntry;
 using LORVETRO.Trade.Interface;
-using LORVETRO.UI.View.AppCode;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,7 +10,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using LORVETRO.APP.IocFactory;
 using SyreTia.Log;
-using SyreTia.Log.LogHelper;
 
 namespace LORVETRO.UI.View.Views.DTP
 {

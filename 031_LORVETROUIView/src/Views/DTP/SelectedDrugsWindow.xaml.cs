@@ -1,4 +1,3 @@
-using LORVETRO.UI.View.AppCode;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

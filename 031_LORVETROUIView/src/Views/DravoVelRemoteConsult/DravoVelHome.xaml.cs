@@ -1,6 +1,8 @@
 using SyreTia.Log;
+using DradaRio.Business;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -36,17 +38,49 @@ namespace LORVETRO.UI.View.Views.DravoVelRemoteConsult
         public string Birthday { get => birthday; set { birthday = value; RaisePropertyChanged(() => Birthday); } }
         public string Height { get => height; set { height = value; RaisePropertyChanged(() => Height); } }
         public string Weight { get => weight; set { weight = value; RaisePropertyChanged(() => Weight); } }
+        /// <summary>
+        /// 已查到用户信息（为 true 时隐藏填写提示）
+        /// </summary>
+        public bool IsShowSearchTipImageCmd { get => isShowSearchTipImageCmd; set { isShowSearchTipImageCmd = value; RaisePropertyChanged(() => IsShowSearchTipImageCmd); } }
+        private bool isShowSearchTipImageCmd;
 
         public RelayCommand SearchCmd { get; private set; }
         #endregion
 
         public DravoVelHomeDataContext()
         {
-            SearchCmd = new RelayCommand(Search);
+            SearchCmd = new RelayCommand(() => Search());
         }
-        public void Search()
+        /// <summary>
+        /// 按卡号与单位编码向徕康远程服务查询用户信息
+        /// </summary>
+        public Task Search()
         {
-
+            DravoVelRemoteBusinessDmn dmn = DravoVelRemoteBusinessDmn.Instance;
+            CardNo = dmn.CardNo;
+            if (!dmn.isNeedGetUserInfo())
+            {
+                Msg = "缺少卡号或单位编码";
+                PelveNo.Instance.WriteLog("DravoVelHome Search 缺少卡号或单位编码");
+                return Task.FromResult(0);
+            }
+            return Task.Run(() =>
+            {
+                if (dmn.GetUserInfo())
+                {
+                    Name = dmn.Name;
+                    Sex = dmn.Sex;
+                    Birthday = dmn.BirthDay;
+                    Height = dmn.Height.ToString();
+                    Weight = dmn.Weight.ToString();
+                    IsShowSearchTipImageCmd = true;
+                }
+                else
+                {
+                    Msg = "获取用户信息失败";
+                    IsShowSearchTipImageCmd = false;
+                }
+            });
         }
     }
 }

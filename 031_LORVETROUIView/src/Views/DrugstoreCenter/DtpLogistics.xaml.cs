@@ -4,7 +4,6 @@ using LORVETRO.Trade.DTP.Entries;
 using LORVETRO.Trade.DTP.Entries.RequestEntry;
 using LORVETRO.Trade.DTP.Entries.ResponeEntry;
 using LORVETRO.Trade.Interface;
-using LORVETRO.UI.View.AppCode;
 using LORVETRO.UI.View.Mode.DTP;
 using System;
 using System.Collections.Generic;

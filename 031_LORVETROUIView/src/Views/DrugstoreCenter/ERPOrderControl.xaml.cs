@@ -254,7 +254,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
             {
                 PelveNo.Instance.WriteLog(logStr);
             }
-            LORVETRO.UI.View.Views.Home.PromptWindow2.Instance.SetPromptText(promptStr, null, "确定");
+            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText(promptStr, null, "确定");
         }
 
         private void Grid_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -307,7 +307,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
             {
                 if (storeName != LORVETRO.Trade.RequestCachData.Instance.storeName)
                 {
-                    LORVETRO.UI.View.Views.Home.PromptWindow2.Instance.SetPromptText("药店名称不一致，请联系客服4000000000。", true, "确定", null);
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow2.Instance.SetPromptText("药店名称不一致，请联系客服4000000000。", true, "确定", null);
                 }
 
                 ERPPay dialog = new ERPPay(price, storeName, storeAddr);

@@ -23,6 +23,9 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
         private static ERPOrderStatusData instance;
         private static object theLock = new object();
 
+        public string StoreName { get { return LORVETRO.Trade.RequestCachData.Instance.storeName; } }
+        public string StoreAddr { get { return LORVETRO.Trade.RequestCachData.Instance.storeAddress; } }
+
         ERPOrderItem order;
         public ERPOrderItem Order
         {

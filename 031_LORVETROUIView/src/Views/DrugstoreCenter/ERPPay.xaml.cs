@@ -7,8 +7,8 @@ using GalaSoft.MvvmLight.Messaging;
 using LORVETRO.UI.View.Mode;
 using GalaSoft.MvvmLight.Threading;
 using System.Windows.Threading;
-using LORVETRO.UI.View.Enums;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using SyreTia.Log;
 
 namespace LORVETRO.UI.View.Views.DrugstoreCenter
@@ -28,7 +28,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
 
             Messenger.Default.Register<ERPPayStatusEnum>(this, "ERPPayStatus", status =>
             {
-                if (status== ERPPayStatusEnum.SUCCESS)
+                if (status== ERPPayStatusEnum.success)
                 {
                     this.scanQrCodeGrid.Visibility = Visibility.Collapsed;
                     this.showStatusGrid.Visibility = Visibility.Visible;
@@ -47,7 +47,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
                 }
             });
             Messenger.Default.Register<GetQrcodeResultMessenge>(this, "ERPGetQrcode", messenge => {
-                if (messenge.status== ERPGetQrcodeResultEnum.SUCCESS)
+                if (messenge.status== ERPGetQrcodeResultEnum.Success)
                 {
                     ShowQrcode();
                 }

@@ -1,5 +1,4 @@
 using SyreTia.Log;
-using LORVETRO.UI.View.BaseFuncFunTool;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,6 +9,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using SyreTia.Utility;
+using LORVETRO.UI.View.Views.Common.Prompt;
 
 namespace LORVETRO.UI.View.Views.Home
 {

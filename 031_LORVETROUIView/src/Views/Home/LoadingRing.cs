@@ -7,7 +7,7 @@ using Microsoft.Expression.Shapes;
 namespace LORVETRO.UI.View.Views.Home
 {
     [TemplatePart(Name = "PART_IncreaseCircle", Type = typeof(Arc))]
-    public class LoadingRing : Control
+    public class LoadingRing : System.Windows.Controls.Control
     {
 
         #region DependencyProperty

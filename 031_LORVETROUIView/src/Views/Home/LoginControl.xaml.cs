@@ -4,9 +4,6 @@ using SyreTia.Utility;
 using DradaRio.SysPara;
 using DradaRio.User;
 using LORVETRO.UI.StepNode;
-using LORVETRO.UI.View.BaseFuncFunTool;
-using LORVETRO.UI.View.CommVideo2D;
-using LORVETRO.UI.View.Views.RemoteDiagnosis;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Windows;
@@ -333,7 +330,7 @@ namespace LORVETRO.UI.View.Views.Home
             }
         }
 
-        private void SetTemplateItemIsEnabledByName(Control source, string name, bool flag)
+        private void SetTemplateItemIsEnabledByName(System.Windows.Controls.Control source, string name, bool flag)
         {
             if (source.Template.FindName(name, source) is FrameworkElement targetElement)
             {

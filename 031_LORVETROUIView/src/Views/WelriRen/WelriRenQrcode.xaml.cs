@@ -54,7 +54,7 @@ namespace LORVETRO.UI.View.Views.WelriRen
         {
             try
             {
-                var callbackResult = JsonDeal.JsonToObject<Domain.WeChatCallBackData<Domain.QuickPrescriptionData<PcDrug>>>(((Home.Control.ScanQrcodeCallBackRoutedEventArgs)e)?.data?.rawData);
+                var callbackResult = JsonDeal.JsonToObject<DradaRio.WeChatCallBackData<DradaRio.QuickPrescriptionData<PcDrug>>>(((Home.Control.ScanQrcodeCallBackRoutedEventArgs)e)?.data?.rawData);
                 if (callbackResult == null)
                 {
                     ShowGetDoctorPrompt("获取微信用户信息失败！");
@@ -102,7 +102,7 @@ namespace LORVETRO.UI.View.Views.WelriRen
 
         private void ShowGetDoctorPrompt(string promptStr)
         {
-            Home.PromptWindow4.Instance.SetPromptText(promptStr,true,"确定",null,null,null);
+            LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText(promptStr,true,"确定",null,null,null);
             OnGoHomeRequest();
         }
 

@@ -31,7 +31,7 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance
             {
                 if (PatientInfo == null)
                 {
-                    Views.Home.PromptWindow4.Instance2.SetPromptText("患者信息为空");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("患者信息为空");
                     OnBackRequest();
                     return;
                 }
@@ -43,13 +43,13 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance
                 if (result != 0)
                 {
                     SyreTia.Log.PelveNo.Instance.WriteLog(string.Format("YiBaoShowWaitPresDetail code={0}", result));
-                    Views.Home.PromptWindow4.Instance2.SetPromptText("获取订单详情失败，请重试");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取订单详情失败，请重试");
                     OnBackRequest();
                     return;
                 }
                 if (rsp == null)
                 {
-                    Views.Home.PromptWindow4.Instance2.SetPromptText("获取订单详情失败:数据为空");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取订单详情失败:数据为空");
                     OnBackRequest();
                     return;
                 }
@@ -57,18 +57,18 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance
                 {
                     if (!string.IsNullOrEmpty(rsp.msg))
                     {
-                        Views.Home.PromptWindow4.Instance2.SetPromptText("获取订单详情失败：" + rsp.msg);
+                        LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取订单详情失败：" + rsp.msg);
                     }
                     else
                     {
-                        Views.Home.PromptWindow4.Instance2.SetPromptText("获取订单详情失败，请重试");
+                        LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取订单详情失败，请重试");
                     }
                     OnBackRequest();
                     return;
                 }
                 if (string.IsNullOrEmpty(rsp.result?.json))
                 {
-                    Views.Home.PromptWindow4.Instance2.SetPromptText("获取订单详情失败:json为空");
+                    LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("获取订单详情失败:json为空");
                     OnBackRequest();
                     return;
                 }
@@ -79,7 +79,7 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance
             }
             catch (Exception)
             {
-                Views.Home.PromptWindow4.Instance2.SetPromptText("网络异常，请重试");
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance2.SetPromptText("网络异常，请重试");
                 OnBackRequest();
             }
         }

@@ -19,12 +19,12 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance
         {
             base.InitResource();
             SetGetDoctorsReqToFlow();
-            DradaRio.Doctor.DoctorListDmn.Instance.doctorServiceInterfaceEnum = Domain.Doctor.DoctorServiceInterface.ApiDoctorService;
+            DradaRio.Doctor.DoctorListDmn.Instance.doctorServiceInterfaceEnum = DradaRio.Doctor.DoctorServiceInterface.ApiDoctorService;
             SetFlowResource("IsCanSystemAssignDoctor", 1);
             SetFlowResource("IdNumberVerificationSize", 6);
 
             #region 设置控费类型
-            Domain.ControlCostDmn.Instance.BusinessControlCostType = LORVETRO.UI.View.Common.StepNodeUtil.GeIntFlowValue(this, "ControlCostType", DradaRio.ControlCostDmn.Instance.BusinessControlCostType);
+            DradaRio.ControlCostDmn.Instance.BusinessControlCostType = LORVETRO.UI.View.Common.StepNodeUtil.GeIntFlowValue(this, "ControlCostType", DradaRio.ControlCostDmn.Instance.BusinessControlCostType);
             #endregion
 
             // 设置sdk找医生页面的返回按钮的返回动作是返回到上一页，而不是退到外面。

@@ -8,6 +8,7 @@ using LORVETRO.Trade.FTHuNanMIServiceImp;
 using LORVETRO.UI.StepNode;
 using LORVETRO.UI.View.ViewMode.HuNanMedicalInsurance;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;

@@ -23,7 +23,7 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.WelriRen
             if (data == null || data.data == null || string.IsNullOrEmpty(data.data.mdtrtId))
             {
                 PelveNo.Instance.WriteLog("WelriRenParseScanData 解析数据失败：ScanBackData=" + ScanBackData);
-                Home.PromptWindow4.Instance.SetPromptText($"解析数据失败", true);
+                LORVETRO.UI.View.Views.Common.Prompt.PromptWindow4.Instance.SetPromptText($"解析数据失败", true);
                 OnGoHomeRequest();
                 return;
             }

@@ -17,6 +17,7 @@ using SyreTia.Utility;
 using LORVETRO.APP.IocFactory;
 using LORVETRO.Trade.Interface;
 using LORVETRO.UI.View.Views.Home;
+using LORVETRO.UI.View.Views.Common.Prompt;
 
 namespace LORVETRO.UI.View.Views.DrugstoreCenter.JiangSuYiBao
 {
@@ -220,7 +221,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter.JiangSuYiBao
                 return;
             }
             DradaRio.Prescription.PrescriptionData.Instance.TaskLongId = taskId;
-            PrescriptionCheckData data = new PrescriptionCheckData(taskId, null, null);
+            PrescriptionCheckData data = new PrescriptionCheckData(taskId, null, null, null, -1, -1);
             data.prescriptionCheckType = PrescriptionCheckType.JiangSuYiBao;
             SetFlowResource("PrescriptionCheckData", data);
             GoToNext("审方");

@@ -1,0 +1,21 @@
+// Stand-in (see OssClient.cs): the progress of one request's upload, in bytes.
+using System;
+
+namespace Aliyun.OSS
+{
+    public class StreamTransferProgressArgs : EventArgs
+    {
+        public StreamTransferProgressArgs(long incrementTransferred, long transferred, long total)
+        {
+            IncrementTransferred = incrementTransferred;
+            TransferredBytes = transferred;
+            TotalBytes = total;
+        }
+
+        public long IncrementTransferred { get; private set; }
+
+        public long TransferredBytes { get; private set; }
+
+        public long TotalBytes { get; private set; }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LORVETRO.UI.View;
+using SyreTia.Utility;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// OssSdk (031), which the picture-upload screens use, through the OSS stand-in: the objects land in
+    /// the folder the setting OssLocalFolder of function.config names, and OssSdk gives back the address
+    /// it would have on the service.
+    /// </summary>
+    public class OssSdkTests : IDisposable
+    {
+        private const string Host = "oss-cn-hangzhou.aliyuncs.com";
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "oss-" + Guid.NewGuid().ToString("N"));
+        private readonly string bucket;
+
+        public OssSdkTests()
+        {
+            AppFunctionConfigSetting.SetValue("OssLocalFolder", folder);
+            string name = AppFunctionConfigSetting.GetValue("OssBucketName");
+            bucket = string.IsNullOrWhiteSpace(name) ? "demo-picture" : name;
+        }
+
+        public void Dispose()
+        {
+            AppFunctionConfigSetting.SetValue("OssLocalFolder", "");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        private static string Picture(int size)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "pic-" + Guid.NewGuid().ToString("N") + ".jpg");
+            File.WriteAllBytes(path, Enumerable.Range(0, size).Select(i => (byte)(i * 7)).ToArray());
+            return path;
+        }
+
+        private string Stored(string key)
+        {
+            return Path.Combine(new[] { folder, bucket }.Concat(key.Split('/', '\\')).ToArray());
+        }
+
+        [Fact]
+        public void APictureIsPutAsAJpegAndItsAddressGivenBack()
+        {
+            string pic = Picture(5000);
+            string url;
+
+            int ret = OssSdk.PutObjectWithRemoteTime(pic, "20240102", DateTime.Now, out url);
+
+            Assert.Equal(0, ret);
+            string key = Path.Combine("picture1/", "20240102", Path.GetFileName(pic));
+            Assert.Equal("https://" + bucket + "." + Host + "/" + key, url);
+            Assert.Equal(File.ReadAllBytes(pic), File.ReadAllBytes(Stored(key)));
+            string meta = Path.Combine(new[] { folder, ".meta", bucket }.Concat(key.Split('/', '\\')).ToArray()) + ".content-type";
+            Assert.Equal("image/jpeg", File.ReadAllText(meta));
+        }
+
+        [Fact]
+        public void ThroughASignedAddressThePictureIsPutToo()
+        {
+            string pic = Picture(300);
+            string url;
+
+            int ret = OssSdk.PutObjectIgnoreLocalTime(pic, "signed", out url);
+
+            Assert.Equal(0, ret);
+            string key = Path.Combine("picture1/", "signed", Path.GetFileName(pic));
+            Assert.Equal("https://" + bucket + "." + Host + "/" + key, url);
+            Assert.Equal(File.ReadAllBytes(pic), File.ReadAllBytes(Stored(key)));
+        }
+
+        [Fact]
+        public void ALargeFileGoesUpInOneMegabyteParts()
+        {
+            string pic = Picture(2621440);
+            var parts = new List<long>();
+            string location;
+
+            int ret = OssSdk.UploadMultipart(pic, "big", (s, e) => { if (e.TransferredBytes == e.TotalBytes) parts.Add(e.TotalBytes); }, out location);
+
+            Assert.Equal(0, ret);
+            Assert.Equal(new long[] { 1048576, 1048576, 524288 }, parts);
+            string key = Path.Combine("picture1/", "big", Path.GetFileName(pic));
+            Assert.Equal("https://" + bucket + "." + Host + "/" + key.Replace('\\', '/'), location);
+            Assert.Equal(File.ReadAllBytes(pic), File.ReadAllBytes(Stored(key)));
+        }
+
+        [Fact]
+        public void AMissingFileIsAnErrorAndNothingIsStored()
+        {
+            string url;
+            Assert.Equal(-3, OssSdk.PutObjectWithRemoteTime(Path.Combine(folder, "none.jpg"), "x", DateTime.Now, out url));
+            string location;
+            Assert.Equal(-1, OssSdk.UploadMultipart(Path.Combine(folder, "none.jpg"), "x", null, out location));
+            Assert.Null(location);
+            Assert.False(Directory.Exists(Path.Combine(folder, bucket)));
+        }
+    }
+}
