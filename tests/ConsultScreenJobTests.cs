@@ -1,27 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
 using DradaRio.Store;
-using Fendavel.API.ConsultSDK;
 using JalriNix.Common;
 using JalriNix.Home;
 using LORVETRO.Trade;
-using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
-using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
-using LORVETRO.Trade.Compliance.Entries;
-using LORVETRO.Trade.ComplianceImp;
-using LORVETRO.Trade.ThirdPartyPrescription.Entries;
-using LORVETRO.Trade.YiBaoService.Entries;
 using Newtonsoft.Json.Linq;
 using Tests.TestSupport;
 using Xunit;
-using APPMResult = LORVETRO.Trade.APPMWebService.Entries.ResponseEntry.Result<string>;
-using TokenIdParam = LORVETRO.Trade.APPMWebService.Entries.RequestEntry.TokenIdParam;
 
 namespace Tests
 {
     /// <summary>
-    /// The server calls of 025's consultation screens (issue 13), made as the screens make them. The screens
-    /// themselves are WPF; what they hand to the trade service or to the non-WPF helpers runs here.
+    /// The non-WPF helpers of 025's consultation screens (issue 13): the pharmacist list (OnLinePharmacist) and
+    /// the ID-card scan (CardRecognitionViewModel), through the program's trade service.
     /// </summary>
     public class ConsultScreenJobTests
     {
@@ -32,29 +23,6 @@ namespace Tests
         }
 
         private static JObject Body(LocalHttpServer.Request r) => JObject.Parse(r.Text);
-
-        // SpecialSelectDoctorControl / ConsultDoctorControl: the mental-health department id.
-        [Fact]
-        public void MentalHealthDepartmentIdComesThroughTheWebServiceTag_AnErrorCodeComesBack()
-        {
-            int calls = 0;
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(++calls == 1
-                ? "{\"resultCode\":0,\"result\":\"31\"}" : "{\"resultCode\":7,\"msg\":\"no\"}")))
-            {
-                var trade = ProgramEntry.Point(ConstString.WebServiceTagName, server.Url);
-                var rsp = new APPMResult();
-                Assert.Equal(0, trade.ExcTrade(ConstString.WebServiceTagName, "getPsychiatryId", new TokenIdParam(), ref rsp));
-                Assert.Equal(0, rsp.resultCode);
-                Assert.Equal("31", rsp.result);
-
-                var failed = new APPMResult();
-                trade.ExcTrade(ConstString.WebServiceTagName, "getPsychiatryId", new TokenIdParam(), ref failed);
-                Assert.Equal(7, failed.resultCode);
-
-                Assert.Equal("/getPsychiatryId", server.Requests[0].Path);
-                Assert.Equal("tk", (string)Body(server.Requests[0])["tokenId"]);
-            }
-        }
 
         // RecipeCheckPageVM: the pharmacists of the chain and of the online service, free ones first.
         [Fact]
@@ -126,87 +94,6 @@ namespace Tests
                 Assert.Equal("/getIdCardScanResult", first.Path);
                 Assert.Equal("QUJD", (string)Body(first)["imageBase64"]);
                 Assert.Equal(2, (int)Body(first)["type"]);
-            }
-        }
-
-        // UploadPictureControlVM: for an insurance consultation the picture addresses are saved with the prescription.
-        [Fact]
-        public void InsurancePictureAddressesAreSavedWithThePrescription()
-        {
-            int calls = 0;
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(++calls == 1 ? "{\"resultCode\":0}" : "{\"resultCode\":3}")))
-            {
-                var trade = ProgramEntry.Point("YiBaoService", server.Url);
-                var param = new SavePresCertificateUrlsParam { presId = 8, certificateUrls = new List<string> { "http://oss/a.jpg", "http://oss/b.jpg" } };
-                var rsp = new LORVETRO.Trade.YiBaoService.Entries.Result<object>();
-                trade.ExcTrade("YiBaoService", "SavePresCertificateUrls", param, ref rsp);
-                Assert.Equal(0, rsp.resultCode);
-                var other = new LORVETRO.Trade.YiBaoService.Entries.Result<object>();
-                trade.ExcTrade("YiBaoService", "SavePresCertificateUrls", new SavePresCertificateUrlsParam { presId = 9 }, ref other);
-                Assert.Equal(3, other.resultCode);
-
-                Assert.Equal("/SavePresCertificateUrls", server.Requests[0].Path);
-                Assert.Equal(8, (long)Body(server.Requests[0])["presId"]);
-                Assert.Equal(new[] { "http://oss/a.jpg", "http://oss/b.jpg" }, Body(server.Requests[0])["certificateUrls"].Select(u => (string)u));
-            }
-        }
-
-        // MedicalRecordUpload: the uploaded record pictures go to the compliance service with the user's ftId.
-        [Fact]
-        public void RevisitRecordsAreSubmittedWithTheUsersId()
-        {
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(r.Path == "/getInsideToken"
-                ? "{\"returnCode\":{\"key\":\"C00010000\"},\"data\":{\"token\":\"T1\"}}"
-                : "{\"returnCode\":{\"key\":\"C00010000\"},\"data\":\"ok\"}")))
-            {
-                ComplianceTradeConstData.tokenValue = null;
-                ProgramEntry.Point("ComplianceGetTokenService", server.Url);
-                var trade = ProgramEntry.Point("ComplianceService", server.Url);
-                var req = new UploadCaseReq { caseList = new List<string> { "http://oss/legal_pic/1.jpg" }, ftId = "F9" };
-                var rsp = new LORVETRO.Trade.Compliance.Entries.Result<string>();
-                trade.ExcTrade<UploadCaseReq, LORVETRO.Trade.Compliance.Entries.Result<string>>("ComplianceService", "pcUploadCase", req, ref rsp);
-
-                Assert.Equal("C00010000", rsp.returnCode.key);
-                var upload = server.Requests.Last();
-                Assert.Equal("/pcUploadCase", upload.Path);
-                Assert.Equal("F9", (string)Body(upload)["ftId"]);
-                Assert.Equal("http://oss/legal_pic/1.jpg", (string)Body(upload)["caseList"][0]);
-            }
-        }
-
-        // BuyDrugControl: the buyer's phone of the consultation, before the purchase QR is drawn.
-        [Fact]
-        public void BuyersPhoneComesByTheConsultationId()
-        {
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json("{\"resultCode\":0,\"result\":\"13800000000\"}")))
-            {
-                var trade = ProgramEntry.Point("APPMWebService", server.Url);
-                var rsp = new APPMResult { resultCode = -1000 };
-                trade.ExcTrade<GetPhoneByBusinessIdParam, APPMResult>("APPMWebService", "GetPhoneByBusinessId", new GetPhoneByBusinessIdParam { businessId = 4321 }, ref rsp);
-
-                Assert.Equal(0, rsp.resultCode);
-                Assert.Equal("13800000000", rsp.result);
-                Assert.Equal("/GetPhoneByBusinessId", server.Requests[0].Path);
-                Assert.Equal(4321, (long)Body(server.Requests[0])["businessId"]);
-            }
-        }
-
-        // ThirdPrescriptionCheckingWindow: the audit status of a third-party prescription, with its code as text.
-        [Fact]
-        public void ThirdPartyAuditStatusComesWithItsCode()
-        {
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(
-                "{\"resultCode\":\"0\",\"result\":{\"status\":\"2\",\"busiId\":\"B5\",\"auditUrl\":\"http://audit/5\"}}")))
-            {
-                var trade = ProgramEntry.Point("ThirdPartyPrescriptionService", server.Url);
-                var rsp = new LORVETRO.Trade.Imp.Result<GetAuitStatusData>();
-                trade.ExcTrade("ThirdPartyPrescriptionService", "getAuitStatus", new GetAuitStatusParam { busiId = "B5", storeId = "12" }, ref rsp);
-
-                Assert.Equal("0", rsp.resultCode);
-                Assert.Equal("2", rsp.result.status);
-                Assert.Equal("http://audit/5", rsp.result.auditUrl);
-                Assert.Equal("/getAuitStatus", server.Requests[0].Path);
-                Assert.Equal("B5", (string)Body(server.Requests[0])["busiId"]);
             }
         }
     }

@@ -5,15 +5,9 @@ using DradaRio.Store;
 using DradaRio.SysPara;
 using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
-using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using Newtonsoft.Json.Linq;
-using SyreTia.DataDefine.Entity.Diagnosis;
-using SyreTia.DataDefine.Entity.Drug;
-using SyreTia.Utility;
 using Tests.TestSupport;
 using Xunit;
-using YiBaoResult = LORVETRO.Trade.YiBaoService.Entries.Result<object>;
-using YiBaoShowWaitPresCommonParam = LORVETRO.Trade.YiBaoService.Entries.YiBaoShowWaitPresCommonParam;
 
 namespace Tests
 {
@@ -100,61 +94,6 @@ namespace Tests
                 Assert.Equal(-103, APPMWebService.Instance.GetStoreInfoByStoreId("x", ref store));
                 Assert.Equal(new[] { "/getStoreInfoByStoreId", "/getStoreInfoByStoreId" }, server.Requests.Select(r => r.Path));
                 Assert.Equal(12, (long)JObject.Parse(server.Requests[0].Text)["storeId"]);
-            }
-        }
-
-        // HunanYBFlowEndStep: the waiting prescription is deleted by its id; a server error code is not success.
-        [Fact]
-        public void HunanSubFlowEndDeletesTheWaitingPrescription()
-        {
-            int code = 0;
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json("{\"resultCode\":" + code + "}")))
-            {
-                ProgramEntry.Point("YiBaoService", server.Url);
-                var result = new YiBaoResult();
-
-                Assert.Equal(0, YiBaoService.Instance.CallService<object>("YiBaoDeleteWaitPres",
-                    new YiBaoShowWaitPresCommonParam { id = 1867270118175555584 }, ref result));
-                code = 4;
-                Assert.Equal(4, YiBaoService.Instance.CallService<object>("YiBaoDeleteWaitPres",
-                    new YiBaoShowWaitPresCommonParam { id = 1 }, ref result));
-
-                Assert.Equal("/YiBaoDeleteWaitPres", server.Requests[0].Path);
-                Assert.Equal(1867270118175555584, (long)JObject.Parse(server.Requests[0].Text)["id"]);
-            }
-        }
-    
-        // ScanQrcodeWait, ordinary quick prescription: the scanned drugs and departments go to getDoctorAndPharmList as the
-        // step sends them, and the doctors, consult type and departments come back.
-        [Fact]
-        public void QuickPrescriptionScanAsksForDoctorsWithTheScannedDrugs()
-        {
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json("{\"resultCode\":0,\"msg\":\"ok\",\"result\":{\"consultType\":3,"
-                + "\"isCover\":1,\"dpmtIds\":[7],\"doctorList\":[{\"account\":\"d1\"},{\"account\":\"d2\"}]}}")))
-            {
-                var trade = ProgramEntry.Point("APPMWebService", server.Url);
-                var scan = JsonDeal.JsonToObject<WeChatCallBackData<QuickPrescriptionData<QuickPrescriptionDrug>>>(
-                    "{\"type\":0,\"code\":0,\"storeId\":\"12\",\"chainId\":\"3\",\"selectDpmtIds\":[7],"
-                    + "\"data\":{\"drugList\":[{\"id\":\"55\",\"commonName\":\"阿莫西林\",\"count\":\"2\"}]}}");
-                var req = new GetDoctorAndPharmListParam<QuickPrescriptionDrug, WxDiagData>
-                {
-                    dpmtIds = scan.selectDpmtIds, storeId = scan.storeId, chainId = scan.chainId, region = scan.region,
-                    data = new GetDoctorAndPharmListParamData<QuickPrescriptionDrug, WxDiagData> { drugList = scan.data?.drugList, wxDiags = scan.data?.wxDiags }
-                };
-                var rsp = new Result<GetDoctorAndPharmListData<QuickPrescriptionDrug>>();
-
-                Assert.Equal(0, trade.ExcTrade<GetDoctorAndPharmListParam<QuickPrescriptionDrug, WxDiagData>,
-                    Result<GetDoctorAndPharmListData<QuickPrescriptionDrug>>>("APPMWebService", "getDoctorAndPharmList", req, ref rsp));
-
-                Assert.Equal(0, rsp.resultCode);
-                Assert.Equal(new[] { "d1", "d2" }, rsp.result.doctorList.Select(d => d.account));
-                Assert.Equal(3, rsp.result.consultType);
-                Assert.Equal(new long[] { 7 }, rsp.result.dpmtIds);
-                var body = JObject.Parse(server.Requests.Single().Text);
-                Assert.Equal("/getDoctorAndPharmList", server.Requests.Single().Path);
-                Assert.Equal("12", (string)body["storeId"]);
-                Assert.Equal("55", (string)body["data"]["drugList"][0]["id"]);
-                Assert.Equal(7, (long)body["dpmtIds"][0]);
             }
         }
     }

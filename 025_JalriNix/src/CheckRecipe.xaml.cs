@@ -26,7 +26,7 @@ namespace JalriNix
         {
             if (MainWindow.kPicStyle == 2)
             {
-                qrcode.Source = new BitmapImage(new Uri("/gzt_logo/qrcode.png", UriKind.Relative));
+                qrcode.Source = new BitmapImage(new Uri("gzt_logo/qrcode.png", UriKind.Relative));
             }
             else
             {

@@ -7,6 +7,7 @@
  * from whichever is visible. Opening through this class's Show or ShowDialog adds a dimming
  * overlay and sets isModal, which CloseWindow reads to choose between DialogResult and Close.
  */
+using AnswerCtl;
 using LORVETRO.APP.IocFactory;
 using SyreTia.Log;
 using SyreTia.Utility;

@@ -7,13 +7,14 @@
  */
 using SyreTia.DataDefine;
 
-
+using Fendavel.API.ConsultSDK;
 
 using SyreTia;
 using DradaRio;
 using DradaRio.Doctor;
 using DradaRio.Drug;
 using DradaRio.Prescription;
+using DradaRio.Reader;
 using DradaRio.Service;
 using DradaRio.Store;
 using DradaRio.User;

@@ -6,6 +6,7 @@
  * sender to this control first.
  */
 using SyreTia.Utility;
+using LORVETRO.UI.View.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Windows;

@@ -1,3 +1,4 @@
+using AnswerCtl;
 using LORVETRO.APP.IocFactory;
 using BriviNex.Manager;
 using BriviNex.VisualCall;

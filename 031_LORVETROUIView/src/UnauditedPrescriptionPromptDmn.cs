@@ -176,6 +176,7 @@ namespace LORVETRO.UI.View
             {
                 HideWindow();
                 Messenger.Default.Send<object>(null, "GoDrugStoreCenter");
+                Messenger.Default.Send<object>(null, "GoPrescriptionRecords");
                 Messenger.Default.Send<object>(null, "GetUnauditedPrescriptions");
             };
             confirm.ShowDialog();

@@ -1,16 +1,13 @@
-// Stand-in (see FilterInfoCollection.cs): one device the machine reports, by name and moniker.
+// Stand-in (see FilterInfoCollection.cs): one device the machine reports, by name.
 namespace AForge.Video.DirectShow
 {
     public class FilterInfo
     {
-        public FilterInfo(string name, string monikerString)
+        public FilterInfo(string name)
         {
             Name = name;
-            MonikerString = monikerString;
         }
 
         public string Name { get; private set; }
-
-        public string MonikerString { get; private set; }
     }
 }

@@ -37,10 +37,10 @@ namespace AForge.Video.DirectShow
         private void CollectWindowsCameras()
         {
             using (var searcher = new ManagementObjectSearcher(
-                "SELECT Name, PNPDeviceID FROM Win32_PnPEntity WHERE PNPClass = 'Camera' OR PNPClass = 'Image'"))
+                "SELECT Name FROM Win32_PnPEntity WHERE PNPClass = 'Camera' OR PNPClass = 'Image'"))
             {
                 foreach (ManagementBaseObject device in searcher.Get())
-                    InnerList.Add(new FilterInfo((string)device["Name"], (string)device["PNPDeviceID"]));
+                    InnerList.Add(new FilterInfo((string)device["Name"]));
             }
         }
 
@@ -53,7 +53,7 @@ namespace AForge.Video.DirectShow
             {
                 string nameFile = Path.Combine(dir, "name");
                 string name = File.Exists(nameFile) ? File.ReadAllText(nameFile).Trim() : Path.GetFileName(dir);
-                InnerList.Add(new FilterInfo(name, "/dev/" + Path.GetFileName(dir)));
+                InnerList.Add(new FilterInfo(name));
             }
         }
     }

@@ -185,7 +185,7 @@ namespace Aliyun.OSS
                         break;
                     data.Write(buffer, 0, read);
                     done += read;
-                    progress?.Invoke(this, new StreamTransferProgressArgs(read, done, total < 0 ? done : total));
+                    progress?.Invoke(this, new StreamTransferProgressArgs(done, total < 0 ? done : total));
                 }
                 byte[] bytes = data.ToArray();
                 File.WriteAllBytes(path, bytes);

@@ -3,7 +3,6 @@ namespace Aliyun.OSS
 {
     public enum SignHttpMethod
     {
-        Get,
         Put
     }
 }

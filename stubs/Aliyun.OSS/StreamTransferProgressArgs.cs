@@ -5,14 +5,11 @@ namespace Aliyun.OSS
 {
     public class StreamTransferProgressArgs : EventArgs
     {
-        public StreamTransferProgressArgs(long incrementTransferred, long transferred, long total)
+        public StreamTransferProgressArgs(long transferred, long total)
         {
-            IncrementTransferred = incrementTransferred;
             TransferredBytes = transferred;
             TotalBytes = total;
         }
-
-        public long IncrementTransferred { get; private set; }
 
         public long TransferredBytes { get; private set; }
 

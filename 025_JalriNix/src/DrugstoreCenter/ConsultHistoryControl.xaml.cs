@@ -118,6 +118,9 @@ namespace JalriNix.DrugstoreCenter
                         DoctorType = hi.DoctorType
                     };
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(dp, "SendDetailParameter");
+                    LORVETRO.Trade.APPMWebService.Entries.ConsultRecordDetail detail = null;
+                    if (APPMWebService.GetInstance().QueryConsultRecordDetail(hi.BusiId, ref detail, hi.Code) == 0)
+                        GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(detail, "SendDetail");
                     MainWindow.MainFrame.Content = page;
                 }
             }

@@ -41,7 +41,6 @@ namespace FT.Resources.Themes
             public new Uri this[string name]
             {
                 get { Uri source; TryGetValue(name, out source); return source; }
-                set { base[name] = value; }
             }
         }
     }

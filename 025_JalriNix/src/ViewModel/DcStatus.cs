@@ -5,8 +5,6 @@ namespace JalriNix.ViewModel
     /// </summary>
     public enum DcStatus
     {
-        Online = 0,
-        Busy = 1,
         NotOnline = 2
     }
 }

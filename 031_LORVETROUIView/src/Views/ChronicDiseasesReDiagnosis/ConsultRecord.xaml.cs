@@ -32,6 +32,7 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
             Messenger.Default.Register<string>(this, "ConsultDetailsViewModel", OnPrompt);
             //没有咨询记录点击慢病复诊刷新list
             Messenger.Default.Register<string>(this, "NoHaveConsultRecord", OnNoHaveConsultRecord);
+            Messenger.Default.Register<SearchPicRsp>(this, "ShowRegisterInfo", ShowRegisterInfo);
         }
 
         private RegisterForPurchase buyWindow;
