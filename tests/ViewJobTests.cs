@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using DradaRio.Business;
 using DradaRio.Drug;
@@ -10,6 +12,7 @@ using LORVETRO.UI.View.Mode.SerializableData;
 using LORVETRO.UI.View.ViewMode;
 using LORVETRO.UI.View.ViewMode.DTP;
 using LORVETRO.UI.View.Views.DravoVelRemoteConsult;
+using SyreTia.Utility;
 using DrugItem = LORVETRO.Trade.DTP.Entries.ResponeEntry.DrugItem;
 using Newtonsoft.Json.Linq;
 using Tests.TestSupport;
@@ -19,8 +22,8 @@ namespace Tests
 {
     /// <summary>
     /// The view-models of 031's screens that touch no WPF type: DTP orders by phone (MedicineOrder),
-    /// the DTP cart (Drugs / SelectedDrugsWindow), the pharmacist's no-pass reason (ChooseNoPassReasonWindow) and the
-    /// remote re-visit home (DravoVelHome).
+    /// the DTP cart (Drugs / SelectedDrugsWindow), the pharmacist's no-pass reason (ChooseNoPassReasonWindow), the
+    /// remote re-visit home (DravoVelHome) and the foreign visitor's prescription photos (ForeignPrescription).
     /// </summary>
     public class ViewJobTests
     {
@@ -168,6 +171,44 @@ namespace Tests
                 Assert.True(data.IsShowSearchTipImageCmd);
                 Assert.Single(server.Requests);
             }
+        }
+
+        [Fact]
+        public void ForeignVisitorsUploadedPhotosAreSubmittedWithTheChosenKindOrTheFailureIsShown()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "oss-" + Guid.NewGuid().ToString("N"));
+            string pic = Path.Combine(Path.GetTempPath(), "pres-" + Guid.NewGuid().ToString("N") + ".jpg");
+            File.WriteAllBytes(pic, new byte[] { 1, 2, 3 });
+            var told = new List<string>();
+            var recipient = new object();
+            foreach (var token in new[] { "UploadPhotoResult", "IsCanSubmit", "SubmitPhotoResult" })
+                Messenger.Default.Register<bool>(recipient, token, b => told.Add(token + "=" + b), true);
+            int calls = 0;
+            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(++calls == 1 ? "{\"resultCode\":0}" : "{\"resultCode\":5,\"msg\":\"x\"}")))
+            {
+                AppFunctionConfigSetting.SetValue("OssLocalFolder", folder);
+                ProgramEntry.Point("APPMWebService", server.Url);
+                RequestCachData.Instance.storeID = "12";
+                ConsultBusinessDmn.Instance.IsChineseDrugPres = 1;
+                var vm = new ForeignPrescriptionViewModel();
+
+                Assert.False(vm.UploadPicture(pic + ".missing", DateTime.Now));
+                Assert.True(vm.UploadPicture(pic, new DateTime(2024, 1, 2)));
+                vm.Submit();
+                vm.Submit();
+
+                Assert.Equal(new[] { "UploadPhotoResult=False", "IsCanSubmit=False", "UploadPhotoResult=True", "IsCanSubmit=True",
+                    "SubmitPhotoResult=True", "SubmitPhotoResult=False" }, told);
+                var body = JObject.Parse(server.Requests[0].Text);
+                Assert.Equal("/saveStoreRecipePics", server.Requests[0].Path);
+                Assert.Equal(12, (long)body["storeId"]);
+                Assert.Equal(1, (int)body["type"]);
+                string url = (string)body["pics"].Single();
+                Assert.EndsWith("auth_pic/2024/1/2/" + Path.GetFileName(pic), url);
+                AppFunctionConfigSetting.SetValue("OssLocalFolder", "");
+            }
+            Messenger.Default.Unregister(recipient);
+            Directory.Delete(folder, true);
         }
     }
 }

@@ -94,6 +94,7 @@ namespace LORVETRO.UI.View
             this.PhotoBtn.Visibility = System.Windows.Visibility.Visible;
             this.UploadBtn.IsEnabled = false;
             this.RePhotoBtn.Visibility = System.Windows.Visibility.Hidden;
+            TriggerEvent(ReTakePhotoEvent);
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -252,7 +253,7 @@ namespace LORVETRO.UI.View
 
         private void UploadBtn_Click(object sender, RoutedEventArgs e)
         {
-
+            TriggerEvent(sender == this.ReUploadBtn ? ReUploadPhotoEvent : UploadPhotoEvent);
         }
     }
 }
