@@ -259,6 +259,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
 
         private void Grid_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            new ERPOrderStatus((sender as Grid).DataContext as ERPOrderItem).ShowDialog();
         }
 
         private void firstPageBtn_Click(object sender, RoutedEventArgs e)
