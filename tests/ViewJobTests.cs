@@ -192,8 +192,8 @@ namespace Tests
                 ConsultBusinessDmn.Instance.IsChineseDrugPres = 1;
                 var vm = new ForeignPrescriptionViewModel();
 
-                Assert.False(vm.UploadPicture(pic + ".missing", DateTime.Now));
-                Assert.True(vm.UploadPicture(pic, new DateTime(2024, 1, 2)));
+                Assert.False(vm.SaveImageToOss(pic + ".missing", DateTime.Now));
+                Assert.True(vm.SaveImageToOss(pic, new DateTime(2024, 1, 2)));
                 vm.Submit();
                 vm.Submit();
 

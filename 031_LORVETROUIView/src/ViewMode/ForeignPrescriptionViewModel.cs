@@ -40,7 +40,7 @@ namespace LORVETRO.UI.View.ViewMode
         /// <summary>
         /// 当前图片绝对路径
         /// </summary>
-        protected string currentPicPath;
+        private string currentPicPath;
         private DateTime remoteTime;
 
         public ForeignPrescriptionViewModel()
@@ -95,13 +95,14 @@ namespace LORVETRO.UI.View.ViewMode
             }
             Messenger.Default.Send<object>(null, "StartUploadPhoto");
             string picPath = currentPicPath;
-            Task.Factory.StartNew(() => UploadPicture(picPath, remoteTime));
+            DateTime picTime = remoteTime;
+            Task.Factory.StartNew(() => SaveImageToOss(picPath, picTime));
         }
 
         /// <summary>
         /// 上传处方图片至OSS，结果发给照片控件，有已上传的图片时可以提交
         /// </summary>
-        public bool UploadPicture(string picPath, DateTime picTime)
+        public bool SaveImageToOss(string picPath, DateTime picTime)
         {
             string imgUrl;
             string directory = "auth_pic/" + picTime.Year + "/" + picTime.Month + "/" + picTime.Day + "/";
