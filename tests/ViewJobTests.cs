@@ -22,8 +22,9 @@ namespace Tests
 {
     /// <summary>
     /// The view-models of 031's screens that touch no WPF type: DTP orders by phone (MedicineOrder),
-    /// the DTP cart (Drugs / SelectedDrugsWindow), the pharmacist's no-pass reason (ChooseNoPassReasonWindow), the
-    /// remote re-visit home (DravoVelHome) and the foreign visitor's prescription photos (ForeignPrescription).
+    /// the DTP cart (Drugs / SelectedDrugsWindow), the drug choice (ChooseDrugWindow), the pharmacist's no-pass reason
+    /// (ChooseNoPassReasonWindow), the remote re-visit home (DravoVelHome) and the foreign visitor's prescription photos
+    /// (ForeignPrescription).
     /// </summary>
     public class ViewJobTests
     {
@@ -118,6 +119,23 @@ namespace Tests
             Assert.Equal(5, DTPBusinessDmn.Instance.DrugDetails.Count);
             Messenger.Default.Unregister(recipient);
             DtpSelectedDrugs.Instance.SelectedDrugs.Clear();
+        }
+
+        [Fact]
+        public void SubmittingNoDrugIsRefusedWithAPromptAndSendsNoDrugs()
+        {
+            var vm = new LORVETRO.UI.View.ViewMode.Home.ChooseDrugVM(); // reads Config/Data/ApprovalNumber.xml
+            var said = new List<string>();
+            object sent = null;
+            var recipient = new object();
+            Messenger.Default.Register<string>(recipient, "ChooseDrugPrompt", said.Add, true);
+            Messenger.Default.Register<List<SyreTia.DataDefine.Entity.Drug.PcDrug>>(recipient, "SelectedDrugSubmit", d => sent = d, true);
+
+            vm.SubmitCommand.Execute(null);
+
+            Assert.Equal(new[] { "请先选择药品再提交！" }, said);
+            Assert.Null(sent); // the drug window closes as chosen only on drugs sent
+            Messenger.Default.Unregister(recipient);
         }
 
         [Fact]

@@ -87,6 +87,7 @@ namespace LORVETRO.UI.View.Views
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            SelectDeliveryMode();
         }
 
         private void DeliveryModeCheckBtn_Click(object sender, RoutedEventArgs e)

@@ -8,6 +8,7 @@ using DradaRio.Business;
 using DradaRio.User;
 using LORVETRO.Trade.ERP.Entries;
 using LORVETRO.UI.View.Mode.DTP;
+using LORVETRO.UI.View.Views.Common.Prompt;
 using LORVETRO.UI.View.Views.DrugstoreCenter;
 using LORVETRO.UI.View.Views.Home;
 using LORVETRO.UI.StepNode;
@@ -24,6 +25,11 @@ namespace LORVETRO.UI.View.Views
         public MedicineOrder()
         {
             InitializeComponent();
+            // The view model sends false when an order lookup fails.
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<bool>(this, "dtpGetOrder", ok =>
+            {
+                PromptWindow2.Modalinstance.SetPromptText("查询订单失败!");
+            });
         }
 
         private void logisticsBtn_Click(object sender, RoutedEventArgs e)
@@ -52,9 +58,10 @@ namespace LORVETRO.UI.View.Views
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The box is cleared on every load, so a number from an earlier visit is not shown
-            // again.
+            // The box and the view model's phone are cleared on every load, so a number from an
+            // earlier visit is neither shown nor searched again.
             PhoneTBX.Text = "";
+            PhoneTBX.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
         }
 
         private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)

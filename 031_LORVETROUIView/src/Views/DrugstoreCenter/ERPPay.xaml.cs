@@ -23,6 +23,8 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
             InitializeComponent();
             
             this.unitPrice.Text = unitPrice.ToString();
+            // The view model's total is this unit price times the chosen months.
+            CommonServiceLocator.ServiceLocator.Current.GetInstance<ERPPayVM>().UnitPrice = unitPrice;
             this.StoreName.Text = storeName;
             this.StoreAddr.Text = storeAddr;
 

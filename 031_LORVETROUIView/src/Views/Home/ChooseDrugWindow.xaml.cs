@@ -1,5 +1,7 @@
+using SyreTia.DataDefine.Entity.Drug;
 using SyreTia.Log;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -47,6 +49,14 @@ namespace LORVETRO.UI.View.Views.Home
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
                 {
                     HideOrClose(false);
+                }));
+            });
+            //提交的药品发出后以成功关闭
+            Messenger.Default.Register<List<PcDrug>>(this, "SelectedDrugSubmit", delegate (List<PcDrug> drugs)
+            {
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
+                {
+                    HideOrClose(true);
                 }));
             });
         }
