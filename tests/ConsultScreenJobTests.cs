@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The non-WPF helpers of 025's consultation screens (issue 13): the pharmacist list (OnLinePharmacist) and
+    /// The non-WPF helpers of 025's consultation screens: the pharmacist list (OnLinePharmacist) and
     /// the ID-card scan (CardRecognitionViewModel), through the program's trade service.
     /// </summary>
     public class ConsultScreenJobTests

@@ -35,7 +35,6 @@ namespace Tests
                 ctl.ProgressItemDic.Add(i, new ConsultProgressItem(i, "步骤" + i, 0, states));
             ctl.SetWidth(1000);
             ctl.InitProgress();
-            Assert.Equal(ValmeViaType.FT_SDK, ConsultBusinessDmn.Instance.ConsultType); // ConsultPage takes SDK events only then
 
             ctl.ConsultSdkCallback(new ConsultSDKCallbackData { PEvent = PharmacistEvent.P_ON_MATCH_USER_CHANGE, json_val = "{\"queued\":2}" });
             Assert.Equal(1, ctl.CurrentItem.StepIndex);

@@ -36,39 +36,13 @@ namespace Tests
         }
 
         [Fact]
-        public void ClearDataResetsEveryRegisteredDmn()
+        public void ClearDataResetsTheConsultType()
         {
             ConsultBusinessDmn.Instance.ConsultType = ValmeViaType.Phar;
 
             GlobalCacheDataMng.Instance.ClearData();
 
             Assert.Equal(ValmeViaType.None, ConsultBusinessDmn.Instance.ConsultType);
-        }
-
-        [Fact]
-        public void RemoteRevisitPatientDataComesFromThePartnerService()
-        {
-            const string answer = "<string xmlns=\"http://tempuri.org/\">&lt;businessdata&gt;&lt;errCode&gt;0&lt;/errCode&gt;"
-                + "&lt;name&gt;张三&lt;/name&gt;&lt;sex&gt;1&lt;/sex&gt;&lt;birthday&gt;1980-01-02&lt;/birthday&gt;"
-                + "&lt;height&gt;172.5&lt;/height&gt;&lt;weight&gt;65&lt;/weight&gt;&lt;/businessdata&gt;</string>";
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(answer)))
-            {
-                var dmn = DravoVelRemoteBusinessDmn.Instance;
-                dmn.WebServiceBaseUrl = server.Url;
-                dmn.CardNo = "AB";
-                dmn.IcpCode = "icp1";
-
-                Assert.True(dmn.GetUserInfo());
-
-                Assert.Equal("张三", dmn.Name);
-                Assert.Equal(172.5, dmn.Height);
-                Assert.Equal(65, dmn.Weight);
-                var req = server.Requests.Single();
-                Assert.Equal("/Webservice/WebServiceToRemote.asmx/WebServiceToRemote", req.Path);
-                var xml = Uri.UnescapeDataString(req.Text.Replace('+', ' '));
-                Assert.Contains("<cardNo>4142</cardNo>", xml);
-                Assert.Contains("<functioncode>2111</functioncode>", xml);
-            }
         }
     }
 }

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The drugstore center's record screens (issue 14) as far as they run without WPF: the consult history's
+    /// The drugstore center's record screens as far as they run without WPF: the consult history's
     /// medical-insurance records (ConsultHistoryVM) and how a record becomes a row, and the third-party
     /// prescription list (ThirdPartyRecordManager) as its screen asks for it.
     /// </summary>

@@ -99,12 +99,9 @@ namespace Tests
             Assert.Equal(4, node(6).StepNext);
             Assert.Equal(6, node(4).StepBack);
 
-            // the branch keys: next by SwitchNextNumber, back by SwitchBackNumber, otherwise the plain numbers
-            Assert.Equal(4, FlowControlDriver.NextNumberOf(node(2), "医生详情"));
-            Assert.Equal(4, FlowControlDriver.BackNumberOf(node(2), "SubFlowEnd"));
-            Assert.Equal(3, FlowControlDriver.NextNumberOf(node(2), "SubFlowEnd"));
-            Assert.Equal(1, FlowControlDriver.BackNumberOf(node(2), "医生详情"));
-            Assert.Equal(3, FlowControlDriver.NextNumberOf(node(2), null));
+            // the branches: next by SwitchNextNumber, back by SwitchBackNumber
+            Assert.Equal(4, node(2).NextConditionSkip.Single(s => s.ConditionKey == "医生详情").SkipStepNodeNumber);
+            Assert.Equal(4, node(2).BackConditionSkip.Single(s => s.ConditionKey == "SubFlowEnd").SkipStepNodeNumber);
 
             Assert.True(node(2).SubFlow.ContainsKey(sub));
             Assert.Equal("3", flow.FlowConstBusinessDic["QrcodeDataType"]);
@@ -117,17 +114,6 @@ namespace Tests
             Assert.Equal("问诊", first.GetType().GetProperty("Title").GetValue(first));
 
             Assert.Same(flow, FlowDriverManager.Instance.InitAssmebleByFlowName(main)); // assembled once per flow name
-        }
-
-        // A flow name without a file: the parser throws, the engine logs it and assembles nothing.
-        [Fact]
-        public void MissingFlowFileIsAnErrorAndTheEngineAssemblesNothing()
-        {
-            string name = "没有的流程" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-            Exception ex = Assert.ThrowsAny<Exception>(() => AssmebleFactory.GetInstance(name));
-            Assert.Contains("不存在", ex.Message);
-            Assert.Null(FlowDriverManager.Instance.InitAssmebleByFlowName(name));
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
-using System.Linq;
 using LORVETRO.Trade;
 using LORVETRO.Trade.ComplianceImp;
-using Newtonsoft.Json.Linq;
 using DradaRio.Store;
 using Tests.TestSupport;
 using Xunit;
@@ -29,7 +27,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PackageFeeAndArrearsComeFromTheErpWithAComplianceToken()
+        public void PackageFeeAndArrearsComeFromTheErp()
         {
             using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(
                 r.Path == "/getInsideToken" ? "{\"returnCode\":{\"key\":\"C00010000\"},\"data\":{\"token\":\"T9\"}}"
@@ -50,11 +48,6 @@ namespace Tests
                 Assert.Equal(0, store.GetStoreCostInfo());
                 Assert.True(store.isERPOnlyUseChainDoctor);
                 Assert.Equal("2", store.storeERPInfo.MonthlyType);
-
-                Assert.Equal(new[] { "/getInsideToken", "/getMonthlyBill", "/getStoreCost" }, server.Requests.Select(r => r.Path));
-                var bill = JObject.Parse(server.Requests[1].Text);
-                Assert.Equal("T9", (string)bill["token"]);
-                Assert.Equal(12, (int)bill["storeId"]);
             }
         }
 

@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The Tibetan-doctor screens (issue 14) as far as they run without WPF: choosing a reservation slot
+    /// The Tibetan-doctor screens as far as they run without WPF: choosing a reservation slot
     /// (BrameDexReserveConsultVM) and choosing the prescriptions of an order (PrescriptionOrderVM).
     /// The BrameDex service itself logs through the WPF App and cannot run under Mono.
     /// </summary>

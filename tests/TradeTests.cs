@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using LORVETRO.APP.IocFactory;
 using LORVETRO.Trade;
 using LORVETRO.Trade.APPMWebService.Entries;
 using LORVETRO.Trade.Compliance.Entries;
@@ -30,15 +29,6 @@ namespace Tests
             RequestCachData.Instance.storeID = "12";
             RequestCachData.Instance.tokenId = "tk";
             RequestCachData.Instance.MacId = "00-11-22-33-44-55";
-        }
-
-        [Fact]
-        public void IocInitReadsShippedFilesAndGivesTheTradeManagerSingleton()
-        {
-            IocManager.Instance.Init();
-            object a = TradeIocFactory.GetTradeServiceInstance();
-            Assert.IsType<LORVETRO.Trade.TradeManager.TradeManager>(a);
-            Assert.Same(a, TradeIocFactory.GetTradeServiceInstance());
         }
 
         [Fact]

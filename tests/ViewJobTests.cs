@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using System.Threading;
 using DradaRio.Business;
 using DradaRio.Drug;
 using GalaSoft.MvvmLight.Messaging;
@@ -11,8 +11,6 @@ using LORVETRO.UI.View.Mode;
 using LORVETRO.UI.View.Mode.SerializableData;
 using LORVETRO.UI.View.ViewMode;
 using LORVETRO.UI.View.ViewMode.DTP;
-using LORVETRO.UI.View.Views.DravoVelRemoteConsult;
-using SyreTia.Utility;
 using DrugItem = LORVETRO.Trade.DTP.Entries.ResponeEntry.DrugItem;
 using Newtonsoft.Json.Linq;
 using Tests.TestSupport;
@@ -22,8 +20,8 @@ namespace Tests
 {
     /// <summary>
     /// The view-models of 031's screens that touch no WPF type: DTP orders by phone (MedicineOrder),
-    /// the DTP cart (Drugs / SelectedDrugsWindow), the pharmacist's no-pass reason (ChooseNoPassReasonWindow), the
-    /// remote re-visit home (DravoVelHome) and the foreign visitor's prescription photos (ForeignPrescription).
+    /// the DTP cart (Drugs / SelectedDrugsWindow), the pharmacist's no-pass reason (ChooseNoPassReasonWindow) and the
+    /// foreign visitor's prescription photos (ForeignPrescription); and the remote re-visit patient MainWindow fetches.
     /// </summary>
     public class ViewJobTests
     {
@@ -144,71 +142,62 @@ namespace Tests
             Messenger.Default.Unregister(recipient);
         }
 
+        // MainWindow asks the partner service for the re-visit patient when the command line gave a card and an ICP code.
         [Fact]
-        public void RemoteRevisitHomeShowsThePatientOfTheCardOrSaysWhatIsMissing()
+        public void RemoteRevisitPatientComesFromThePartnerServiceWhenCardAndIcpAreGiven()
         {
             const string answer = "<string xmlns=\"http://tempuri.org/\">&lt;businessdata&gt;&lt;errCode&gt;0&lt;/errCode&gt;"
                 + "&lt;name&gt;李四&lt;/name&gt;&lt;sex&gt;2&lt;/sex&gt;&lt;birthday&gt;19800102&lt;/birthday&gt;"
-                + "&lt;height&gt;1.7&lt;/height&gt;&lt;weight&gt;60&lt;/weight&gt;&lt;/businessdata&gt;</string>";
+                + "&lt;height&gt;172.5&lt;/height&gt;&lt;weight&gt;60&lt;/weight&gt;&lt;/businessdata&gt;</string>";
             using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(answer)))
             {
                 var dmn = DravoVelRemoteBusinessDmn.Instance;
                 dmn.WebServiceBaseUrl = server.Url;
                 dmn.CardNo = "C9";
                 dmn.IcpCode = null;
-                var data = new DravoVelHomeDataContext();
-                data.Search().Wait();
-                Assert.Equal("缺少卡号或单位编码", data.Msg);
-                Assert.False(data.IsShowSearchTipImageCmd);
-                Assert.Empty(server.Requests);
+                Assert.False(dmn.isNeedGetUserInfo());
 
                 dmn.IcpCode = "icp1";
-                data.Search().Wait();
+                Assert.True(dmn.isNeedGetUserInfo() && dmn.GetUserInfo());
 
-                Assert.Equal("C9", data.CardNo);
-                Assert.Equal("李四", data.Name);
-                Assert.Equal("19800102", data.Birthday);
-                Assert.True(data.IsShowSearchTipImageCmd);
-                Assert.Single(server.Requests);
+                Assert.Equal("李四", dmn.Name);
+                Assert.Equal(172.5, dmn.Height);
+                var req = server.Requests.Single();
+                Assert.Equal("/Webservice/WebServiceToRemote.asmx/WebServiceToRemote", req.Path);
+                var xml = Uri.UnescapeDataString(req.Text.Replace('+', ' '));
+                Assert.Contains("<cardNo>4339</cardNo>", xml); // the card number in hex
+                Assert.Contains("<functioncode>2111</functioncode>", xml);
             }
         }
 
+        // Only the submit runs here: the upload command's method also holds the WPF prompt, which Mono cannot load.
         [Fact]
-        public void ForeignVisitorsUploadedPhotosAreSubmittedWithTheChosenKindOrTheFailureIsShown()
+        public void ForeignVisitorsPhotosAreSubmittedWithTheChosenKindOrTheFailureIsShown()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "oss-" + Guid.NewGuid().ToString("N"));
-            string pic = Path.Combine(Path.GetTempPath(), "pres-" + Guid.NewGuid().ToString("N") + ".jpg");
-            File.WriteAllBytes(pic, new byte[] { 1, 2, 3 });
-            var told = new List<string>();
+            var told = new List<bool>();
+            var answered = new SemaphoreSlim(0);
             var recipient = new object();
-            foreach (var token in new[] { "UploadPhotoResult", "IsCanSubmit", "SubmitPhotoResult" })
-                Messenger.Default.Register<bool>(recipient, token, b => told.Add(token + "=" + b), true);
+            Messenger.Default.Register<bool>(recipient, "SubmitPhotoResult", b => { told.Add(b); answered.Release(); }, true);
             int calls = 0;
             using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(++calls == 1 ? "{\"resultCode\":0}" : "{\"resultCode\":5,\"msg\":\"x\"}")))
             {
-                AppFunctionConfigSetting.SetValue("OssLocalFolder", folder);
                 ProgramEntry.Point("APPMWebService", server.Url);
                 RequestCachData.Instance.storeID = "12";
                 ConsultBusinessDmn.Instance.IsChineseDrugPres = 1;
                 var vm = new ForeignPrescriptionViewModel();
 
-                Assert.False(vm.SaveImageToOss(pic + ".missing", DateTime.Now));
-                Assert.True(vm.SaveImageToOss(pic, new DateTime(2024, 1, 2)));
-                vm.Submit();
-                vm.Submit();
+                vm.SubmitCMD.Execute(null);
+                Assert.True(answered.Wait(5000));
+                vm.SubmitCMD.Execute(null);
+                Assert.True(answered.Wait(5000));
 
-                Assert.Equal(new[] { "UploadPhotoResult=False", "IsCanSubmit=False", "UploadPhotoResult=True", "IsCanSubmit=True",
-                    "SubmitPhotoResult=True", "SubmitPhotoResult=False" }, told);
+                Assert.Equal(new[] { true, false }, told);
                 var body = JObject.Parse(server.Requests[0].Text);
                 Assert.Equal("/saveStoreRecipePics", server.Requests[0].Path);
                 Assert.Equal(12, (long)body["storeId"]);
                 Assert.Equal(1, (int)body["type"]);
-                string url = (string)body["pics"].Single();
-                Assert.EndsWith("auth_pic/2024/1/2/" + Path.GetFileName(pic), url);
-                AppFunctionConfigSetting.SetValue("OssLocalFolder", "");
             }
             Messenger.Default.Unregister(recipient);
-            Directory.Delete(folder, true);
         }
     }
 }

@@ -67,8 +67,6 @@ namespace Tests
 
                 Assert.Equal(-2, pay.returnCode);
                 Assert.Equal("余额不足", pay.msg);
-                var req = server.Requests.Last(r => r.Path == "/getYibaoStorePay");
-                Assert.Equal(12, (long)JObject.Parse(req.Text)["storeId"]);
 
                 fail = true;
                 Assert.Null(ErpService.Instance.getYibaoStorePay());

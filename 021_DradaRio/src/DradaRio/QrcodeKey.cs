@@ -64,7 +64,6 @@ namespace DradaRio
         /// </summary>
         ChengDuMI = 11,
 
-        // Members the other parts use; numbers not given by the code, so they are new and distinct
         Default = 12,
         Unkown = 13,
         Pickup = 14,

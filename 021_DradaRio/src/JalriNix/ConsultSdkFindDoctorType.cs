@@ -35,7 +35,6 @@ namespace JalriNix
         /// </summary>
         PCAutoPharmacist = 10007,
 
-        // Members the other parts use; numbers not given by the code, so they are new and distinct
         Empty = 11,
         SystemAssignDoctor = 12,
         MultiDepartments = 13,

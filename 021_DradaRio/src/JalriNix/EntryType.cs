@@ -79,7 +79,6 @@ namespace JalriNix
 
         AutoVideoConsult = 101001, //免费自动匹配视频咨询
 
-        // Members the other parts use. QuickPres, ThirdParty and DTP are the server-defined entries above (101001 is sent as QuickPres); the rest have no number in the code, so they are new and distinct
         QuickPres = QuickPrescription,
         ThirdParty = ThirdPartyPrescription,
         DTP = DtpDrugstore,

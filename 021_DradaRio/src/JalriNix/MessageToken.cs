@@ -54,7 +54,6 @@ namespace JalriNix
         /// </summary>
         JumpToConsultDetail,
 
-        // Members the other parts use, appended so the earlier numbers stay
         ConsultOver,
         CaptureImageDone,
         FillPrescriptionPhone,

@@ -99,7 +99,6 @@ namespace JalriNix
         /// </summary>
         CE_CUSTOM_MSG,
 
-        // Members the other parts use, appended so the earlier numbers stay
         P_ON_MATCH_USER_CHANGE,
         P_ON_CONNECT_SERVER,
         P_ON_START_TALK,

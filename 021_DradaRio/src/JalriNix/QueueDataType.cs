@@ -76,7 +76,6 @@ namespace JalriNix
         /// </summary>
         GetFunctionConfig,
 
-        // Members the other parts use, appended so the earlier numbers stay
         init_url,
         init_data,
         init_UI,

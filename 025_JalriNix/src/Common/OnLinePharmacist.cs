@@ -8,7 +8,7 @@ using SyreTia.Log;
 
 namespace JalriNix.Common
 {
-    // Inside the namespace, so these win over JalriNix's own Result/TokenIdParam/APPMWebService.
+    // 本类的 Result、TokenIdParam 为 APPM 服务的实体，APPMWebService 为 DradaRio 的服务（不是 JalriNix 的同名类）
     using DradaRio.Service;
     using LORVETRO.Trade.APPMWebService.Entries.RequestEntry;
     using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;

@@ -2,8 +2,7 @@ namespace LORVETRO.Flow.FlowControl
 {
     /// <summary>
     /// Server types of the URL list the server sends (pc!pcGetRemoteUrl.action, UrlRes.type);
-    /// MainWindow.GetUrlInfo routes each entry by it. The codes are numbered in the order
-    /// GetUrlInfo handles them.
+    /// MainWindow.GetUrlInfo routes each entry by it.
     /// </summary>
     public enum EServerModeType
     {

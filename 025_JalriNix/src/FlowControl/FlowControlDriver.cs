@@ -88,7 +88,7 @@ namespace LORVETRO.Flow.FlowControl
         /// <summary>
         /// 下一步的编号：步骤设置了ConditionNextSkip且SwitchNextNumber中有该条件时取它，否则取NextNumber
         /// </summary>
-        public static ushort NextNumberOf(FlowAssembleNode node, string conditionKey)
+        private static ushort NextNumberOf(FlowAssembleNode node, string conditionKey)
         {
             return SwitchNumber(node.NextConditionSkip, conditionKey, node.StepNext);
         }
@@ -96,7 +96,7 @@ namespace LORVETRO.Flow.FlowControl
         /// <summary>
         /// 上一步的编号：步骤设置了ConditionNextSkip且SwitchBackNumber中有该条件时取它，否则取BackNumber
         /// </summary>
-        public static ushort BackNumberOf(FlowAssembleNode node, string conditionKey)
+        private static ushort BackNumberOf(FlowAssembleNode node, string conditionKey)
         {
             return SwitchNumber(node.BackConditionSkip, conditionKey, node.StepBack);
         }

@@ -14,7 +14,6 @@ namespace LORVETRO.UI.View.Mode
         /// </summary>
         JiangSuYiBao = 1,
 
-        // Members the other parts use; numbers not given by the code, so they are new and distinct
         CheckPresModel = 2,
     }
 }

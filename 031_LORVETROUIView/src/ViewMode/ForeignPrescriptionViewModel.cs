@@ -102,7 +102,7 @@ namespace LORVETRO.UI.View.ViewMode
         /// <summary>
         /// 上传处方图片至OSS，结果发给照片控件，有已上传的图片时可以提交
         /// </summary>
-        public bool SaveImageToOss(string picPath, DateTime picTime)
+        private void SaveImageToOss(string picPath, DateTime picTime)
         {
             string imgUrl;
             string directory = "auth_pic/" + picTime.Year + "/" + picTime.Month + "/" + picTime.Day + "/";
@@ -115,13 +115,12 @@ namespace LORVETRO.UI.View.ViewMode
             }
             Messenger.Default.Send(uploaded, "UploadPhotoResult");
             Messenger.Default.Send(picUrls.Count > 0, "IsCanSubmit");
-            return uploaded;
         }
 
         /// <summary>
         /// 提交已上传的处方图片（type：ForeignPrescriptionHome 选的 1 中药 / 0 西药），结果发给页面
         /// </summary>
-        public void Submit()
+        private void Submit()
         {
             int ret = -103;
             long storeId;

@@ -20,11 +20,13 @@ namespace DradaRio.Business
         /// </summary>
         Phar = 2,
 
-        // Members the other parts use; numbers not given by the code, so they are new and distinct
         IState = 3,
         Fast = 4,
         AuditConsult = 5,
-        FT_SDK = IState, // the SDK consult: ConsultBussinessControl.InitProgress sets IState, ConsultPage reads FT_SDK
+        /// <summary>
+        /// SDK会诊（与 IState 同值）
+        /// </summary>
+        FT_SDK = IState,
         FT_BUSINESS_LOGIN = 7,
     }
 }

@@ -15,7 +15,6 @@ namespace DradaRio.Doctor
         /// </summary>
         InsuranceDoctor,
 
-        // Members the other parts use, appended so the earlier numbers stay
         ApiDoctorService,
     }
 }

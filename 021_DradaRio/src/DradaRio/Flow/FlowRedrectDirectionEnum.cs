@@ -25,7 +25,6 @@ namespace DradaRio.Flow
         /// </summary>
         RedrectHome = 4,
 
-        // Other names the other parts use for the same directions
         PRE = RedrectPrevious,
         ForeWard = RedrectNext,
     }

@@ -35,7 +35,6 @@ namespace DradaRio.Flow
         /// </summary>
         ExternalExit = 5,
 
-        // Members the other parts use; numbers not given by the code, so they are new and distinct
         SkipAllStepReCreateProcess = 6,
         ExceptionReCreateProcess = 7,
         ReFinishReCreateProcess = 8,

@@ -10,7 +10,6 @@ namespace DradaRio.Flow
         Int,
         UShort,
 
-        // Members the other parts use, appended so the earlier numbers stay
         EntityValue,
     }
 }

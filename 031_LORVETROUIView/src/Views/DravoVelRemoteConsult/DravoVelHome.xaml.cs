@@ -49,12 +49,12 @@ namespace LORVETRO.UI.View.Views.DravoVelRemoteConsult
 
         public DravoVelHomeDataContext()
         {
-            SearchCmd = new RelayCommand(() => Search());
+            SearchCmd = new RelayCommand(Search);
         }
         /// <summary>
         /// 按卡号与单位编码向徕康远程服务查询用户信息
         /// </summary>
-        public Task Search()
+        public void Search()
         {
             DravoVelRemoteBusinessDmn dmn = DravoVelRemoteBusinessDmn.Instance;
             CardNo = dmn.CardNo;
@@ -62,9 +62,9 @@ namespace LORVETRO.UI.View.Views.DravoVelRemoteConsult
             {
                 Msg = "缺少卡号或单位编码";
                 PelveNo.Instance.WriteLog("DravoVelHome Search 缺少卡号或单位编码");
-                return Task.FromResult(0);
+                return;
             }
-            return Task.Run(() =>
+            Task.Run(() =>
             {
                 if (dmn.GetUserInfo())
                 {

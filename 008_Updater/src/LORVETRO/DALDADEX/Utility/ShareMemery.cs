@@ -4,7 +4,7 @@ using System.IO.MemoryMappedFiles;
 namespace LORVETRO.DALDADEX.Utility
 {
     /// <summary>
-    /// 命名共享内存（主程序与升级程序共用）
+    /// 命名共享内存：按名称打开或创建，按偏移读写字节
     /// </summary>
     public class ShareMemery
     {
