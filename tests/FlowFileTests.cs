@@ -108,5 +108,42 @@ namespace Tests
             Assert.All(menu.Concat(new[] { "主流程", "药店中心" }), f => Assert.Contains(f, flows));
             Assert.Empty(steps.Except(used));
         }
+
+        private static FlowStepInfo Step(FlowInfo flow, string stepClass)
+        {
+            return flow.StepInfo.Single(s => s.IStepNodeValue == stepClass);
+        }
+
+        private static FlowStepInfo At(FlowInfo flow, ushort number)
+        {
+            return flow.StepInfo.Single(s => s.CurNumber == number);
+        }
+
+        // 定点机构处方: the list's "审方" opens the audit window, which then goes back to the list; the detail's back
+        // button returns to the list.
+        [Fact]
+        public void FixedInstitutionPrescriptionAuditKeyReachesTheAuditStepAndTheDetailGoesBackToTheList()
+        {
+            FlowInfo flow = Parse("定点机构处方");
+            FlowStepInfo list = Step(flow, "LORVETRO.UI.View.Views.DrugstoreCenter.JiangSuYiBao.JiangSuYiBaoPrescriptionList");
+            FlowStepInfo audit = At(flow, list.NextContionSkip.Single(c => c.ConditionKey == "审方").SkipStepNodeNumber);
+            Assert.Equal("LORVETRO.UI.VirtualStep.ShowPrescriptionCheckingWindow", audit.IStepNodeValue);
+            Assert.Equal(list.CurNumber, audit.NextNumber);
+            FlowStepInfo detail = At(flow, list.NextNumber);
+            Assert.Equal("LORVETRO.UI.View.Views.AllMedicalInsurance.JiangSuMedicalInsurance.PrescriptionDetail", detail.IStepNodeValue);
+            Assert.Equal(list.CurNumber, detail.BackNumber);
+        }
+
+        // 含麻登记: the register page's next step is the registration history, whose back step is the register page.
+        [Fact]
+        public void EphedrineRegisterGoesOnToTheRegistrationHistoryAndBack()
+        {
+            FlowInfo flow = Parse("含麻登记");
+            FlowStepInfo register = Step(flow, "JalriNix.Home.IncludeEphedrineRegister");
+            Assert.Equal(register, flow.StepInfo.OrderBy(s => s.CurNumber).First());
+            FlowStepInfo history = At(flow, register.NextNumber);
+            Assert.Equal("JalriNix.DrugstoreCenter.RegistrationHistory", history.IStepNodeValue);
+            Assert.Equal(register.CurNumber, history.BackNumber);
+        }
     }
 }

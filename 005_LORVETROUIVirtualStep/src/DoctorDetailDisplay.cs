@@ -101,6 +101,7 @@ namespace LORVETRO.UI.VirtualStep
             {
                 PelveNo.Instance.WriteLog("DoctorDetailDisplay ，DiseasesId == -1 || String.IsNullOrEmpty(DiseasesName)");
                 OnBackRequest();
+                return;
             }
             if (specialDiseaseIDs.Contains(DiseasesId))
             {

@@ -63,5 +63,13 @@ namespace JalriNix.DrugstoreCenter
             RegistrationHistoryVM registration = this.DataContext as RegistrationHistoryVM;
             registration.GetData(start, end);
         }
+
+        /// <summary>
+        /// 返回：流程上一步
+        /// </summary>
+        private void BackBtn_Click(object sender, RoutedEventArgs e)
+        {
+            OnBackRequest();
+        }
     }
 }

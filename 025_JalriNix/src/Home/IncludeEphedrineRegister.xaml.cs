@@ -236,5 +236,13 @@ namespace JalriNix.Home
             // 获取支付宝二维码
             GetAlipayQrcode();
         }
+
+        /// <summary>
+        /// 登记记录：流程下一步
+        /// </summary>
+        private void HistoryBtn_Click(object sender, RoutedEventArgs e)
+        {
+            OnNextRequest();
+        }
     }
 }

@@ -5,7 +5,7 @@ using System.Windows.Data;
 namespace LORVETRO.UI.View.Component.Converters
 {
     /// <summary>
-    /// 页码转单选按钮选中：ConverterParameter 为“页码+0.5”（如第1页为1.5），当前页码在 (参数-1, 参数) 之间时为 true
+    /// 页码转选中/可用：ConverterParameter 为“页码+0.5”（如第1页为1.5），当前页码大于 参数-1（已翻到该页）时为 true
     /// </summary>
     public class RadioButtonIndexConverter : IValueConverter
     {
@@ -19,7 +19,7 @@ namespace LORVETRO.UI.View.Component.Converters
             {
                 return false;
             }
-            return index > mark - 1 && index < mark;
+            return index > mark - 1;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
