@@ -18,6 +18,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media.Imaging;
+using System.Text.RegularExpressions;
 using LORVETRO.Trade.APPMWebService.Entries;
 using LORVETRO.Trade;
 using DradaRio.Service;
@@ -123,8 +125,21 @@ namespace JalriNix.DrugstoreCenter
         /// <param name="detail"></param>
         private void OnGetDetail(ConsultRecordDetail detail)
         {
-            // A null detail clears the stored detail but leaves the two names as they were.
+            // A null detail clears the stored detail but leaves the two names as they were. The page
+            // binds to the detail's fields and shows its first two audit pictures (authPics): the
+            // original while unaudited (auditStatus 0), else the processed one; a relative path is on
+            // the file server.
             this.detail = detail;
+            DataContext = detail;
+            Image[] pics = { pic1, pic2 };
+            for (int i = 0; i < pics.Length; i++)
+            {
+                var pic = detail?.authPics != null && i < detail.authPics.Count ? detail.authPics[i] : null;
+                string path = pic == null ? null : ("0".Equals(pic.auditStatus) ? pic.picPath : pic.modifyPicPath);
+                if (!string.IsNullOrEmpty(path) && !Regex.IsMatch(path, @"^http(.*?)://(.+?)/(.*)$"))
+                    path = string.Format("http://{0}:{1}/{2}", AppConfigSetting.GetValue("FileServerIP"), AppConfigSetting.GetValue("FileServerHttpPort"), path);
+                pics[i].Source = string.IsNullOrEmpty(path) ? null : new BitmapImage(new Uri(path));
+            }
             if (detail != null)
             {
                 this.pharmacistName = detail.dispenser;

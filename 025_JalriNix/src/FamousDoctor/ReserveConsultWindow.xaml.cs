@@ -143,14 +143,15 @@ namespace JalriNix.FamousDoctor
                 var pw = new PayWindow();
                 var pwvm = pw.DataContext as ReserveConsultPayVM;
                 pwvm.FamousDoctor = vm.FamousDoctor;
-                pwvm.OrderInfo = new OrderInfo();
-                pwvm.OrderInfo.CodeUrl = QrcodeHelper.CreateQrCode(rsp.codeUrl, 187, 187);
-                pwvm.OrderInfo.ApptDate = rsp.apptDate + "  " + vm.ScheduledData.Week + "  " + (vm.ScheduledData.AMChecked ? "上午" : "下午");
-                pwvm.OrderInfo.Price = rsp.price;
-                pwvm.OrderInfo.TransNo = rsp.transNo;
-                pwvm.OrderInfo.Phone = rsp.phone;
-                pwvm.OrderInfo.ID = rsp.id;
-                pwvm.OrderInfo.ScheduleID = rsp.scheduleId;
+                OrderInfo orderInfo = new OrderInfo();
+                orderInfo.CodeUrl = QrcodeHelper.CreateQrCode(rsp.codeUrl, 187, 187);
+                orderInfo.ApptDate = rsp.apptDate + "  " + vm.ScheduledData.Week + "  " + (vm.ScheduledData.AMChecked ? "上午" : "下午");
+                orderInfo.Price = rsp.price;
+                orderInfo.TransNo = rsp.transNo;
+                orderInfo.Phone = rsp.phone;
+                orderInfo.ID = rsp.id;
+                orderInfo.ScheduleID = rsp.scheduleId;
+                pwvm.OrderInfo = orderInfo;
                 pw.ShowDialog();
             }
         }

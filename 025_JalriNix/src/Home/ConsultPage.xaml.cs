@@ -531,7 +531,27 @@ namespace JalriNix.Home
                 back_btn.Visibility = Visibility.Visible;
                 UploadBtn.IsEnabled = false;
             }));
-            StartGetSignatureStatusTimerOrStartPrescription();
+            if (MainWindow.kIsDoctorEvaluateEnable == 1)//显示医师评分：评分窗口关闭后再审方或离开本步骤
+                base.Dispatcher.BeginInvoke(new Action(ShowEvaluateWindow));
+            else
+                StartGetSignatureStatusTimerOrStartPrescription();
+        }
+
+        /// <summary>
+        /// 医师评分窗口：本次咨询的医生和咨询时长，关闭（提交或跳过）后继续
+        /// </summary>
+        private void ShowEvaluateWindow()
+        {
+            EvaluateWindow evaluateWindow = new EvaluateWindow()
+            {
+                headImageUrl = vm?.DoctorInfo?.avatar,
+                doctorName = vm?.DoctorInfo?.fullName,
+                dpmtName = vm?.DoctorInfo?.dpmtName,
+                theTitle = vm?.DoctorInfo?.title,
+                duration = "咨询时长 " + consultDuration.ToString(@"hh\:mm\:ss"),
+            };
+            evaluateWindow.OnEvaluation = (result) => Task.Factory.StartNew(StartGetSignatureStatusTimerOrStartPrescription);
+            evaluateWindow.Show();
         }
 
         private void EndTask()

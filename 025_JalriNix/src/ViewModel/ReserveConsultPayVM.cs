@@ -17,7 +17,16 @@ namespace JalriNix.ViewModel
       
         public FamousDoctor FamousDoctor { get; set; }
         public TibetanDoctor TibetanDoctor { get; set; }
-        public OrderInfo OrderInfo { get; set; }
+        private OrderInfo orderInfo;
+        public OrderInfo OrderInfo
+        {
+            get { return orderInfo; }
+            set
+            {
+                orderInfo = value;
+                RaisePropertyChanged(() => OrderInfo);
+            }
+        }
         public ReserveConsultPayVM()
         {
         }

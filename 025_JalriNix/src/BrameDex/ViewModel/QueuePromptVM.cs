@@ -39,6 +39,7 @@ namespace JalriNix.BrameDex.ViewModel
         {
             ConsultBussinessControl.Instance.ConsultSdkCallback -= ConsultSdkCallback;
             ConsultBussinessControl.Instance.ConsultSdkCallback += ConsultSdkCallback;
+            Messenger.Default.Register<int>(this, "BramedexConsultEnd", BramedexPostStatus);
         }
 
         public void load()
@@ -73,7 +74,7 @@ namespace JalriNix.BrameDex.ViewModel
         /// <param name="ival"></param>
         public void BramedexPostStatus(int ival)
         {
-            if (HomePage.Entry == EntryType.FamousDoctor)
+            if (HomePage.Entry == EntryType.TibetanDoctor)
             {
                 string taskId;
                 if (PrescriptionData.Instance.TaskId == null) taskId = "null";
