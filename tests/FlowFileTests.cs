@@ -5,7 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
+using BriviNex.VisualCall;
+using DradaRio.Business;
 using DradaRio.Flow;
+using JalriNix;
 using LORVETRO.Flow.FlowAssemble.FlowAssembleFactory;
 using SyreTia.Utility;
 using Xunit;
@@ -107,6 +110,102 @@ namespace Tests
                 .Descendants("item").Select(i => (string)i.Attribute("displayName"));
             Assert.All(menu.Concat(new[] { "主流程", "药店中心" }), f => Assert.Contains(f, flows));
             Assert.Empty(steps.Except(used));
+        }
+
+        private const string ConsultPage = "JalriNix.Home.ConsultPage";
+        private const string RecordedConsultPage = "JalriNix.Home.ConsultPageWithoutVideoChat";
+
+        /// <summary>
+        /// The consult steps of the shipped flows, each with its flow.
+        /// </summary>
+        private static IEnumerable<Tuple<FlowInfo, FlowStepInfo>> ConsultSteps()
+        {
+            foreach (string file in Directory.GetFiles(AppDirectory.GetBaseDir(true) + "FlowAssemble", "*.xml"))
+            {
+                FlowInfo flow = Parse(Path.GetFileNameWithoutExtension(file));
+                foreach (FlowStepInfo step in flow.StepInfo.Where(s => s.IStepNodeValue == ConsultPage || s.IStepNodeValue == RecordedConsultPage))
+                {
+                    yield return Tuple.Create(flow, step);
+                }
+            }
+        }
+
+        // Each consult step's progress bar, built as ProgressInit builds it from the show node 038 makes of the step's
+        // StepBarInfo, runs through a consult: the SDK events of a video consult (queued, connected, doctor found, talk,
+        // over) or the calls of the recorded consult (StartAutoVideo, EndConsultThread), then the pharmacist ends the
+        // prescription step. Every state reached has its label, and every step ends done.
+        [Fact]
+        public void EveryConsultStepsProgressRunsFromQueueToDone()
+        {
+            Type reflect = typeof(AssmebleFactory).Assembly.GetType("LORVETRO.Flow.FlowAssemble.FlowAssembleFactory.ReflectCreateAssemble");
+            object factory = reflect.GetProperty("Instance").GetValue(null);
+            MethodInfo showNode = reflect.GetMethod("CreateFlowShowNode", BindingFlags.Instance | BindingFlags.NonPublic);
+            ConsultBussinessControl ctl = ConsultBussinessControl.Instance;
+            Action<string> labelled = where => Assert.All(ctl.ProgressItemList, i => Assert.False(string.IsNullOrEmpty(i.StrStepState), where + " bar " + i.StepIndex));
+            List<Tuple<FlowInfo, FlowStepInfo>> consults = ConsultSteps().ToList();
+            Assert.Equal(18, consults.Count);
+
+            foreach (Tuple<FlowInfo, FlowStepInfo> c in consults)
+            {
+                string where = c.Item1.FlowName + " step " + c.Item2.CurNumber;
+                FlowShowNode show = (FlowShowNode)showNode.Invoke(factory, new object[] { c.Item2, c.Item1.FlowName });
+                ctl.ProgressItemDic.Clear();
+                foreach (FlowShowNode si in show.SubShowNodeInfo)
+                {
+                    ConsultProgressItem item = new ConsultProgressItem((int)si.StepNumber, si.FlowStepName, 0, si.StateDic);
+                    ctl.ProgressItemDic.Add(item.StepIndex, item);
+                }
+                ctl.SetWidth(800); // ConsultProgress.InitDataSource
+                ctl.InitProgress();
+                Assert.Equal(new[] { 1, 2, 3 }, ctl.ProgressItemDic.Keys.OrderBy(k => k));
+                labelled(where);
+
+                if (c.Item2.IStepNodeValue == ConsultPage)
+                {
+                    ctl.ConsultSdkCallback(new ConsultSDKCallbackData { PEvent = PharmacistEvent.P_ON_MATCH_USER_CHANGE, json_val = "{\"queued\":1}" });
+                    foreach (PharmacistEvent e in new[] { PharmacistEvent.P_ON_CONNECT_SERVER, PharmacistEvent.P_ON_FIND_DOCTOR, PharmacistEvent.P_ON_START_TALK, PharmacistEvent.P_CONSULT_OVER })
+                    {
+                        labelled(where + " before " + e);
+                        ctl.ConsultSdkCallback(new ConsultSDKCallbackData { PEvent = e });
+                    }
+                }
+                else
+                {
+                    foreach (int state in new[] { 1, 2, 99 })
+                    {
+                        ctl.DoctorDoNext(1, state);
+                        labelled(where + " at " + state);
+                    }
+                    ctl.DoctorDoNext(2, 99);
+                }
+                Assert.Equal(3, ctl.CurrentItem.StepIndex);
+                labelled(where);
+                ConsultBusinessDmn.Instance.ConsultType = ValmeViaType.Fast;
+                Assert.True(ctl.PharDoNext(99), where);
+                Assert.All(ctl.ProgressItemList, i => Assert.Equal(99, i.StepState));
+            }
+        }
+
+        // A consult page whose next request leads to a step numbered after it (ConsultPage's goes to its BackNumber,
+        // ConsultPageWithoutVideoChat's to its NextNumber) is in a flow that sets IsStartTaskOnNext; the recorded consult
+        // is entered only from SaveAutoVideoBusi, which saves the business id its signature check reads.
+        [Fact]
+        public void FlowsWithStepsAfterTheConsultGoOnToThem()
+        {
+            foreach (Tuple<FlowInfo, FlowStepInfo> c in ConsultSteps())
+            {
+                FlowStepInfo consult = c.Item2;
+                ushort next = consult.IStepNodeValue == ConsultPage ? consult.BackNumber : consult.NextNumber;
+                string onNext;
+                c.Item1.FlowBusinessDic.TryGetValue("IsStartTaskOnNext", out onNext);
+                Assert.True(next <= consult.CurNumber || onNext == "1", c.Item1.FlowName + " goes on to step " + next);
+                if (consult.IStepNodeValue == RecordedConsultPage)
+                {
+                    IEnumerable<FlowStepInfo> into = c.Item1.StepInfo.Where(s => s.NextNumber == consult.CurNumber
+                        || s.NextContionSkip.Any(k => k.SkipStepNodeNumber == consult.CurNumber));
+                    Assert.Equal(new[] { "LORVETRO.UI.View.Views.AutoVideoConsult.SaveAutoVideoBusi" }, into.Select(s => s.IStepNodeValue));
+                }
+            }
         }
     }
 }

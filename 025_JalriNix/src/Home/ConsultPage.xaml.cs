@@ -335,6 +335,10 @@ namespace JalriNix.Home
             Messenger.Default.Register<string>(this, "StartTalk", OnStartTalk);
             Messenger.Default.Unregister<object>(this, "ShowVideoArea", ShowVideoArea);
             Messenger.Default.Register<object>(this, "ShowVideoArea", ShowVideoArea);
+            // The doctor chosen earlier in the flow; the doctor lists that set no flow resource (处方审核, 藏医问诊) set vm.DoctorInfo themselves.
+            DoctorInfo doctor = GetFlowResource("DoctorInfo") as DoctorInfo;
+            if (doctor != null)
+                vm.DoctorInfo = doctor;
             if (DeptSelectId > 0)
             {
                 if (vm?.DoctorInfo != null)
