@@ -132,8 +132,8 @@ namespace Tests
 
         // Each consult step's progress bar, built as ProgressInit builds it from the show node 038 makes of the step's
         // StepBarInfo, runs through a consult: the SDK events of a video consult (queued, connected, doctor found, talk,
-        // over) or the calls of the recorded consult (StartAutoVideo, EndConsultThread), then the pharmacist ends the
-        // prescription step. Every state reached has its label, and every step ends done.
+        // over) or the calls of the recorded consult (StartAutoVideo, EndConsultThread), then PharDoNext (which acts in
+        // fast mode only) ends the prescription step. Every state reached has its label, and every step ends done.
         [Fact]
         public void EveryConsultStepsProgressRunsFromQueueToDone()
         {
