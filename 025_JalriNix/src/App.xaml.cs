@@ -80,6 +80,8 @@ namespace JalriNix
 
             // The duplicate-start check comes before any registry, folder or service work.
             ExitIfRepeatStartOrSetMutex();
+            if (kIgonreShutdown)
+                return;
 
             // Writes the browser emulation value for `JalriNix.exe`. The call returns false
             // instead of throwing if the machine key can't be opened or written.

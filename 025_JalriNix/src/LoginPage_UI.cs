@@ -108,6 +108,7 @@ namespace JalriNix
             }
             else {
                 PelveNo.Instance.WriteLog("Login 接口登录成功", PelveNoTypeEnum.Operation);
+                MainWindow.kMainWindow.GetUrlInfo();
                 DradaRio.Store.StoreInfoDmn.Instance.GetRemoteStoreERPConfig();
                 if (DradaRio.Store.StoreInfoDmn.Instance.storeERPInfo.IsGetMonthlyBillSuccess &&
                     !DradaRio.Store.StoreInfoDmn.Instance.storeERPInfo.IsGetMonthlyBillDataSuccess) {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Windows;
 using System.Windows.Threading;
 using JalriNix;
 using LORVETRO.UI.View.Mode;
@@ -94,6 +95,20 @@ namespace LORVETRO.Flow.FlowControl
             MainWindow main = MainWindow.kMainWindow;
             if (main == null)
                 return;
+            // A prescription-checking window that timed out: the open checking windows close as their close
+            // button closes them, then the kiosk goes back to its default flow as after idle time, and reports free.
+            if (data.type == QueueDataType.HomeState || data.type == QueueDataType.RETRIAL_TIMEOUT)
+            {
+                main.Dispatcher.Invoke(new Action(() =>
+                {
+                    foreach (Window window in Application.Current.Windows)
+                    {
+                        (window as ThirdPrescriptionCheckingWindow)?.Clear();
+                        (window as LORVETRO.UI.View.PrescriptionCheckingWindow)?.Clear();
+                    }
+                }));
+                main.Dispatcher.BeginInvoke(new Action(FlowDriverManager.Instance.StartDefaultWhenTimeOut), DispatcherPriority.Normal);
+            }
             switch (data.type)
             {
                 case QueueDataType.init_data:
