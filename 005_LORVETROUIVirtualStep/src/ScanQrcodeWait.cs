@@ -113,6 +113,7 @@ namespace LORVETRO.UI.VirtualStep
                 waitWindow.Close();
             }
             waitWindow = new PhoneRegistrationWaitWindow();
+            waitWindow.qrcodeArea.Content = qrCodeControl;
             waitWindow.CancleBtnClickCallBack += () => this.OnGoHomeRequest();
             waitWindow.Show();
         }

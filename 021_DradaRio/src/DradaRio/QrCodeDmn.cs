@@ -244,7 +244,7 @@ namespace DradaRio
                 result.param = req;
                 result.handle = ctrateQRCodewx; //创建二维码的业务实现函数
             }
-            else if (key == QrcodeKey.JinagSuMI)
+            else if (key == QrcodeKey.JinagSuMI || key == QrcodeKey.WelriRenMI)
             {
                 // 扫医保电子凭证获取二维码
                 var req = new WeChatCreateQcCodeReq();
@@ -256,6 +256,11 @@ namespace DradaRio
 
                 result.handle = this.createYbCode;
                 result.param = req;
+            }
+            //山东医保，参数由调用方传入（GetMedicalInsuranceParam）
+            else if (QrcodeKey.ShanDongMedicalInsurance == key)
+            {
+                result.handle = ctrateQRCodewx; //创建二维码的业务实现函数
             }
             //贵州医保电子凭证，创建二维码
             else if (QrcodeKey.GuiZhouMedicalInsurance == key)

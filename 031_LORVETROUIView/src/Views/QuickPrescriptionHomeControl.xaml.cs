@@ -107,7 +107,7 @@ namespace LORVETRO.UI.View.Views
         /// <returns></returns>
         QrcodeKey GetQrcodeKey()
         {
-            return QrcodeKey.Default;
+            return QrcodeKey.QuickPrescription;
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.JiangSuMedicalInsurance
 
         public override void ClearResource()
         {
-            Dispatcher.BeginInvoke((Action)(() =>
+            Dispatcher.Invoke((Action)(() =>
             {
                 qrCode.IsShow = false;
             }));
