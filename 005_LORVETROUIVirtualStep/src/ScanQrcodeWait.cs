@@ -106,6 +106,7 @@ namespace LORVETRO.UI.VirtualStep
             qrCodeControl.Height = 200;
             qrCodeControl.Key = DradaRio.QrcodeKey.QuickPrescription;
             qrCodeControl.ScanQrcodeCallBack += this.realNameQrcode_ScanQrcodeCallBack;
+            UserInfoDmn.Instance.IsScaned = false;
             qrCodeControl.IsShow = true;
 
             if (waitWindow != null && waitWindow.IsActive)

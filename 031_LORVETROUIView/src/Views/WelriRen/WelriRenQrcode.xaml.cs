@@ -21,6 +21,7 @@ namespace LORVETRO.UI.View.Views.WelriRen
         public override void InitResource()
         {
             base.InitResource();
+            DradaRio.User.UserInfoDmn.Instance.IsScaned = false;
             showQrCode();
         }
         public override void ClearResource()
