@@ -260,7 +260,6 @@ namespace DradaRio
             //山东医保，参数由调用方传入（GetMedicalInsuranceParam）
             else if (QrcodeKey.ShanDongMedicalInsurance == key)
             {
-                result.param = param;
                 result.handle = ctrateQRCodewx; //创建二维码的业务实现函数
             }
             //贵州医保电子凭证，创建二维码

@@ -66,9 +66,9 @@ namespace DradaRio
 
         Default = 12,
         Unkown = 13,
-        Pickup = 14,
-        PayForPrescription = 15,
-        WeChatBModelQrcode = 16,
-        YiBaoRegisterAndPayQrcode = 17,
+        Pickup = TakeAwayPrescription,
+        PayForPrescription = QuickConsult,
+        WeChatBModelQrcode = QuickPrescription,
+        YiBaoRegisterAndPayQrcode = JinagSuMI,
     }
 }
