@@ -244,5 +244,58 @@ namespace Tests
                 }
             }
         }
+
+        // The steps that give ConsultPage its doctor (the flow resource "DoctorInfo"; RecipeCheckControl and
+        // TibetanDoctorControl set the page's view model), each with the condition keys ("" for the plain next) that
+        // leave it with one, or null for every way out: ScanQrcodeWait gets the doctors on its ordinary branch only,
+        // GetAutoVideoData only when it found the recorded-video doctor.
+        private static readonly Dictionary<string, string[]> DoctorSteps = new Dictionary<string, string[]>
+        {
+            { "JalriNix.ConsultDoctorControl", null },
+            { "JalriNix.SpecialSelectDoctorControl", null },
+            { "JalriNix.FamousDoctor.FamousDoctorControl", null },
+            { "JalriNix.RecipeCheckControl", null },
+            { "JalriNix.ConsultRecordDetailsPage", null },
+            { "JalriNix.BrameDex.UserControls.TibetanDoctorControl", null },
+            { "LORVETRO.UI.View.Drugs", null },
+            { "LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis.ConsultRecord", null },
+            { "LORVETRO.UI.VirtualStep.IsHaveYibaoDoctor", null },
+            { "LORVETRO.UI.VirtualStep.IsHaveYibaoHospitalDoctor", null },
+            { "LORVETRO.UI.VirtualStep.MedicalInsuranceScanQrcodeStep", null },
+            { "LORVETRO.UI.VirtualStep.ScanQrcodeWait", new[] { "" } },
+            { "LORVETRO.UI.View.Views.AutoVideoConsult.GetAutoVideoData", new[] { "自动视频" } },
+        };
+
+        // Every way forward from a flow's first step to ConsultPage passes a step that gives the doctor, whose account
+        // IsReconnectDoctor and LoginDispatchServer read.
+        [Fact]
+        public void EveryWayIntoTheConsultPageHasADoctor()
+        {
+            foreach (string file in Directory.GetFiles(AppDirectory.GetBaseDir(true) + "FlowAssemble", "*.xml"))
+            {
+                FlowInfo flow = Parse(Path.GetFileNameWithoutExtension(file));
+                var seen = new HashSet<Tuple<ushort, bool>>();
+                var open = new Stack<Tuple<ushort, bool>>();
+                open.Push(Tuple.Create(flow.StepInfo.Min(s => s.CurNumber), false));
+                while (open.Count > 0)
+                {
+                    Tuple<ushort, bool> at = open.Pop();
+                    FlowStepInfo step = flow.StepInfo.SingleOrDefault(s => s.CurNumber == at.Item1);
+                    if (step == null || !seen.Add(at))
+                        continue;
+                    if (step.IStepNodeValue == ConsultPage)
+                    {
+                        Assert.True(at.Item2, flow.FlowName + " reaches its consult step " + step.CurNumber + " with no doctor");
+                        continue;
+                    }
+                    string[] keys;
+                    bool gives = DoctorSteps.TryGetValue(step.IStepNodeValue, out keys);
+                    foreach (var way in new[] { Tuple.Create("", step.NextNumber) }.Concat(step.NextContionSkip.Select(c => Tuple.Create(c.ConditionKey, c.SkipStepNodeNumber))))
+                    {
+                        open.Push(Tuple.Create(way.Item2, at.Item2 || gives && (keys == null || keys.Contains(way.Item1))));
+                    }
+                }
+            }
+        }
     }
 }
