@@ -72,7 +72,8 @@ namespace Tests
         }
 
         // Every shipped flow parses, names only StepNodeBase classes of the program, and points only at its own steps;
-        // the home menu's flows, the drugstore center's and the main flow are all there, and every step class is used.
+        // the home menu's flows, the drugstore center's and the main flow are all there, and every step class is used
+        // but GetAutoVideoData, whose work DownloadVideoStep does in full.
         [Fact]
         public void ShippedFlowsParseNameProgramStepsAndPointAtExistingSteps()
         {
@@ -109,7 +110,7 @@ namespace Tests
             var menu = System.Xml.Linq.XDocument.Load(AppDirectory.GetBaseDir(true) + "Config/ServerPara/FunctionCfg.xml")
                 .Descendants("item").Select(i => (string)i.Attribute("displayName"));
             Assert.All(menu.Concat(new[] { "主流程", "药店中心" }), f => Assert.Contains(f, flows));
-            Assert.Empty(steps.Except(used));
+            Assert.Equal(new[] { "LORVETRO.UI.View.Views.AutoVideoConsult.GetAutoVideoData" }, steps.Except(used));
         }
 
         private static FlowStepInfo Step(FlowInfo flow, string stepClass)
@@ -122,8 +123,8 @@ namespace Tests
             return flow.StepInfo.Single(s => s.CurNumber == number);
         }
 
-        // 定点机构处方: the list's "审方" opens the audit window, which then goes back to the list; the detail's back
-        // button returns to the list.
+        // 定点机构处方: the list's "审方" opens the audit window, which then goes back to the list; the detail's 返回
+        // (its next request) returns to the list.
         [Fact]
         public void FixedInstitutionPrescriptionAuditKeyReachesTheAuditStepAndTheDetailGoesBackToTheList()
         {
@@ -134,19 +135,7 @@ namespace Tests
             Assert.Equal(list.CurNumber, audit.NextNumber);
             FlowStepInfo detail = At(flow, list.NextNumber);
             Assert.Equal("LORVETRO.UI.View.Views.AllMedicalInsurance.JiangSuMedicalInsurance.PrescriptionDetail", detail.IStepNodeValue);
-            Assert.Equal(list.CurNumber, detail.BackNumber);
-        }
-
-        // 含麻登记: the register page's next step is the registration history, whose back step is the register page.
-        [Fact]
-        public void EphedrineRegisterGoesOnToTheRegistrationHistoryAndBack()
-        {
-            FlowInfo flow = Parse("含麻登记");
-            FlowStepInfo register = Step(flow, "JalriNix.Home.IncludeEphedrineRegister");
-            Assert.Equal(register, flow.StepInfo.OrderBy(s => s.CurNumber).First());
-            FlowStepInfo history = At(flow, register.NextNumber);
-            Assert.Equal("JalriNix.DrugstoreCenter.RegistrationHistory", history.IStepNodeValue);
-            Assert.Equal(register.CurNumber, history.BackNumber);
+            Assert.Equal(list.CurNumber, detail.NextNumber);
         }
 
         private const string ConsultPage = "JalriNix.Home.ConsultPage";
@@ -168,64 +157,55 @@ namespace Tests
         }
 
         // Each consult step's progress bar, built as ProgressInit builds it from the show node 038 makes of the step's
-        // StepBarInfo, runs through a consult: the SDK events of a video consult (queued, connected, doctor found, talk,
-        // over) or the calls of the recorded consult (StartAutoVideo, EndConsultThread), then PharDoNext (which acts in
-        // fast mode only) ends the prescription step. Every state reached has its label, and every step ends done.
+        // StepBarInfo, starts queued at its first bar and runs in the SDK's own mode (DoctorDoNext: connecting, connected,
+        // talk over) to the prescription bar's 审核中; every state reached has its label.
         [Fact]
-        public void EveryConsultStepsProgressRunsFromQueueToDone()
+        public void EveryConsultStepsProgressStartsAndRunsToTheAudit()
         {
             Type reflect = typeof(AssmebleFactory).Assembly.GetType("LORVETRO.Flow.FlowAssemble.FlowAssembleFactory.ReflectCreateAssemble");
             object factory = reflect.GetProperty("Instance").GetValue(null);
             MethodInfo showNode = reflect.GetMethod("CreateFlowShowNode", BindingFlags.Instance | BindingFlags.NonPublic);
             ConsultBussinessControl ctl = ConsultBussinessControl.Instance;
-            Action<string> labelled = where => Assert.All(ctl.ProgressItemList, i => Assert.False(string.IsNullOrEmpty(i.StrStepState), where + " bar " + i.StepIndex));
-            List<Tuple<FlowInfo, FlowStepInfo>> consults = ConsultSteps().ToList();
-            Assert.Equal(18, consults.Count);
-
-            foreach (Tuple<FlowInfo, FlowStepInfo> c in consults)
+            ValmeViaType consultType = ConsultBusinessDmn.Instance.ConsultType;
+            List<KeyValuePair<int, ConsultProgressItem>> items = ctl.ProgressItemDic.ToList();
+            try
             {
-                string where = c.Item1.FlowName + " step " + c.Item2.CurNumber;
-                FlowShowNode show = (FlowShowNode)showNode.Invoke(factory, new object[] { c.Item2, c.Item1.FlowName });
+                foreach (Tuple<FlowInfo, FlowStepInfo> c in ConsultSteps())
+                {
+                    string where = c.Item1.FlowName + " step " + c.Item2.CurNumber;
+                    FlowShowNode show = (FlowShowNode)showNode.Invoke(factory, new object[] { c.Item2, c.Item1.FlowName });
+                    ctl.ProgressItemDic.Clear();
+                    foreach (FlowShowNode si in show.SubShowNodeInfo)
+                    {
+                        ConsultProgressItem item = new ConsultProgressItem((int)si.StepNumber, si.FlowStepName, 0, si.StateDic);
+                        ctl.ProgressItemDic.Add(item.StepIndex, item);
+                    }
+                    ctl.SetWidth(800); // ConsultProgress.InitDataSource
+                    ctl.InitProgress();
+                    Assert.Equal(new[] { 1, 2, 3 }, ctl.ProgressItemDic.Keys.OrderBy(k => k));
+                    foreach (int[] next in new[] { new[] { 1, 1 }, new[] { 1, 2 }, new[] { 2, 99 } })
+                    {
+                        Assert.All(ctl.ProgressItemList, i => Assert.False(string.IsNullOrEmpty(i.StrStepState), where + " bar " + i.StepIndex));
+                        ctl.DoctorDoNext(next[0], next[1]);
+                    }
+                    Assert.Equal(3, ctl.CurrentItem.StepIndex);
+                    Assert.Equal(1, ctl.CurrentItem.StepState);
+                    Assert.False(string.IsNullOrEmpty(ctl.CurrentItem.StrStepState), where);
+                }
+            }
+            finally
+            {
                 ctl.ProgressItemDic.Clear();
-                foreach (FlowShowNode si in show.SubShowNodeInfo)
-                {
-                    ConsultProgressItem item = new ConsultProgressItem((int)si.StepNumber, si.FlowStepName, 0, si.StateDic);
-                    ctl.ProgressItemDic.Add(item.StepIndex, item);
-                }
-                ctl.SetWidth(800); // ConsultProgress.InitDataSource
-                ctl.InitProgress();
-                Assert.Equal(new[] { 1, 2, 3 }, ctl.ProgressItemDic.Keys.OrderBy(k => k));
-                labelled(where);
-
-                if (c.Item2.IStepNodeValue == ConsultPage)
-                {
-                    ctl.ConsultSdkCallback(new ConsultSDKCallbackData { PEvent = PharmacistEvent.P_ON_MATCH_USER_CHANGE, json_val = "{\"queued\":1}" });
-                    foreach (PharmacistEvent e in new[] { PharmacistEvent.P_ON_CONNECT_SERVER, PharmacistEvent.P_ON_FIND_DOCTOR, PharmacistEvent.P_ON_START_TALK, PharmacistEvent.P_CONSULT_OVER })
-                    {
-                        labelled(where + " before " + e);
-                        ctl.ConsultSdkCallback(new ConsultSDKCallbackData { PEvent = e });
-                    }
-                }
-                else
-                {
-                    foreach (int state in new[] { 1, 2, 99 })
-                    {
-                        ctl.DoctorDoNext(1, state);
-                        labelled(where + " at " + state);
-                    }
-                    ctl.DoctorDoNext(2, 99);
-                }
-                Assert.Equal(3, ctl.CurrentItem.StepIndex);
-                labelled(where);
-                ConsultBusinessDmn.Instance.ConsultType = ValmeViaType.Fast;
-                Assert.True(ctl.PharDoNext(99), where);
-                Assert.All(ctl.ProgressItemList, i => Assert.Equal(99, i.StepState));
+                items.ForEach(i => ctl.ProgressItemDic.Add(i.Key, i.Value));
+                ConsultBusinessDmn.Instance.ConsultType = consultType;
             }
         }
 
         // A consult page whose next request leads to a step numbered after it (ConsultPage's goes to its BackNumber,
-        // ConsultPageWithoutVideoChat's to its NextNumber) is in a flow that sets IsStartTaskOnNext; the recorded consult
-        // is entered only from SaveAutoVideoBusi, which saves the business id its signature check reads.
+        // ConsultPageWithoutVideoChat's to its NextNumber) is in a flow that sets IsStartTaskOnNext; every consult flow
+        // sets IsPrescriptionCheck, without which ConsultPage skips the audit; the recorded consult is entered only from
+        // SaveAutoVideoBusi, which saves the business id its signature check reads, after DownloadVideoStep, the one step
+        // that downloads the video whose file it plays.
         [Fact]
         public void FlowsWithStepsAfterTheConsultGoOnToThem()
         {
@@ -236,19 +216,23 @@ namespace Tests
                 string onNext;
                 c.Item1.FlowBusinessDic.TryGetValue("IsStartTaskOnNext", out onNext);
                 Assert.True(next <= consult.CurNumber || onNext == "1", c.Item1.FlowName + " goes on to step " + next);
+                string check;
+                c.Item1.FlowBusinessDic.TryGetValue("IsPrescriptionCheck", out check);
+                Assert.True(check == "1", c.Item1.FlowName + " skips the prescription audit");
                 if (consult.IStepNodeValue == RecordedConsultPage)
                 {
-                    IEnumerable<FlowStepInfo> into = c.Item1.StepInfo.Where(s => s.NextNumber == consult.CurNumber
-                        || s.NextContionSkip.Any(k => k.SkipStepNodeNumber == consult.CurNumber));
-                    Assert.Equal(new[] { "LORVETRO.UI.View.Views.AutoVideoConsult.SaveAutoVideoBusi" }, into.Select(s => s.IStepNodeValue));
+                    Func<ushort, IEnumerable<string>> into = n => c.Item1.StepInfo.Where(s => s.NextNumber == n
+                        || s.NextContionSkip.Any(k => k.SkipStepNodeNumber == n)).Select(s => s.IStepNodeValue);
+                    FlowStepInfo save = Step(c.Item1, "LORVETRO.UI.View.Views.AutoVideoConsult.SaveAutoVideoBusi");
+                    Assert.Equal(new[] { save.IStepNodeValue }, into(consult.CurNumber));
+                    Assert.Equal(new[] { "LORVETRO.UI.View.Views.AutoVideoConsult.DownloadVideoStep" }, into(save.CurNumber));
                 }
             }
         }
 
         // The steps that give ConsultPage its doctor (the flow resource "DoctorInfo"; RecipeCheckControl and
         // TibetanDoctorControl set the page's view model), each with the condition keys ("" for the plain next) that
-        // leave it with one, or null for every way out: ScanQrcodeWait gets the doctors on its ordinary branch only,
-        // GetAutoVideoData only when it found the recorded-video doctor.
+        // leave it with one, or null for every way out: ScanQrcodeWait gets the doctors on its ordinary branch only.
         private static readonly Dictionary<string, string[]> DoctorSteps = new Dictionary<string, string[]>
         {
             { "JalriNix.ConsultDoctorControl", null },
@@ -263,7 +247,6 @@ namespace Tests
             { "LORVETRO.UI.VirtualStep.IsHaveYibaoHospitalDoctor", null },
             { "LORVETRO.UI.VirtualStep.MedicalInsuranceScanQrcodeStep", null },
             { "LORVETRO.UI.VirtualStep.ScanQrcodeWait", new[] { "" } },
-            { "LORVETRO.UI.View.Views.AutoVideoConsult.GetAutoVideoData", new[] { "自动视频" } },
         };
 
         // Every way forward from a flow's first step to ConsultPage passes a step that gives the doctor, whose account

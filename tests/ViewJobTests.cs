@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using DradaRio.Business;
@@ -20,7 +21,7 @@ namespace Tests
 {
     /// <summary>
     /// The view-models of 031's screens that touch no WPF type: DTP orders by phone (MedicineOrder),
-    /// the DTP cart (Drugs / SelectedDrugsWindow), the drug choice (ChooseDrugWindow), the pharmacist's no-pass reason
+    /// the DTP cart (Drugs / SelectedDrugsWindow), the DTP order's delivery mode (ConfirmDrugOrder), the drug choice (ChooseDrugWindow), the pharmacist's no-pass reason
     /// (ChooseNoPassReasonWindow) and the foreign visitor's prescription photos (ForeignPrescription); and the remote
     /// re-visit patient MainWindow fetches.
     /// </summary>
@@ -117,6 +118,25 @@ namespace Tests
             Assert.Equal(5, DTPBusinessDmn.Instance.DrugDetails.Count);
             Messenger.Default.Unregister(recipient);
             DtpSelectedDrugs.Instance.SelectedDrugs.Clear();
+        }
+
+        // SelectDeliveryModeWindow: the store's delivery mode chosen by hand (sel_clerk's list) becomes the DeliveryMode that
+        // SubmitOrder sends (its id, name and price) and counts in the total. SubmitOrder itself reads PrescriptionData,
+        // whose WPF field Mono cannot load.
+        [Fact]
+        public void AHandChosenDeliveryModeIsTheOrdersModeAndCountsInTheTotal()
+        {
+            var vm = new ConfirmDrugOrderVM
+            {
+                Drugs = new ObservableCollection<ConfirmDrugItem> { new ConfirmDrugItem { Id = "1", Price = 9.5, PurchaseQuantity = 2 } }
+            };
+
+            vm.SelectDeliveryMode(new DeliveryMode2 { id = 3, dispatchname = "冷链配送", firstprice = 15 });
+
+            Assert.Equal(34, vm.TotalPrice);
+            DeliveryMode mode = DTPBusinessDmn.Instance.DeliveryType;
+            Assert.Equal(new object[] { "3", "冷链配送", 15.0 }, new object[] { mode.dispatchid, mode.dispatchname, mode.dispatchPrice });
+            DTPBusinessDmn.Instance.DeliveryType = null;
         }
 
         [Fact]

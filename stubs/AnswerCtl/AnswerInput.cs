@@ -1,7 +1,8 @@
 // Stand-in for AnswerInput of the AnswerCtl assembly (the kiosk's on-screen keyboard), which no
 // package registry serves. Written from its callers in 025 and 031: a Windows Forms window that is
 // set up with InitViewParas(prompt, mode, text), shown modally by GetResultText(), and gives back
-// what was typed on its keys ("确定" keeps the text, "取消" gives back the text it started with).
+// what was typed on its keys ("确定" keeps the text, "取消" gives back the text it started with;
+// "Aa" switches the letter keys between upper and lower case).
 // TopMost and Visible are the Form's own.
 using System;
 using System.Drawing;
@@ -16,6 +17,7 @@ namespace AnswerCtl
         private readonly Label promptLabel = new Label();
         private readonly TextBox textBox = new TextBox();
         private string startText = "";
+        private bool lowerCase;
 
         public AnswerInput()
         {
@@ -35,8 +37,9 @@ namespace AnswerCtl
                 int row = i < 10 ? 0 : i < 20 ? 1 : i < 29 ? 2 : 3;
                 int col = i < 10 ? i : i < 20 ? i - 10 : i < 29 ? i - 20 : i - 29;
                 string key = Keys[i].ToString();
-                AddKey(key, 10 + col * 64, 110 + row * 64, 60, () => Type(key));
+                AddKey(key, 10 + col * 64, 110 + row * 64, 60, () => Type(lowerCase ? key.ToLowerInvariant() : key));
             }
+            AddKey("Aa", 10 + 9 * 64, 110 + 2 * 64, 60, SwitchCase);
             AddKey("←", 10 + 7 * 64, 110 + 3 * 64, 124, Backspace);
             AddKey("空格", 10, 110 + 4 * 64, 252, () => Type(" "));
             AddKey("取消", 10 + 4 * 64, 110 + 4 * 64, 188, () => { textBox.Text = startText; Close(); });
@@ -71,6 +74,16 @@ namespace AnswerCtl
         private void Type(string s)
         {
             textBox.AppendText(s);
+        }
+
+        private void SwitchCase()
+        {
+            lowerCase = !lowerCase;
+            foreach (Control c in Controls)
+            {
+                if (c is Button && c.Text.Length == 1 && char.IsLetter(c.Text[0]))
+                    c.Text = lowerCase ? c.Text.ToLowerInvariant() : c.Text.ToUpperInvariant();
+            }
         }
 
         private void Backspace()

@@ -174,6 +174,9 @@ namespace DradaRio
         public QrcodeData GetQrcodeData(QrcodeKey key, object param = null)
         {
             QrcodeData result = null;
+            //医保购药与江苏医保显示同一个医保二维码（药店中心“重新生成二维码”更新的即是它）
+            if (key == QrcodeKey.WelriRenMI)
+                key = QrcodeKey.JinagSuMI;
 
             try
             {
@@ -244,7 +247,7 @@ namespace DradaRio
                 result.param = req;
                 result.handle = ctrateQRCodewx; //创建二维码的业务实现函数
             }
-            else if (key == QrcodeKey.JinagSuMI || key == QrcodeKey.WelriRenMI)
+            else if (key == QrcodeKey.JinagSuMI)
             {
                 // 扫医保电子凭证获取二维码
                 var req = new WeChatCreateQcCodeReq();

@@ -335,9 +335,9 @@ namespace JalriNix.Home
             Messenger.Default.Register<string>(this, "StartTalk", OnStartTalk);
             Messenger.Default.Unregister<object>(this, "ShowVideoArea", ShowVideoArea);
             Messenger.Default.Register<object>(this, "ShowVideoArea", ShowVideoArea);
-            // The doctor chosen earlier in the flow; the doctor lists that set no flow resource (处方审核, 藏医问诊) set vm.DoctorInfo themselves.
+            // 流程中选定的医生（处方审核、藏医问诊的医生列表不设流程资源，自行设置 vm.DoctorInfo）；医生不在线转匹配在线医生时不指定医生
             DoctorInfo doctor = GetFlowResource("DoctorInfo") as DoctorInfo;
-            if (doctor != null)
+            if (doctor != null || IsStartConsultWithQuickRecipe == 1)
                 vm.DoctorInfo = doctor;
             if (DeptSelectId > 0)
             {
@@ -482,7 +482,7 @@ namespace JalriNix.Home
         private bool IsReconnectDoctor()
         {
             // 单号已知的情况下，不去重连接医生
-            if (!string.IsNullOrEmpty(vm.DoctorInfo.account) && vm.DoctorInfo.account.IndexOf('|') > 0)
+            if (!string.IsNullOrEmpty(vm.DoctorInfo?.account) && vm.DoctorInfo.account.IndexOf('|') > 0)
                 return true;
             else if (ReconnectDoctorType == 1)
                 return true;

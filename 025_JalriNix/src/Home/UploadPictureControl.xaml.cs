@@ -35,7 +35,7 @@ namespace JalriNix.Home
         /// <param name="e"></param>
         void Back_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow.MainFrame.Content = MainWindow.kConsultPage;
+            MainWindow.MainFrame.Content = MainWindow.kHomePage;
          }
 
         /// <summary>

@@ -138,9 +138,9 @@ namespace JalriNix.ViewModel
                 _doctorInfo = value;
                 RaisePropertyChanged("DoctorInfo");
                 if (ConsultBusinessDmn.Instance.BusinessType == EntryType.Pharmanit)
-                    PrescriptionData.Pharmacist = DoctorInfo.fullName;
+                    PrescriptionData.Pharmacist = DoctorInfo?.fullName;
                 else
-                    PrescriptionData.DoctorName = DoctorInfo.fullName;
+                    PrescriptionData.DoctorName = DoctorInfo?.fullName;
                 ReLoadDoctorInfo();
             }
         }

@@ -59,7 +59,7 @@ namespace JalriNix.ViewModel
             string EndDate = pairs["EndDate"];
             int type = 3;
 
-            type = GetTypeByIndex(index);
+            int.TryParse(index, out type);
             Records.Clear();
             PageRecords.Clear();
             BusiCount = 0;

@@ -22,11 +22,17 @@ namespace DradaRio.Business
 
         IState = 3,
         Fast = 4,
-        AuditConsult = 5,
+        /// <summary>
+        /// 药师审方（与 Phar 同值）
+        /// </summary>
+        AuditConsult = Phar,
         /// <summary>
         /// SDK会诊（与 IState 同值）
         /// </summary>
         FT_SDK = IState,
-        FT_BUSINESS_LOGIN = 7,
+        /// <summary>
+        /// 问诊结束后转入审方（与 Phar 同值）
+        /// </summary>
+        FT_BUSINESS_LOGIN = Phar,
     }
 }

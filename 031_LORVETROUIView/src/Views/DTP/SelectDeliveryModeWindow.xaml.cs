@@ -64,8 +64,8 @@ namespace LORVETRO.UI.View.Views.DTP
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            DeliveryMode selectedDeliveryMode = (sender as Button).Tag as DeliveryMode;
-            DTPBusinessDmn.Instance.DeliveryType = selectedDeliveryMode;
+            DeliveryMode2 selectedDeliveryMode = (sender as Button).Tag as DeliveryMode2;
+            CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.ConfirmDrugOrderVM>().SelectDeliveryMode(selectedDeliveryMode);
             deliveryModes = null;
             this.DialogResult = true;
         }

@@ -23,7 +23,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
             InitializeComponent();
             
             this.unitPrice.Text = unitPrice.ToString();
-            // The view model's total is this unit price times the chosen months.
+            // 视图模型的总价 = 此单价 × 所选月数
             CommonServiceLocator.ServiceLocator.Current.GetInstance<ERPPayVM>().UnitPrice = unitPrice;
             this.StoreName.Text = storeName;
             this.StoreAddr.Text = storeAddr;

@@ -100,7 +100,7 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.JiangSuMedicalInsurance
 
         private void BackBtn_Click(object sender, RoutedEventArgs e)
         {
-            OnBackRequest();
+            OnNextRequest();
             return;
         }
 
