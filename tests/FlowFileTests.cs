@@ -250,7 +250,8 @@ namespace Tests
         };
 
         // Every way forward from a flow's first step to ConsultPage passes a step that gives the doctor, whose account
-        // IsReconnectDoctor and LoginDispatchServer read.
+        // IsReconnectDoctor and LoginDispatchServer read. The one exception is 慢病复诊's ConsultRecord when the record's
+        // doctor is offline and the customer goes on: it gives no doctor and the dispatcher matches an online one.
         [Fact]
         public void EveryWayIntoTheConsultPageHasADoctor()
         {

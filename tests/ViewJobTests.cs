@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using DradaRio.Business;
@@ -118,25 +117,6 @@ namespace Tests
             Assert.Equal(5, DTPBusinessDmn.Instance.DrugDetails.Count);
             Messenger.Default.Unregister(recipient);
             DtpSelectedDrugs.Instance.SelectedDrugs.Clear();
-        }
-
-        // SelectDeliveryModeWindow: the store's delivery mode chosen by hand (sel_clerk's list) becomes the DeliveryMode that
-        // SubmitOrder sends (its id, name and price) and counts in the total. SubmitOrder itself reads PrescriptionData,
-        // whose WPF field Mono cannot load.
-        [Fact]
-        public void AHandChosenDeliveryModeIsTheOrdersModeAndCountsInTheTotal()
-        {
-            var vm = new ConfirmDrugOrderVM
-            {
-                Drugs = new ObservableCollection<ConfirmDrugItem> { new ConfirmDrugItem { Id = "1", Price = 9.5, PurchaseQuantity = 2 } }
-            };
-
-            vm.SelectDeliveryMode(new DeliveryMode2 { id = 3, dispatchname = "冷链配送", firstprice = 15 });
-
-            Assert.Equal(34, vm.TotalPrice);
-            DeliveryMode mode = DTPBusinessDmn.Instance.DeliveryType;
-            Assert.Equal(new object[] { "3", "冷链配送", 15.0 }, new object[] { mode.dispatchid, mode.dispatchname, mode.dispatchPrice });
-            DTPBusinessDmn.Instance.DeliveryType = null;
         }
 
         [Fact]

@@ -106,11 +106,6 @@ namespace LORVETRO.UI.VirtualStep
             qrCodeControl.Height = 200;
             qrCodeControl.Key = DradaRio.QrcodeKey.QuickPrescription;
             qrCodeControl.ScanQrcodeCallBack += this.realNameQrcode_ScanQrcodeCallBack;
-            //本步骤自己等扫码注册回调时（前一步没有接收扫码）才重新接收扫码
-            if (QrcodeDataType == (int)QrcodeDataTypeEnum.方迪快速处方注册回调)
-            {
-                UserInfoDmn.Instance.IsScaned = false;
-            }
             qrCodeControl.IsShow = true;
 
             if (waitWindow != null && waitWindow.IsActive)

@@ -2,7 +2,7 @@
  * Shows the document-camera preview used to photograph documents. When loaded it checks the
  * DirectShow video inputs and starts the camera into the picture handle of uploadUserControl, and
  * unloading stops it again. Reset clears that control and the view model's pictures, and Back
- * returns the main frame to the consult page.
+ * returns the main frame to the home page, which holds the consult page.
  */
 using LORVETRO.Device.VideoSdk;
 using LORVETRO.Trade;

@@ -135,14 +135,6 @@ namespace LORVETRO.UI.View.ViewMode
 				RaisePropertyChanged(() => DeliveryType);
 			}
 		}
-
-		/// <summary>
-		/// 选择门店的配送方式（sel_clerk 列表项），订单及总价按它计算
-		/// </summary>
-		public void SelectDeliveryMode(DeliveryMode2 mode)
-		{
-			DeliveryType = new DeliveryMode { dispatchid = mode.id.ToString(), dispatchname = mode.dispatchname, dispatchPrice = mode.firstprice };
-		}
 		#endregion
 
 		#region 总费用

@@ -224,6 +224,8 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
             //获取医生信息成功
             if (prefillDoctorInof != null && prefillDoctorInof.status != (int)EntryEnums.DoctorStatusEnum.InExchange)
             {
+                SetFlowResource("IsStartConsultWithQuickRecipe", 0);
+
                 SetResource(item);
 
                 OnNextRequest();

@@ -65,7 +65,7 @@ namespace LORVETRO.UI.View.Views.DTP
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             DeliveryMode2 selectedDeliveryMode = (sender as Button).Tag as DeliveryMode2;
-            CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.ConfirmDrugOrderVM>().SelectDeliveryMode(selectedDeliveryMode);
+            CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.ConfirmDrugOrderVM>().DeliveryType = new DeliveryMode { dispatchid = selectedDeliveryMode.id.ToString(), dispatchname = selectedDeliveryMode.dispatchname, dispatchPrice = selectedDeliveryMode.firstprice };
             deliveryModes = null;
             this.DialogResult = true;
         }
