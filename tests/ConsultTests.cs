@@ -51,10 +51,18 @@ namespace Tests
             Assert.Equal(1, ctl.CurrentItem.StepState);
 
             Assert.False(ctl.PharDoNext(99)); // the pharmacist moves on only in fast mode
+            var consultType = ConsultBusinessDmn.Instance.ConsultType;
             ConsultBusinessDmn.Instance.ConsultType = ValmeViaType.Fast;
-            Assert.True(ctl.PharDoNext(99));
-            Assert.Equal(99, ctl.ProgressItemDic[3].StepState);
-            Assert.Null(ctl.CurrentItem);
+            try
+            {
+                Assert.True(ctl.PharDoNext(99));
+                Assert.Equal(99, ctl.ProgressItemDic[3].StepState);
+                Assert.Null(ctl.CurrentItem);
+            }
+            finally
+            {
+                ConsultBusinessDmn.Instance.ConsultType = consultType;
+            }
         }
     }
 }

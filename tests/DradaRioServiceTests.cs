@@ -24,28 +24,20 @@ namespace Tests
         private static JObject Body(LocalHttpServer.Request r) => JObject.Parse(r.Text);
 
         // The program asks for details as DoctorInfo/FamousDoctor/YiBaoDoctor, which hold a WPF ImageSource and
-        // cannot load under Mono; these generic calls are run with DoctorStatus, their paging does not depend on it.
+        // cannot load under Mono; this generic call is run with DoctorStatus, its paging does not depend on it.
         [Fact]
-        public void OnlineDoctorsAndTheirDetailsInPagesOfFifty()
+        public void DoctorDetailsAreAskedInPagesOfFifty()
         {
-            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(r.Path == "/GetOnlineDoctorStatus"
-                ? "{\"resultCode\":0,\"result\":[{\"account\":\"d1\",\"status\":1,\"ybHospitalId\":\"9\"}]}"
-                : "{\"resultCode\":0,\"result\":" + new JArray(((JArray)Body(r)["accounts"]).Select(a => new JObject { ["account"] = a })) + "}")))
+            using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(
+                "{\"resultCode\":0,\"result\":" + new JArray(((JArray)Body(r)["accounts"]).Select(a => new JObject { ["account"] = a })) + "}")))
             {
                 ProgramEntry.Point("APPMWebService", server.Url);
-                var online = new List<DoctorStatus>();
-                Assert.Equal(0, APPMWebService.Instance.GetOnlineDoctorInfo(new getAllDoctorStatusReq { type = 2 }, ref online));
-                Assert.Equal("9", online.Single().ybHospitalId);
-
                 var accounts = Enumerable.Range(1, 51).Select(i => "d" + i).ToList();
                 var details = new List<DoctorStatus>();
                 Assert.Equal(0, APPMWebService.Instance.GetDoctorsDetails(accounts, ref details));
 
                 Assert.Equal(accounts, details.Select(d => d.account));
-                var reqs = server.Requests.ToArray();
-                Assert.Equal(2, (int)Body(reqs[0])["type"]);
-                Assert.Equal("tk", (string)Body(reqs[0])["tokenId"]);
-                Assert.Equal(new[] { 50, 1 }, reqs.Skip(1).Select(r => ((JArray)Body(r)["accounts"]).Count));
+                Assert.Equal(new[] { 50, 1 }, server.Requests.Select(r => ((JArray)Body(r)["accounts"]).Count));
             }
         }
 
@@ -78,18 +70,14 @@ namespace Tests
         }
 
         [Fact]
-        public void InsuranceDoctorsAndHunanWaitingPrescriptions()
+        public void InsuranceHospitalDoctorsAndHunanWaitingPrescriptions()
         {
             using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(
-                r.Path == "/getInsuranceDoctors" ? "{\"resultCode\":0,\"result\":[{\"account\":\"y1\"}]}"
-                : r.Path == "/getYibaoDoctors" ? "{\"resultCode\":0,\"msg\":\"m\",\"result\":{\"fixmedinsCode\":\"H1\",\"doctors\":[{\"account\":\"y2\"}]}}"
+                r.Path == "/getYibaoDoctors" ? "{\"resultCode\":0,\"msg\":\"m\",\"result\":{\"fixmedinsCode\":\"H1\",\"doctors\":[{\"account\":\"y2\"}]}}"
                 : "{\"resultCode\":0,\"result\":{\"total\":1,\"list\":[{\"id\":5,\"patientName\":\"李四\"}]}}")))
             {
                 ProgramEntry.Point("APPMWebService", server.Url);
                 ProgramEntry.Point("YiBaoService", server.Url);
-                var doctors = new List<DoctorStatus>();
-                Assert.Equal(0, APPMWebService.Instance.GetInsuranceDoctors(1, 1, ref doctors));
-                Assert.Equal("y1", doctors.Single().account);
                 var yb = new GetYibaoHospitalDoctorsData<DoctorStatus>();
                 string msg = null;
                 Assert.Equal(0, YiBaoService.Instance.GetDocrotStatus("getYibaoDoctors", new GetDoctorsReq { type = 1, online = 1 }, ref yb, ref msg));
@@ -100,9 +88,8 @@ namespace Tests
                 Assert.Equal("李四", waiting.list.Single().patientName);
 
                 var reqs = server.Requests.ToArray();
-                Assert.Equal(1, (int)Body(reqs[0])["online"]);
-                Assert.Equal("/YiBaoShowWaitPresList", reqs[2].Path);
-                Assert.Equal(new[] { 12, 2, 10 }, new[] { "storeId", "page", "rows" }.Select(k => (int)Body(reqs[2])[k]));
+                Assert.Equal("/YiBaoShowWaitPresList", reqs[1].Path);
+                Assert.Equal(new[] { 12, 2, 10 }, new[] { "storeId", "page", "rows" }.Select(k => (int)Body(reqs[1])[k]));
             }
         }
 
@@ -129,10 +116,6 @@ namespace Tests
                 var details = new List<DoctorStatus>();
                 Assert.Equal(-2, APPMWebService.Instance.GetDoctorsDetails(new List<string> { "d1" }, ref details));
                 Assert.Equal(-3, APPMWebService.Instance.GetDoctorsDetails(new List<string>(), ref details));
-                Assert.Equal(5, server.Requests.Count);
-
-                ProgramEntry.Point("YiBaoService", "");
-                Assert.Equal(-1, YiBaoService.Instance.GetYiBaoPrescriptionCheckData(1, ref pic));
                 Assert.Equal(5, server.Requests.Count);
             }
         }

@@ -20,7 +20,7 @@ namespace Tests
 {
     /// <summary>
     /// The view-models of 031's screens that touch no WPF type: DTP orders by phone (MedicineOrder),
-    /// the DTP cart (Drugs / SelectedDrugsWindow), the DTP order's delivery mode (ConfirmDrugOrder), the drug choice (ChooseDrugWindow), the pharmacist's no-pass reason
+    /// the DTP cart (Drugs / SelectedDrugsWindow), the drug choice (ChooseDrugWindow), the pharmacist's no-pass reason
     /// (ChooseNoPassReasonWindow) and the foreign visitor's prescription photos (ForeignPrescription); and the remote
     /// re-visit patient MainWindow fetches.
     /// </summary>

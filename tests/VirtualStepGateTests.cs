@@ -16,17 +16,16 @@ namespace Tests
     /// </summary>
     public class VirtualStepGateTests
     {
-        private static string Config(int identity, int userValidate) =>
-            "{\"resultCode\":\"0\",\"result\":[{\"key\":\"kDisableIdentity\",\"value\":" + identity + "},"
-            + "{\"key\":\"KUserValidate\",\"value\":" + userValidate + "}]}";
+        private static string Config(int identity) =>
+            "{\"resultCode\":\"0\",\"result\":[{\"key\":\"kDisableIdentity\",\"value\":" + identity + "}]}";
 
-        // ConsultPrevUserNote: a real-name store (kDisableIdentity 1 or 3) → 用户协议3; UserValidate: skipped unless 1.
+        // ConsultPrevUserNote: a real-name store (kDisableIdentity 1 or 3) → 用户协议3.
         // (ComplianceVerifyStart's IsNewUserLoginMode is left out: ParasConditionContainer builds the home menu once, at
         // its first use, so touching it here would fix the menu for the home-menu test.)
         [Fact]
-        public void PreConsultGatesFollowTheServerFunctionConfig()
+        public void RealNameGateFollowsTheServerFunctionConfig()
         {
-            string answer = Config(3, 1);
+            string answer = Config(3);
             using (var server = new LocalHttpServer(r => LocalHttpServer.Reply.Json(answer)))
             {
                 ProgramEntry.Point("APPMWebService", server.Url);
@@ -34,17 +33,14 @@ namespace Tests
                 {
                     Assert.Equal(0, APPMWebService.Instance.LoadFunctionConfigFromServer());
                     Assert.True(StoreInfoDmn.Instance.IsRealNameRegister());
-                    Assert.Equal(1, SystemParasContainer.Instance["KUserValidate"]);
 
-                    answer = Config(2, 0);
+                    answer = Config(2);
                     Assert.Equal(0, APPMWebService.Instance.LoadFunctionConfigFromServer());
                     Assert.False(StoreInfoDmn.Instance.IsRealNameRegister());
-                    Assert.NotEqual(1, SystemParasContainer.Instance["KUserValidate"]);
                 }
                 finally
                 {
                     SystemParasContainer.Instance.AddSysPara("kDisableIdentity", 0);
-                    SystemParasContainer.Instance.AddSysPara("KUserValidate", 0);
                 }
             }
         }

@@ -13,6 +13,6 @@ namespace LORVETRO.UI.StepNode
         /// <summary>
         /// 自动视频（EntryType.AutoVideoConsult，免费自动匹配视频咨询）
         /// </summary>
-        自动视频 = 101001,
+        自动视频 = (int)JalriNix.EntryType.AutoVideoConsult,
     }
 }

@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Messaging;
 using LORVETRO.Trade.APPMWebService.Entries;
 using LORVETRO.Trade.APPMWebService.Entries.ResponseEntry;
 using LORVETRO.UI.View.Views;
-using SyreTia.Log;
 using System;
 using System.Windows;
 
@@ -65,17 +64,11 @@ namespace LORVETRO.UI.View
         {
             this.days = days;
             this.type = type;
-            long storeId;
-            if (!long.TryParse(RequestCachData.Instance.storeID, out storeId))
-            {
-                PelveNo.Instance.WriteLog(string.Format("UnauditedPrescriptionPromptDmn GetStoreUnAuditRecipeCount 药店ID不是整数,{0}", RequestCachData.Instance.storeID));
-                return -103;
-            }
             var req = new GetStoreUnAuditRecipeCountParam
             {
-                storeId = storeId,
-                startTime = GetUnauditedPrescriptionStartTime().ToString("yyyy-MM-dd HH:mm:ss"),
-                endTime = GetUnauditedPrescriptionEndTime().ToString("yyyy-MM-dd HH:mm:ss"),
+                storeId = RequestCachData.Instance.storeIDLong,
+                startTime = GetUnauditedPrescriptionStartTime().ToString(LORVETRO.UI.StepNode.DateTimeHelper.format1),
+                endTime = GetUnauditedPrescriptionEndTime().ToString(LORVETRO.UI.StepNode.DateTimeHelper.format1),
                 type = type
             };
             var rsp = new Result<GetStoreUnAuditRecipeCountData, object>();
@@ -88,7 +81,7 @@ namespace LORVETRO.UI.View
         }
 
         /// <summary>
-        /// 查询范围的开始：days 天前的零点（含今天）
+        /// 查询范围的开始：最近 days 天（含今天）第一天的零点
         /// </summary>
         public DateTime GetUnauditedPrescriptionStartTime()
         {
@@ -109,10 +102,6 @@ namespace LORVETRO.UI.View
         public void SetPromptWindowTop(double top)
         {
             promptWindowTop = top;
-            if (promptWindow != null)
-            {
-                promptWindow.Top = (promptWindow.Owner?.Top ?? 0) + top;
-            }
         }
 
         /// <summary>

@@ -1,11 +1,9 @@
 // Stand-in for FilterInfoCollection of AForge.Video.DirectShow, which no package registry serves.
-// Written from its callers in 025 and 031, which only count the cameras and read their names
-// (FilterCategory.VideoInputDevice): it lists the cameras the machine reports — on Windows the
-// camera and imaging devices Windows lists (WMI Win32_PnPEntity), on Linux the video4linux
-// devices — and none where there are none or the machine cannot be asked.
+// Its callers in 025 and 031 only count the cameras and read their names
+// (FilterCategory.VideoInputDevice): it lists the camera and imaging devices Windows reports
+// (WMI Win32_PnPEntity), and none where there are none or the machine cannot be asked.
 using System;
 using System.Collections;
-using System.IO;
 using System.Management;
 
 namespace AForge.Video.DirectShow
@@ -14,14 +12,9 @@ namespace AForge.Video.DirectShow
     {
         public FilterInfoCollection(Guid category)
         {
-            if (category != FilterCategory.VideoInputDevice)
-                return;
             try
             {
-                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-                    CollectWindowsCameras();
-                else
-                    CollectLinuxCameras();
+                CollectWindowsCameras();
             }
             catch (Exception)
             {
@@ -41,19 +34,6 @@ namespace AForge.Video.DirectShow
             {
                 foreach (ManagementBaseObject device in searcher.Get())
                     InnerList.Add(new FilterInfo((string)device["Name"]));
-            }
-        }
-
-        private void CollectLinuxCameras()
-        {
-            const string root = "/sys/class/video4linux";
-            if (!Directory.Exists(root))
-                return;
-            foreach (string dir in Directory.GetDirectories(root))
-            {
-                string nameFile = Path.Combine(dir, "name");
-                string name = File.Exists(nameFile) ? File.ReadAllText(nameFile).Trim() : Path.GetFileName(dir);
-                InnerList.Add(new FilterInfo(name));
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in (see OssClient.cs): asks for a signed address of one object for one method.
+// Stand-in (see OssClient.cs): asks for an address of one object, valid until Expiration.
 using System;
 
 namespace Aliyun.OSS
@@ -9,15 +9,12 @@ namespace Aliyun.OSS
         {
             BucketName = bucketName;
             Key = key;
-            Method = method;
             Expiration = DateTime.Now.AddMinutes(15);
         }
 
         public string BucketName { get; private set; }
 
         public string Key { get; private set; }
-
-        public SignHttpMethod Method { get; private set; }
 
         public DateTime Expiration { get; set; }
     }

@@ -1,4 +1,4 @@
-// Stand-in for OssClient of the Aliyun OSS SDK, which no package registry serves. Written from the
+// Stand-in for OssClient of the Aliyun OSS SDK, which no package registry serves. It serves the
 // calls of 031 OssSdk: put an object (from a request or through a presigned address), change its
 // content type, multipart upload (initiate, upload parts at once or in the background, list the
 // unfinished uploads and their parts, complete), and presigned addresses. It calls no server: the
@@ -24,14 +24,10 @@ namespace Aliyun.OSS
         private const int ChunkSize = 64 * 1024;
 
         private readonly string endpoint;
-        private readonly string accessKeyId;
-        private readonly string accessKeySecret;
 
         public OssClient(string endpoint, string accessKeyId, string accessKeySecret, ClientConfiguration configuration)
         {
             this.endpoint = endpoint;
-            this.accessKeyId = accessKeyId;
-            this.accessKeySecret = accessKeySecret;
         }
 
         public PutObjectResult PutObject(PutObjectRequest request)
@@ -53,11 +49,7 @@ namespace Aliyun.OSS
             string key = Uri.UnescapeDataString(signedUrl.AbsolutePath.TrimStart('/'));
             string expires;
             query.TryGetValue("Expires", out expires);
-            string signature;
-            query.TryGetValue("Signature", out signature);
-            if (expires == null || signature != Sign(SignHttpMethod.Put, expires, bucket, key))
-                throw Error("SignatureDoesNotMatch", "The request signature we calculated does not match the signature you provided.", bucket);
-            if (long.Parse(expires) < Now())
+            if (expires == null || long.Parse(expires) < Now())
                 throw Error("AccessDenied", "Request has expired.", bucket);
             return new PutObjectResult { ETag = Store(content, null, ObjectPath(bucket, key), null) };
         }
@@ -79,14 +71,11 @@ namespace Aliyun.OSS
             SaveMeta(bucketName, key, newMeta);
         }
 
-        /// <summary>An address that lets anyone holding it use the given method on the object until Expiration.</summary>
+        /// <summary>An address of the object that can be used until Expiration.</summary>
         public Uri GeneratePresignedUri(GeneratePresignedUriRequest request)
         {
             string expires = ((long)(request.Expiration.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalSeconds).ToString();
-            return new Uri(Address(request.BucketName, request.Key)
-                + "?Expires=" + expires
-                + "&OSSAccessKeyId=" + Uri.EscapeDataString(accessKeyId)
-                + "&Signature=" + Uri.EscapeDataString(Sign(request.Method, expires, request.BucketName, request.Key)));
+            return new Uri(Address(request.BucketName, request.Key) + "?Expires=" + expires);
         }
 
         public InitiateMultipartUploadResult InitiateMultipartUpload(InitiateMultipartUploadRequest request)
@@ -206,13 +195,6 @@ namespace Aliyun.OSS
             if (callback != null)
                 task.ContinueWith(t => callback(t));
             return task;
-        }
-
-        private string Sign(SignHttpMethod method, string expires, string bucket, string key)
-        {
-            string text = method.ToString().ToUpperInvariant() + "\n\n\n" + expires + "\n/" + bucket + "/" + key;
-            using (var hmac = new HMACSHA1(Encoding.UTF8.GetBytes(accessKeySecret ?? "")))
-                return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(text)));
         }
 
         private static long Now()

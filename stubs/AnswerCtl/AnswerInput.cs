@@ -1,5 +1,5 @@
 // Stand-in for AnswerInput of the AnswerCtl assembly (the kiosk's on-screen keyboard), which no
-// package registry serves. Written from its callers in 025 and 031: a Windows Forms window that is
+// package registry serves. As 025 and 031 use it: a Windows Forms window that is
 // set up with InitViewParas(prompt, mode, text), shown modally by GetResultText(), and gives back
 // what was typed on its keys ("确定" keeps the text, "取消" gives back the text it started with;
 // "Aa" switches the letter keys between upper and lower case).

@@ -1,6 +1,6 @@
 // Stand-in for the Arc shape of Blend's Microsoft.Expression.Drawing assembly, which no package
-// registry serves. Written from its callers (008 CircleLoadBar/CircleProgressBar XAML, the
-// LoadingRing controls of 025 and 031): an arc from StartAngle to EndAngle (degrees, 0 at the top,
+// registry serves. As 008's CircleLoadBar/CircleProgressBar XAML and the LoadingRing controls of
+// 025 and 031 use it: an arc from StartAngle to EndAngle (degrees, 0 at the top,
 // clockwise) inside the element's bounds; ArcThickness > 0 makes it a filled ring segment.
 using System;
 using System.Windows;

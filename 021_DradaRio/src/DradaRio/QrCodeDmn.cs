@@ -174,10 +174,6 @@ namespace DradaRio
         public QrcodeData GetQrcodeData(QrcodeKey key, object param = null)
         {
             QrcodeData result = null;
-            //医保购药与江苏医保显示同一个医保二维码（药店中心“重新生成二维码”更新的即是它）
-            if (key == QrcodeKey.WelriRenMI)
-                key = QrcodeKey.JinagSuMI;
-
             try
             {
                 qrCodeDatas.TryGetValue(key, out result);

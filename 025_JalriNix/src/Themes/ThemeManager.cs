@@ -6,9 +6,9 @@ namespace FT.Resources.Themes
 {
     /// <summary>
     /// The named themes (resource dictionaries) the program can switch to; HomePage switches to
-    /// "bramedex" for the Tibetan-doctor business. A theme is registered under its name with its
-    /// dictionary's source; SetTheme puts it into the application's merged dictionaries in place of
-    /// the theme set before.
+    /// "bramedex" for the Tibetan-doctor business when a theme of that name is registered (none is by
+    /// default). SetTheme adds a theme's dictionary to the application's merged dictionaries in place
+    /// of the one it added before.
     /// </summary>
     public class ThemeManager
     {

@@ -13,8 +13,6 @@ namespace LORVETRO.UI.StepNode
         /// </summary>
         public const string format1 = "yyyy-MM-dd HH:mm:ss";
 
-        private static readonly DateTime timeStampStartTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
         /// <summary>
         /// 字符串是否为有效日期（如出生日期 yyyy-M-d）
         /// </summary>
@@ -29,7 +27,7 @@ namespace LORVETRO.UI.StepNode
         /// </summary>
         public static long GetTimeStamp(DateTime dateTime)
         {
-            return (long)(dateTime.ToUniversalTime() - timeStampStartTime).TotalMilliseconds;
+            return DradaRio.Business.DravoVelRemoteBusinessDmn.DateTimeToLongTimeStamp(dateTime);
         }
     }
 }

@@ -71,6 +71,7 @@ namespace LORVETRO.UI.View.Views
             {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    DeliveryModeReCheck.DataContext = DTPBusinessDmn.Instance.DeliveryType;
                     DeliveryModeReCheck.Visibility = Visibility.Visible;
                 }));
             });
@@ -158,7 +159,7 @@ namespace LORVETRO.UI.View.Views
             // Submit is made visible on every entry, because an earlier visit may have left it
             // collapsed or hidden.
             submit.Visibility = Visibility.Visible;
-            // 药品由药品资讯步骤（Drugs）以流程资源 "Drugs" 传入
+            // The Drugs step hands the chosen drugs over as the flow resource "Drugs".
             if (GetFlowResource("Drugs") is System.Collections.ObjectModel.ObservableCollection<LORVETRO.UI.View.Mode.ConfirmDrugItem> drugs)
             {
                 CommonServiceLocator.ServiceLocator.Current.GetInstance<LORVETRO.UI.View.ViewMode.ConfirmDrugOrderVM>().Drugs = drugs;

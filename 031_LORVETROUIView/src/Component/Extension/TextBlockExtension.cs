@@ -6,7 +6,7 @@ using System.Windows.Media;
 namespace LORVETRO.UI.Component.Extension
 {
     /// <summary>
-    /// TextBlock 扩展：ToolTipTrimming 设置文本截断方式，文本被截断时才显示提示（未设提示时提示完整文本）
+    /// TextBlock 扩展：ToolTipTrimming 设置文本截断方式，文本被截断时才显示提示
     /// </summary>
     public static class TextBlockExtension
     {
@@ -46,10 +46,6 @@ namespace LORVETRO.UI.Component.Extension
                 new Typeface(textBlock.FontFamily, textBlock.FontStyle, textBlock.FontWeight, textBlock.FontStretch),
                 textBlock.FontSize, textBlock.Foreground, VisualTreeHelper.GetDpi(textBlock).PixelsPerDip);
             bool trimmed = formatted.Width > textBlock.ActualWidth - textBlock.Padding.Left - textBlock.Padding.Right;
-            if (trimmed && textBlock.ToolTip == null)
-            {
-                textBlock.SetCurrentValue(FrameworkElement.ToolTipProperty, textBlock.Text);
-            }
             ToolTipService.SetIsEnabled(textBlock, trimmed);
         }
     }

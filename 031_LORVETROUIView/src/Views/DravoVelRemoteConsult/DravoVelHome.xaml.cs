@@ -2,7 +2,6 @@ using SyreTia.Log;
 using DradaRio.Business;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -52,35 +51,23 @@ namespace LORVETRO.UI.View.Views.DravoVelRemoteConsult
             SearchCmd = new RelayCommand(Search);
         }
         /// <summary>
-        /// 按卡号与单位编码向徕康远程服务查询用户信息
+        /// 显示启动时按卡号与单位编码查到的用户信息
         /// </summary>
         public void Search()
         {
             DravoVelRemoteBusinessDmn dmn = DravoVelRemoteBusinessDmn.Instance;
             CardNo = dmn.CardNo;
-            if (!dmn.isNeedGetUserInfo())
+            IsShowSearchTipImageCmd = dmn.IsGetUserInfoSuccess;
+            if (!dmn.IsGetUserInfoSuccess)
             {
-                Msg = "缺少卡号或单位编码";
-                PelveNo.Instance.WriteLog("DravoVelHome Search 缺少卡号或单位编码");
+                Msg = "获取用户信息失败";
                 return;
             }
-            Task.Run(() =>
-            {
-                if (dmn.GetUserInfo())
-                {
-                    Name = dmn.Name;
-                    Sex = dmn.Sex;
-                    Birthday = dmn.BirthDay;
-                    Height = dmn.Height.ToString();
-                    Weight = dmn.Weight.ToString();
-                    IsShowSearchTipImageCmd = true;
-                }
-                else
-                {
-                    Msg = "获取用户信息失败";
-                    IsShowSearchTipImageCmd = false;
-                }
-            });
+            Name = dmn.Name;
+            Sex = dmn.Sex;
+            Birthday = dmn.BirthDay;
+            Height = dmn.Height.ToString();
+            Weight = dmn.Weight.ToString();
         }
     }
 }
