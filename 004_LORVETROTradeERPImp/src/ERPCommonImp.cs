@@ -55,7 +55,11 @@ namespace LORVETRO.Trade.ERPImp
             InstanceAnalyze.Instance.SetInstance(req, "storeId", int.Parse(RequestCachData.Instance.storeID));
             InstanceAnalyze.Instance.SetInstance(req, "mac", RequestCachData.Instance.MacId);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                PelveNo.Instance.WriteLog(string.Format("ERP 设置请求参数失败 e={0}", ex), PelveNoTypeEnum.Error);
+                throw;
+            }
             this.RetryCount = 0;
         }
         #endregion
