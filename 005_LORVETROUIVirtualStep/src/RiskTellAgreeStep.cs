@@ -33,7 +33,7 @@ namespace LORVETRO.UI.VirtualStep
 
         private void CloseWindow(Window win)
         {
-            if (win != null && win.IsActive)
+            if (win != null && win.IsLoaded)
             {
                 win.Close();
             }
