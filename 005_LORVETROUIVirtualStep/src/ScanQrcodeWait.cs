@@ -231,7 +231,7 @@ namespace LORVETRO.UI.VirtualStep
             string error = null;
             int result = GetDoctorAndPharmListData(data, out doctorAndPharmListData, ref error);
             error = string.IsNullOrEmpty(error) ? "获取医生失败！" : error;
-            if (result != 0)
+            if (result != 0 || doctorAndPharmListData == null)
             {
                 //失败 错误信息弹出后 流程切换到回HomeWindow
                 this.ShowPromptAndGoHome(error);
