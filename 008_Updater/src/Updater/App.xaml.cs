@@ -54,6 +54,7 @@ namespace Updater
             catch (Exception ex)
             {
                 UpdateLog.GetLog().WriteLog("升级程序 启动异常。", ex);
+                Shutdown();
             }
         }
     }
