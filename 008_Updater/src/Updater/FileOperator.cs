@@ -69,7 +69,7 @@ namespace Updater
                         {
                             if (path.Length == 0)
                                 continue;
-                            if (System.IO.File.Exists(path) || System.IO.Directory.Exists(path))
+                            if (System.IO.File.Exists(baseDirectory + path) || System.IO.Directory.Exists(baseDirectory + path))
                             {
                                 string srcPath = baseDirectory + path;
                                 string dstPath = backupPath + path;
@@ -77,6 +77,7 @@ namespace Updater
                                     CopyDirectory(srcPath, dstPath, ref backUpFilePaths);
                                 else
                                 {
+                                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dstPath));
                                     Copy(srcPath, dstPath, false);
                                     if (backUpFilePaths != null)
                                     {
