@@ -64,7 +64,6 @@ namespace Updater
 
         public bool DownloadFile(string sDownUrl, string strFileName)
         {
-            tmProgress.Start();
             bool bReturn = false;
             long nSeek = 0;
             nCurrent = 0;
@@ -81,6 +80,8 @@ namespace Updater
                 fs = new FileStream(strFileName, FileMode.Create);
                 nSeek = 0;
             }
+            tmProgress.Start();
+            Stream myStream = null;
             try
             {
                 nTotal = GetHttpFileLength(sDownUrl);
@@ -100,7 +101,7 @@ namespace Updater
                 }
                 if (nSeek > 0)
                     httpRequest.AddRange((int)nSeek);
-                Stream myStream = httpRequest.GetResponse().GetResponseStream();//接受返回
+                myStream = httpRequest.GetResponse().GetResponseStream();//接受返回
                 //开始读取文件
                 byte[] btContent = new byte[512];
                 int intSize = myStream.Read(btContent, 0, 512);
@@ -121,6 +122,8 @@ namespace Updater
             {
                 UpdateLog.GetLog().WriteLog("下载文件" + sDownUrl + "失败，" + ex.ToString());
                 fs.Close();
+                if (myStream != null)
+                    myStream.Close();
                 bReturn = false;
             }
             tmProgress.Stop();
