@@ -18,9 +18,11 @@ namespace Updater
                 request.Timeout = timeOut;
                 request.Method = "GET";
 
-                StreamReader reader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream());
-
-                string json = reader.ReadToEnd();
+                string json;
+                using (StreamReader reader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()))
+                {
+                    json = reader.ReadToEnd();
+                }
 
 
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(T));
@@ -65,9 +67,10 @@ namespace Updater
                     request.Headers.Add("_SIGN_", signStr);
 
                     request.ContentLength = stream.Length;
-                    Stream sendStream = request.GetRequestStream();
-                    sendStream.Write(stream.GetBuffer(), 0, (int)stream.Length);
-                    sendStream.Close();
+                    using (Stream sendStream = request.GetRequestStream())
+                    {
+                        sendStream.Write(stream.GetBuffer(), 0, (int)stream.Length);
+                    }
                     stream.Close();
                 }
 
