@@ -28,10 +28,10 @@ namespace Updater
                     File.Delete(fileName);
                 }
 
-                FileStream fileStream = new FileStream(fileName, FileMode.Create);
-                fileStream.Write(stream.GetBuffer(), 0, (int)stream.Length);
-                fileStream.Close();
-                fileStream.Dispose();
+                using (FileStream fileStream = new FileStream(fileName, FileMode.Create))
+                {
+                    fileStream.Write(stream.GetBuffer(), 0, (int)stream.Length);
+                }
 
                 return true;
             }
