@@ -244,16 +244,20 @@ namespace Updater
         {
             if (string.IsNullOrEmpty(programeName))
             {
+                programeName = DeserializeVersionFromJson(ReadTextFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VersionInfo.json")))?.programName;
+            }
+            if (string.IsNullOrEmpty(programeName))
+            {
                 UpdateLog.GetLog().WriteLog("MainWindow programeName is null KillMain");
                 if (ConfigHelper.IsPCType())
                 {
-                    KillMain("JalriNix.exe");
+                    programeName = "JalriNix.exe";
                 }
                 else
                 {
-                    KillMain("ServiceTerminal.exe");
+                    programeName = "ServiceTerminal.exe";
                 }
-                return;
+                KillMain(programeName);
             }
             if (programeName == "")
             {
@@ -372,7 +376,7 @@ namespace Updater
                     downloadThread.Abort();
                 }
             }
-            string status = "自动更新，从" + nowVersion + "版本升级到" + this.versionInfo.version + "版本。";
+            string status = "自动更新，从" + nowVersion + "版本升级到" + this.versionInfo?.version + "版本。";
             UpdateLog.GetLog().WriteLog("自动更新", status + "用户取消了自动更新");
             Hide();
         }
