@@ -149,9 +149,11 @@ namespace Updater
             if (string.IsNullOrEmpty(v) || VersionCompare(v, netVersion.Key) < 0)
             {
                 startUpdateCall.Invoke("正在升级本机.net运行时环境");
-                var p = Process.Start(netVersion.Value, "/q /norestart");
-                p.WaitForExit();
-                return p.ExitCode;
+                using (var p = Process.Start(netVersion.Value, "/q /norestart"))
+                {
+                    p.WaitForExit();
+                    return p.ExitCode;
+                }
             }
             else
             {
