@@ -18,7 +18,7 @@ namespace LORVETRO.APP.Init.InitWorkers
                 }
                 else
                 {
-                    return false;
+                    return true;
                 }
             }
             catch (Exception ex)
