@@ -68,12 +68,19 @@ namespace LORVETRO.APP.IocFactory
             try
             {
                 ReadIocFactoryCfg();
-                DisableWPFTabletSupport();
             }
             catch (Exception exp)
             {
                 PelveNo.Instance.WriteLog(this.GetType().FullName + " error: " + exp.ToString());
-                return;
+                throw;
+            }
+            try
+            {
+                DisableWPFTabletSupport();
+            }
+            catch (Exception exp)
+            {
+                PelveNo.Instance.WriteLog(this.GetType().FullName + " DisableWPFTabletSupport error: " + exp.ToString());
             }
         }
 
