@@ -165,6 +165,7 @@ namespace LORVETRO.UCtrl.DocViewer
         private void richTxtBox_TouchDown(object sender, TouchEventArgs e)
         {
             IsPressed = true;
+            tmp = this.richTxtBox.VerticalOffset;
             downpp = e.GetTouchPoint((RichTextBox)this.richTxtBox);
             tempp = e.GetTouchPoint((RichTextBox)this.richTxtBox);
         }
