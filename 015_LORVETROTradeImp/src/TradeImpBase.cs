@@ -73,14 +73,14 @@ namespace LORVETRO.Trade.Imp
                     isFrist = false;
                     urlPara.Append(item.Key);
                     urlPara.Append("=");
-                    urlPara.Append(item.Value.ToString());
+                    urlPara.Append(Uri.EscapeDataString(item.Value.ToString()));
                 }
                 else
                 {
                     urlPara.Append("&");
                     urlPara.Append(item.Key);
                     urlPara.Append("=");
-                    urlPara.Append(item.Value.ToString());
+                    urlPara.Append(Uri.EscapeDataString(item.Value.ToString()));
                 }
             }
             return urlPara.ToString();
