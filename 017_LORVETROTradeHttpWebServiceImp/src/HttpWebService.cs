@@ -50,6 +50,7 @@ namespace LORVETRO.Trade.HttpWebServiceImp
         /// </summary>
         public bool GetHttpData<T>(string httpUrl, ref T result, bool isWriteLog, bool isCompress, int timeOut = 15000)
         {
+            HttpWebResponse httpRsb = null;
             try
             {
                 if (isWriteLog)
@@ -67,7 +68,7 @@ namespace LORVETRO.Trade.HttpWebServiceImp
                     httpReq.Headers.Add("Accept-Encoding", "gzip");
                 }
 
-                HttpWebResponse httpRsb = (HttpWebResponse)httpReq.GetResponse();
+                httpRsb = (HttpWebResponse)httpReq.GetResponse();
                 Stream responseStream = null;
                 if (httpRsb.ContentEncoding.ToLower().Contains("gzip"))
                 {
@@ -103,6 +104,13 @@ namespace LORVETRO.Trade.HttpWebServiceImp
             {
                 throw new Exception("调用" + httpUrl + "失败,内部异常：" + ex.Message, ex);
             }
+            finally
+            {
+                if (httpRsb != null)
+                {
+                    httpRsb.Close();
+                }
+            }
         }
 
         private static bool RemoteCertificateValidate(Object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors error)
@@ -119,6 +127,7 @@ namespace LORVETRO.Trade.HttpWebServiceImp
         /// </summary>
         public void PostHttpData<T2>(string httpUrl, object param, ref T2 result, bool isWriteLog, bool isCompress, int timeOut = 60000)
         {
+            HttpWebResponse httpRsb = null;
             try
             {
                 HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(httpUrl);
@@ -150,7 +159,7 @@ namespace LORVETRO.Trade.HttpWebServiceImp
                     }
                 }
 
-                HttpWebResponse httpRsb = (HttpWebResponse)httpReq.GetResponse();
+                httpRsb = (HttpWebResponse)httpReq.GetResponse();
                 Stream responseStream = null;
                 if (httpRsb.ContentEncoding.ToLower().Contains("gzip"))
                 {
@@ -184,6 +193,13 @@ namespace LORVETRO.Trade.HttpWebServiceImp
             catch (Exception ex)
             {
                 throw new Exception("调用" + httpUrl + "失败,内部异常：" + ex.Message, ex);
+            }
+            finally
+            {
+                if (httpRsb != null)
+                {
+                    httpRsb.Close();
+                }
             }
         }
 
