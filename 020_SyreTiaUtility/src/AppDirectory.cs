@@ -19,6 +19,10 @@ namespace SyreTia.Utility
                     baseDir += "\\";
                 }
             }
+            if (!isContainLastBackslash)
+            {
+                baseDir = baseDir.TrimEnd('/', '\\');
+            }
             return baseDir;
         }
     }
