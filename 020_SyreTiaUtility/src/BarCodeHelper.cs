@@ -41,6 +41,7 @@ namespace SyreTia.Utility
                System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
 
                 DeleteObject(ip);
+                map.Dispose();
 
                 return bitmapSource;
             }
