@@ -67,7 +67,10 @@ namespace SyreTia.Utility
         public static string Compute(byte[] bytes)
         {
             //使用加密类计算加密串
-            return BytesToString(md5.ComputeHash(Apend(HEAD, bytes)));
+            lock (md5)
+            {
+                return BytesToString(md5.ComputeHash(Apend(HEAD, bytes)));
+            }
         }
     }
 }
