@@ -37,7 +37,7 @@ namespace SyreTia.Utility.Converter
                     int value2 = 0;
                     // Status 1 with values {1, 5} gives "5人排队"; a missing or unparsable count
                     // falls back to the plain queue label.
-                    if (values.Length >= 2 && Int32.TryParse(values[1].ToString(), out value2))
+                    if (values.Length >= 2 && values[1] != null && Int32.TryParse(values[1].ToString(), out value2))
                     {
                         return string.Format("{0}人排队", value2);
                     }
