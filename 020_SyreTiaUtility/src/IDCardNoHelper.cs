@@ -136,7 +136,7 @@ namespace SyreTia.Utility
         /// </summary>
         public static bool CheckPhoneNo(string str)
         {
-            if (System.Text.RegularExpressions.Regex.IsMatch(str, "^[1][3,4,5,6,7,8,9]\\d{9}$"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(str, "^[1][3456789]\\d{9}$"))
             {
                 return true;
             }
