@@ -34,7 +34,7 @@ namespace SyreTia.Utility
         {
             try
             {
-                WebClient wc = new WebClient();
+                using (WebClient wc = new WebClient())
                 using (MemoryStream ms = new MemoryStream(wc.DownloadData(url)))
                 {
                     BitmapImage image = new BitmapImage();
