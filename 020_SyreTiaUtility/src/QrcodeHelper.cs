@@ -56,6 +56,7 @@ namespace SyreTia.Utility
             // deleted right afterwards.
             var ret = Imaging.CreateBitmapSourceFromHBitmap(ptr, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(ptr);
+            map.Dispose();
             return ret;
 
         }
@@ -106,6 +107,7 @@ namespace SyreTia.Utility
             IntPtr ptr = map.GetHbitmap();
             var imageSource = Imaging.CreateBitmapSourceFromHBitmap(ptr, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(ptr);
+            map.Dispose();
             return imageSource;
         }
     }
