@@ -20,12 +20,12 @@ namespace SyreTia.Utility
                 char[] cs = str.ToCharArray();
                 if (cs != null && cs.Length == 6)
                 {
-                    var r = (byte)GetColorChannel(cs[0], cs[1]);
-                    var g = (byte)GetColorChannel(cs[2], cs[3]);
-                    var b = (byte)GetColorChannel(cs[4], cs[5]);
-                    if (r > 0 && g > 0 && b > 0)
+                    var r = GetColorChannel(cs[0], cs[1]);
+                    var g = GetColorChannel(cs[2], cs[3]);
+                    var b = GetColorChannel(cs[4], cs[5]);
+                    if (r >= 0 && g >= 0 && b >= 0)
                     {
-                        color = Color.FromRgb(r, g, b);
+                        color = Color.FromRgb((byte)r, (byte)g, (byte)b);
                         return true;
                     }
                 }
@@ -42,13 +42,13 @@ namespace SyreTia.Utility
         /// <returns></returns>
         public static int GetColorChannel(char c1, char c2)
         {
-            var a = int.Parse(c1.ToString(), System.Globalization.NumberStyles.HexNumber);
+            var a = int.TryParse(c1.ToString(), System.Globalization.NumberStyles.HexNumber, null, out var pa) ? pa : -1;
             if (a < 0)
             {
                 return -1;
             }
             a = a * 16;
-            var b = int.Parse(c2.ToString(), System.Globalization.NumberStyles.HexNumber);
+            var b = int.TryParse(c2.ToString(), System.Globalization.NumberStyles.HexNumber, null, out var pb) ? pb : -1;
             if (b < 0)
             {
                 return -1;
