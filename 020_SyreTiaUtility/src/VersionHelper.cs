@@ -11,14 +11,15 @@ namespace SyreTia.Utility
     {
         public static string GetFileVersion(string sFileName)
         {
-            if (!File.Exists(sFileName))
+            string sPath = Path.IsPathRooted(sFileName) ? sFileName : AppDomain.CurrentDomain.BaseDirectory + sFileName;
+            if (!File.Exists(sPath))
             {
                 return "0.0.0.0";
             }
 
             // FileVersion is null when the file carries no version resource, and VersionCompare
             // treats null as equal to anything.
-            return FileVersionInfo.GetVersionInfo(AppDomain.CurrentDomain.BaseDirectory + sFileName).FileVersion;
+            return FileVersionInfo.GetVersionInfo(sPath).FileVersion;
         }
 
         /// <summary>
