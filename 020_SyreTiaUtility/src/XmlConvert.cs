@@ -133,9 +133,9 @@ namespace SyreTia.Utility
         {
             try
             {
-                // The string is read back as UTF-8 bytes; a null string throws here and yields
-                // default(T).
-                var ms = new MemoryStream(Encoding.UTF8.GetBytes(xmlString));
+                // The string is read as text, so the encoding named in its declaration is not
+                // applied again; a null string throws here and yields default(T).
+                var ms = new StringReader(xmlString);
 
                 XmlSerializer ser = new XmlSerializer(typeof(T));
                 var xmlReader = new System.Xml.XmlTextReader(ms)
