@@ -352,8 +352,10 @@ namespace DradaRio
                         {
                         }
 
-                        Bitmap srcBitmap = new Bitmap(stream);
-                        srcBitmap.Save(filePath, ImageFormat.Jpeg);
+                        using (Bitmap srcBitmap = new Bitmap(stream))
+                        {
+                            srcBitmap.Save(filePath, ImageFormat.Jpeg);
+                        }
 
                         saveResult = true;
                     }
