@@ -437,6 +437,7 @@ namespace DradaRio.Prescription
             DoctorName = "";
             Pharmacist = "";
             PresTitle = "";
+            Phone = "";
             DrugType = -1;
         }
     }
