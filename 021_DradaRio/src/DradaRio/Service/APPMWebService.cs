@@ -869,7 +869,7 @@ namespace DradaRio.Service
                 return null;
             }
             //如果集合中中的字典里没有医生号这一项就删除了
-            return doctorStatuses.FindAll((DoctorStatus d) => { return !string.IsNullOrEmpty(d.account); }).ConvertAll(d => d.account).Aggregate((x, y) => x + "|" + y);
+            return string.Join("|", doctorStatuses.FindAll((DoctorStatus d) => { return !string.IsNullOrEmpty(d.account); }).ConvertAll(d => d.account));
         }
 
 
@@ -885,7 +885,7 @@ namespace DradaRio.Service
                 return null;
             }
             //如果集合中中的字典里没有医生号这一项就删除了
-            return doctorStatuses.FindAll((DoctorInfo d) => { return !string.IsNullOrEmpty(d.account); }).ConvertAll(d => d.account).Aggregate((x, y) => x + "|" + y);
+            return string.Join("|", doctorStatuses.FindAll((DoctorInfo d) => { return !string.IsNullOrEmpty(d.account); }).ConvertAll(d => d.account));
         }
 
         /// <summary>
