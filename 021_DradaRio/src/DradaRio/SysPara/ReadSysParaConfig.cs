@@ -37,15 +37,25 @@ namespace DradaRio.SysPara
                 {
                     foreach (System.Xml.Linq.XElement xe in temXe.Elements("para"))
                     {
-                        SysParaEntry sysParaItem = new SysParaEntry();
-                        InstanceAnalyze.Instance.SetXmlInstance(xe, sysParaItem);
-                        ParseFunContition(xe, sysParaItem);
+                        try
+                        {
+                            SysParaEntry sysParaItem = new SysParaEntry();
+                            InstanceAnalyze.Instance.SetXmlInstance(xe, sysParaItem);
+                            ParseFunContition(xe, sysParaItem);
 
-                        ParasConditionContainer.Instance.AddSysPara(sysParaItem.Name, sysParaItem);
+                            ParasConditionContainer.Instance.AddSysPara(sysParaItem.Name, sysParaItem);
+                        }
+                        catch (System.Exception ex)
+                        {
+                            SyreTia.Log.PelveNo.Instance.WriteLog("ReadSysParaConfig 解析para失败 " + strTempPath, ex);
+                        }
                     }
                 }
             }
-            catch { }
+            catch (System.Exception ex)
+            {
+                SyreTia.Log.PelveNo.Instance.WriteLog("ReadSysParaConfig 读取" + strConfigFileName + "失败", ex);
+            }
         }
 
         /// <summary>
