@@ -1240,7 +1240,7 @@ namespace JalriNix
                 foreach (var key in files.AllKeys)
                 {
 
-                    using (var ms = new FileStream(files[key], FileMode.Open))
+                    using (var ms = new FileStream(files[key], FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
 
 
@@ -2277,7 +2277,7 @@ namespace JalriNix
                 param.serviceId__ = serviceId;
                 web_service.PostHttpData(url, param, ref result, 60000);
                 account = result.result;
-                return 0;
+                return Convert.ToInt32(result.resultCode);
             }
             catch (Exception e)
             {
@@ -2318,7 +2318,7 @@ namespace JalriNix
 
                 web_service.PostHttpData(url, param, ref result, 60000);
                 orgId = result.result;
-                return 0;
+                return Convert.ToInt32(result.resultCode);
             }
             catch (Exception e)
             {
