@@ -49,7 +49,8 @@ namespace JalriNix
         {
             // Month, day and time parts are padded to two digits, so 3 becomes 03. The weekday
             // text comes from WeekEnum.
-            string sTime = string.Format("{0}年{1}月{2}日 {3} {4}:{5}:{6}", DateTime.Now.Year.ToString(), DateTime.Now.Month.ToString().PadLeft(2, '0'), DateTime.Now.Day.ToString().PadLeft(2, '0'), WeekEnum.DayOfWeekConvert((int)DateTime.Now.DayOfWeek), DateTime.Now.Hour.ToString().PadLeft(2, '0'), DateTime.Now.Minute.ToString().PadLeft(2, '0'), DateTime.Now.Second.ToString().PadLeft(2, '0'));
+            DateTime now = DateTime.Now;
+            string sTime = string.Format("{0}年{1}月{2}日 {3} {4}:{5}:{6}", now.Year.ToString(), now.Month.ToString().PadLeft(2, '0'), now.Day.ToString().PadLeft(2, '0'), WeekEnum.DayOfWeekConvert((int)now.DayOfWeek), now.Hour.ToString().PadLeft(2, '0'), now.Minute.ToString().PadLeft(2, '0'), now.Second.ToString().PadLeft(2, '0'));
             LP_DateTime.Text = sTime;
         }
 
