@@ -18,6 +18,7 @@ namespace JalriNix.BrameDex
             Messenger.Default.Register<string>(this, "showValidateErr", ShowValidateErr);
             Messenger.Default.Register<string>(this, "showPhoneErr", DisplayErr);
             Messenger.Default.Register<bool>(this, "closeWindow", CloseWindow);
+            this.Closed += (s, e) => Messenger.Default.Unregister(this);
         }
 
         public bool? ShowDialog()
