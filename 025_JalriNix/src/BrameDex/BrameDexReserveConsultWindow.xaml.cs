@@ -89,6 +89,8 @@ namespace JalriNix.BrameDex
                 }
                 else if ((string)src.Content == "删除")
                 {
+                    if (isPhone)
+                        tbx.Text = tbx.Text.TrimEnd(' ');
                     if (tbx.Text.Length > 0)
                         tbx.Text = tbx.Text.Remove(tbx.Text.Length - 1, 1);
                 }
