@@ -97,7 +97,7 @@ namespace JalriNix.BrameDex.Common
             catch (Exception e)
             {
                 App.OSSLog.Error("得到医生列表失败," + e.Message);
-                ret = -1;
+                return -1;
             }
             if (doctorListResponse.result == "success")
             {
@@ -363,15 +363,19 @@ namespace JalriNix.BrameDex.Common
                                 {
                                     Uri uri = new Uri(@"pack://application:,,,/Home/Image/wx_pay.png", UriKind.RelativeOrAbsolute);
                                     BitmapImage img_uri = new BitmapImage(uri);
-                                    System.Drawing.Image bitmap = BitmapImage2Bitmap(img_uri);
-                                    OrderInfo.CodeUrl = QrcodeHelper.CreateIconQrcode(they[1].Url, bitmap, 150, 150);
+                                    using (System.Drawing.Image bitmap = BitmapImage2Bitmap(img_uri))
+                                    {
+                                        OrderInfo.CodeUrl = QrcodeHelper.CreateIconQrcode(they[1].Url, bitmap, 150, 150);
+                                    }
                                 }
                                 else
                                 {
                                     Uri uri = new Uri(@"pack://application:,,,/BrameDex/Image/zhifubao1.png", UriKind.RelativeOrAbsolute);
                                     BitmapImage img_uri = new BitmapImage(uri);
-                                    System.Drawing.Image bitmap = BitmapImage2Bitmap(img_uri);
-                                    OrderInfo.CodeUrlZhiFuBao = QrcodeHelper.CreateIconQrcode(they[0].Url, bitmap, 180, 180);
+                                    using (System.Drawing.Image bitmap = BitmapImage2Bitmap(img_uri))
+                                    {
+                                        OrderInfo.CodeUrlZhiFuBao = QrcodeHelper.CreateIconQrcode(they[0].Url, bitmap, 180, 180);
+                                    }
                                 }
                             }
                             catch (Exception ex)
@@ -813,9 +817,12 @@ namespace JalriNix.BrameDex.Common
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(outStream);
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(outStream);
+                using (System.Drawing.Bitmap temp = new System.Drawing.Bitmap(outStream))
+                {
+                    System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(temp);
 
-                return bitmap;
+                    return bitmap;
+                }
             }
         }
 
