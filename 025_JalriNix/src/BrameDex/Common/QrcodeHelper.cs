@@ -43,6 +43,7 @@ namespace JalriNix.BrameDex.Common
             var ip = bitmap.GetHbitmap();
             var bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(ip, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(ip);
+            bitmap.Dispose();
             return bitmapSource;
         }
 
@@ -77,6 +78,7 @@ namespace JalriNix.BrameDex.Common
             IntPtr ip = map.GetHbitmap();
             BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(ip, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(ip);
+            map.Dispose();
             return bitmapSource;
         }
     }
