@@ -144,10 +144,10 @@ namespace JalriNix.BrameDex.ViewModel
                             builder.Append("," + item.DrugName);
                         }
                         string temp = builder.ToString();
-                        int index = order.drugName.LastIndexOf(temp);
+                        int index = (order.drugName + ",").LastIndexOf(temp + ",");
                         if (index == -1)
                         {
-                            index = order.drugName.LastIndexOf(temp.Remove(0, 1));
+                            index = (order.drugName + ",").IndexOf(temp.Remove(0, 1) + ",");
                             if (index == 0)
                                 order.drugName = order.drugName.Remove(index, temp.Length - 1);
                         }
@@ -236,7 +236,7 @@ namespace JalriNix.BrameDex.ViewModel
                 if (item.VOrderStatus == "1")
                 {
                     App.OSSLog.Error("得到处方信息失败 PrescriptionOrderVM.GetData");
-                    App.OSSLog.Error("info=" + pInfo.info);
+                    App.OSSLog.Error("info=" + (pInfo != null ? pInfo.info : ""));
                     MainWindow.kPromptBox.SetPromptText("获取数据失败");
                 }
                 return;
