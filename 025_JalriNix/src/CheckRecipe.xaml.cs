@@ -161,12 +161,16 @@ namespace JalriNix
             errTips.Text = err;
             errTips.Visibility = Visibility.Visible;
             timer.Interval = TimeSpan.FromSeconds(3);
-            timer.Tick += (sender, e) =>
-            {
-                errTips.Visibility = Visibility.Hidden;
-                timer.Stop();
-            };
+            timer.Tick -= ErrTimer_Tick;
+            timer.Tick += ErrTimer_Tick;
             timer.Start();
+        }
+
+        private void ErrTimer_Tick(object sender, EventArgs e)
+        {
+            errTips.Visibility = Visibility.Hidden;
+            timer.Stop();
+            timer.Tick -= ErrTimer_Tick;
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
