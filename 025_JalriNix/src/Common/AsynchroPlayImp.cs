@@ -40,6 +40,8 @@ namespace JalriNix.Common
             {
                 if (adList.Count == 0)
                     return false;
+                if (playIndex >= adList.Count)
+                    playIndex = 0;
                 if (!_videoAdGrid.IsVisible)
                     _videoAdGrid.Visibility = Visibility.Visible;
 
@@ -115,6 +117,8 @@ namespace JalriNix.Common
 
             if (adBottomList == null || adBottomList.Count == 0)
                 return false;
+            if (index >= adBottomList.Count)
+                index = 0;
             ADInfoRes currentAd = adBottomList[index];
             if (currentAd.Source == 0)
             {
@@ -220,6 +224,8 @@ namespace JalriNix.Common
                 if (!IsADPlay) //手动关闭广告后，提前进入“业务办理区”后，failed事件必然会被触发，直接返回
                     return;
                 List<ADInfoRes> adList1 = adList;
+                if (playIndex == 0)
+                    playIndex = adList1.Count;
                 ADHelper.ReDownload(adList1[--playIndex]);
                 adList.RemoveAt(playIndex);
                 if (adList.Count <= 0)
@@ -229,6 +235,8 @@ namespace JalriNix.Common
                     StopPlayVideo();
                     return;
                 }
+                if (playIndex >= adList.Count)
+                    playIndex = 0;
                 DispatcherHelper.UIDispatcher.Invoke(new Action(() =>
                 {
                     //视频格式不支持，播放另一个视频
@@ -255,6 +263,8 @@ namespace JalriNix.Common
 
         protected override void PlayBottomAdTick(object sender, EventArgs e)
         {
+            if (adBottomList.Count == 0)
+                return;
             ADInfoRes currentAd = adBottomList[index];
             //索引后移
             if (++index == adBottomList.Count)
