@@ -43,6 +43,7 @@ namespace JalriNix.Common
             var source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
             ptr, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(ptr);
+            map.Dispose();
             return source;
         }
 
@@ -79,6 +80,7 @@ namespace JalriNix.Common
             var source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
             ptr, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(ptr);
+            map.Dispose();
             return source;
 
         }
