@@ -129,7 +129,7 @@ namespace JalriNix.Common
             if (IsADPlay)
                 return;
             currentSynIndex++;
-            if (currentSynIndex == SynchroPlayList.Count)
+            if (currentSynIndex >= SynchroPlayList.Count)
             {
                 currentSynIndex = 0;
                 ADHelper.GetPictureKDAD();
@@ -245,7 +245,7 @@ namespace JalriNix.Common
                     StopPlayVideo();
                     return;
                 }
-                ADInfoRes currentAd = SynchroPlayList[currentSynIndex]?.ImageRes;
+                ADInfoRes currentAd = SynchroPlayList[currentSynIndex]?.VideoRes;
                 DispatcherHelper.UIDispatcher.Invoke(() =>
                 {
 
