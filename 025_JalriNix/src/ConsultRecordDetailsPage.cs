@@ -295,7 +295,7 @@ namespace JalriNix
                                 }
                             }
                         }
-                        var bi = new BitmapImage(new System.Uri(picPath), new RequestCachePolicy(System.Net.Cache.RequestCacheLevel.CacheIfAvailable));
+                        var bi = string.IsNullOrEmpty(picPath) ? null : new BitmapImage(new System.Uri(picPath), new RequestCachePolicy(System.Net.Cache.RequestCacheLevel.CacheIfAvailable));
                         BIList.Add(bi);
                     }
 
@@ -341,7 +341,7 @@ namespace JalriNix
             var pw = new PicWindow();
             pw.SetPic((ImageSource)BIList.ElementAt(recipe_index));
 
-            if (detail.authPics[recipe_index].auditStatus.Equals("2"))
+            if ("2".Equals(detail.authPics[recipe_index].auditStatus))
                 pw.SetWhy(detail.authPics[recipe_index].auditReason);
             pw.Show();
 
