@@ -106,7 +106,11 @@ namespace JalriNix.DrugstoreCenter
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine(ex.Message);
+                    PelveNo.Instance.WriteLog($"生成二维码失败", ex);
+                    Dispatcher.Invoke(() => {
+                        PromptWindow4 prompt = PromptWindow4.getModalWindow();
+                        prompt.SetPromptText("二维码生成失败", true, "确定", null);
+                    });
                 }
                 finally
                 {
