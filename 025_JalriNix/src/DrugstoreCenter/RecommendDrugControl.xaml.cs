@@ -67,7 +67,7 @@ namespace JalriNix.DrugstoreCenter
                 try
                 {
                     var temp = GetFlowResource("EndDate") as string;
-                    if (temp != null)
+                    if (!string.IsNullOrEmpty(temp))
                     {
                         DateTime.TryParse(temp, out date);
                     }
