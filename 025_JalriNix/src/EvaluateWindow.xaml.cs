@@ -108,6 +108,11 @@ namespace JalriNix
         public EvaluateWindow(string headImage, string doctorName, string dpmtName, string title, string duration)
         {
             InitializeComponent();
+            this.headImageUrl = headImage;
+            this.doctorName = doctorName;
+            this.dpmtName = dpmtName;
+            this.theTitle = title;
+            this.duration = duration;
         }
 
         /// <summary>
