@@ -77,8 +77,11 @@ namespace JalriNix.Home
                         if (GetPhone())
                         {
                             string str = _QrcodeUrl + "?presid=" + PrescriptionData.Instance.TaskId + "&type=" + RequestCachData.Instance.chainId;
-                            var icon = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri("/Home/Image/wechat.png", UriKind.Relative)).Stream);
-                            img = JalriNix.Common.QrcodeHelper.CreateIconQrcode(str, icon, 126, 126);
+                            using (var iconStream = Application.GetResourceStream(new Uri("/Home/Image/wechat.png", UriKind.Relative)).Stream)
+                            using (var icon = System.Drawing.Image.FromStream(iconStream))
+                            {
+                                img = JalriNix.Common.QrcodeHelper.CreateIconQrcode(str, icon, 126, 126);
+                            }
                             qrCode.Source = img;
                             getQrcodeBtn.Visibility = Visibility.Hidden;
                             return;
