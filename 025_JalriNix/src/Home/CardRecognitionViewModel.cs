@@ -207,6 +207,7 @@ namespace JalriNix.Home
                 catch (Exception ex)
                 {
                     PelveNo.Instance.WriteLog("识别身份证或社保卡失败", ex);
+                    Messenger.Default.Send<bool>(false, "IdentificationResult");
                     ShowIdentityErrorPrompt();
                 }
                 finally
