@@ -669,12 +669,14 @@ namespace JalriNix.Home
 		}
 
 		private System.Threading.Timer getSignatureStatusTimer;
+		private int signatureHandled;
 
 		private void StartGetSignatureStatusTimerOrStartPrescription()
 		{
 			PelveNo.Instance.WriteLog(string.Format("审方 后台配置 IsGetDoctorSignatureStatus=={0} ", SystemParasContainer.Instance["IsGetDoctorSignatureStatus"]));
 			if (SystemParasContainer.Instance["IsGetDoctorSignatureStatus"] == 1)
 			{
+				Interlocked.Exchange(ref signatureHandled, 0);
 				getSignatureStatusTimer = new System.Threading.Timer(getSignatureStatusTimer_Elapsed, null, 0, 6000);
 				prescription.DisplayWaitDoctorConfirmPrompt();
 			}
@@ -684,7 +686,7 @@ namespace JalriNix.Home
 
 		private void getSignatureStatusTimer_Elapsed(object sender)
 		{
-			if (IsSignature())
+			if (IsSignature() && Interlocked.Exchange(ref signatureHandled, 1) == 0)
 			{
 				getSignatureStatusTimer?.Dispose();
 				prescription.HideWaitDoctorConfirmPrompt();
@@ -870,7 +872,7 @@ namespace JalriNix.Home
 				}
 				catch (Exception ex)
 				{
-					Console.WriteLine("自动视频咨询，关闭视频异常：", ex);
+					Console.WriteLine("自动视频咨询，关闭视频异常：{0}", ex);
 				}
 			}));
 		}
@@ -958,6 +960,7 @@ namespace JalriNix.Home
 			{
 				StopADVideo();
 				ConsultGrid.Visibility = Visibility.Visible;
+				autoRemoteMedia.Stop();
 				autoRemoteMedia.Visibility = Visibility.Hidden;
 				windowsFormsHost1.Visibility = Visibility.Visible;
 				StartTiming();
