@@ -219,6 +219,8 @@ namespace JalriNix.Home
             PhotoBtn.Visibility = Visibility.Visible;
             RePhotoBtn.Visibility = Visibility.Collapsed;
             UploadBtn.IsEnabled = false;
+            ReUploadBtn.IsEnabled = false;
+            ReUploadBtn.Visibility = Visibility.Collapsed;
             // The status change is queued on the dispatcher rather than set directly.
             Dispatcher.BeginInvoke(new Action(() =>
             {                
