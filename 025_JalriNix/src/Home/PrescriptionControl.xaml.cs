@@ -650,7 +650,7 @@ namespace JalriNix.Home
             string reason;
             int Chackistatus = GetPrescriptionCheckingUrl(out prescriptionUrl, out accounts, out reason);
 
-            if (prescriptionUrl != null)
+            if (!string.IsNullOrEmpty(prescriptionUrl))
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     previewBtn.IsEnabled = true;
@@ -1077,8 +1077,9 @@ namespace JalriNix.Home
                     IsPrescriptionTakeAwayBtnAvailable();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                PelveNo.Instance.WriteLog("PrescriptionControl.xaml.cs localPharmChooseResult 异常", ex);
             }
         }
         private void PharmStatus(int state)
@@ -1404,7 +1405,7 @@ namespace JalriNix.Home
                     isUserHidenAuditStatusPopup = true;
                     IsAuditAgainGridPoput = false;
                     IsAuditAwaitGridPoput = false;
-                    isPromptGridPoput = false;
+                    IsPromptGridPoput = false;
                 }));
             }
         }
