@@ -21,9 +21,8 @@ namespace JalriNix {
                 requst.Timeout = timeOut;
                 requst.Method = "GET";
 
-                HttpWebResponse response = (HttpWebResponse)requst.GetResponse();
-
-                StreamReader stream = new StreamReader(response.GetResponseStream());
+                using (HttpWebResponse response = (HttpWebResponse)requst.GetResponse())
+                using (StreamReader stream = new StreamReader(response.GetResponseStream())) {
                 string json = stream.ReadToEnd(); //返回字符串对象                           
 
 
@@ -32,6 +31,7 @@ namespace JalriNix {
                 MemoryStream dataStream = new MemoryStream(Encoding.Unicode.GetBytes(json));
 
                 result = (T)resultData.ReadObject(dataStream);
+                }
 
 
                 return true;
@@ -72,9 +72,8 @@ namespace JalriNix {
 
                 }
 
-                HttpWebResponse response = (HttpWebResponse)requst.GetResponse();
-
-                StreamReader stream = new StreamReader(response.GetResponseStream());
+                using (HttpWebResponse response = (HttpWebResponse)requst.GetResponse())
+                using (StreamReader stream = new StreamReader(response.GetResponseStream())) {
                 string json = stream.ReadToEnd(); //返回字符串对象
                 if (!String.IsNullOrEmpty(json)) {
                     DataContractJsonSerializer resultData = new DataContractJsonSerializer(typeof(T2));
@@ -83,6 +82,7 @@ namespace JalriNix {
 
                     result = (T2)resultData.ReadObject(dataStream);
                     dataStream.Close();
+                }
                 }
             }
             catch (Exception ex) {
