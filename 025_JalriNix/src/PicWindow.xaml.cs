@@ -26,6 +26,7 @@ namespace JalriNix
 
         public void SetPic(ImageSource bi,string pharName,string checkerName)
         {
+            PicImage.Source = bi;
             phar.Text = pharName;
             checker.Text = checkerName;
         }
