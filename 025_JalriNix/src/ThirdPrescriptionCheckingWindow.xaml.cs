@@ -278,15 +278,18 @@ namespace JalriNix
 
 		private void BindButton_Click(object sender, RoutedEventArgs e)
 		{
-			inputWindow.CloseCallback += delegate(int rtv, string phone)
-			{
-				if (rtv == 0)
-				{
-					bindSuccess.Visibility = Visibility.Visible;
-					this.phone.Text = phone.Remove(3, 4).Insert(3, "****");
-				}
-			};
+			inputWindow.CloseCallback -= InputWindow_CloseCallback;
+			inputWindow.CloseCallback += InputWindow_CloseCallback;
 			inputWindow.ShowDialog();
+		}
+
+		private void InputWindow_CloseCallback(int rtv, string phone)
+		{
+			if (rtv == 0)
+			{
+				bindSuccess.Visibility = Visibility.Visible;
+				this.phone.Text = phone.Remove(3, 4).Insert(3, "****");
+			}
 		}
 
 		private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -783,7 +786,10 @@ namespace JalriNix
 			if (!string.IsNullOrEmpty(result.resultCode))
 			{
 				int result2 = -104;
-				int.TryParse(result.resultCode, out result2);
+				if (!int.TryParse(result.resultCode, out result2))
+				{
+					result2 = -104;
+				}
 				return result2;
 			}
 			return -103;
