@@ -328,8 +328,10 @@ namespace JalriNix
                         System.IO.File.Move(backupFilePath, filePath);
                     }
                 }
-                catch
+                catch (Exception restoreEx)
                 {
+                    App.OSSLog.Info(string.Format("还原Updater备份失败:{0}", restoreEx.ToString()));
+                    PelveNo.Instance.WriteLog("UpdateUpdater restore backup fail", restoreEx);
                 }
             }
             finally
@@ -352,7 +354,8 @@ namespace JalriNix
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message);
+                PelveNo.Instance.WriteLog("SetUpdateConfigCheckInterval 写入配置失败", ex);
+                App.OSSLog.Info("SetUpdateConfigCheckInterval fail", ex);
             }
         }
 
