@@ -263,6 +263,7 @@ namespace JalriNix.ViewModel
         private DateTime lastRefrshTime;
         private DispatcherTimer refreshDoctorTimer;
         private List<DoctorInfo> canDisplayInAllDoctor; //特殊处理
+        private readonly object statusLock = new object();
 
         private Dictionary<int, List<DoctorInfo>> diseaseDoctors;
         public ConsultDoctorVM()
@@ -281,7 +282,6 @@ namespace JalriNix.ViewModel
             else
                 perPageCount = 4;
 
-            Task.Factory.StartNew(new Action(this.GetDoctors));
            
             Messenger.Default.Register<ConsultDoctorInitData>(this, "ConsultDoctorInitResource", OnInitResource);
             Messenger.Default.Register<Object>(this, "ConsultDoctorClearResource", OnClearResource);
@@ -294,6 +294,7 @@ namespace JalriNix.ViewModel
             {
                 App.OSSLog.Error(string.Format("获取医生分类失败,{0}", result));
                 MainWindow.kPromptBox.SetPromptText("获取医生分类失败");
+                Task.Factory.StartNew(new Action(this.GetDoctors));
                 return;
             }
             if (diseases != null && diseases.Count > 0)
@@ -305,6 +306,7 @@ namespace JalriNix.ViewModel
                     diseaseDoctors.Add(d.id, null);
                 });
             }
+            Task.Factory.StartNew(new Action(this.GetDoctors));
         }
         /// <summary>
         /// 从服务器获取医生信息.
@@ -366,7 +368,7 @@ namespace JalriNix.ViewModel
             if (needReloadDoctor)//获取医生列表失败
             {
                 //重现获取医生列表
-                GetDoctors();
+                Task.Factory.StartNew(new Action(this.GetDoctors));
                 return;
             }
             refreshCount++;
@@ -375,11 +377,12 @@ namespace JalriNix.ViewModel
                 if (refreshCount >= 720)
                 {
                     canDisplayInAllDoctor = null;
+                    diseaseDoctors[-1] = null;
                     refreshCount = 0;
-                    GetDoctors();//全部医生列表重新获取
+                    Task.Factory.StartNew(new Action(this.GetDoctors));//全部医生列表重新获取
                 }
                 else
-                    UpdateDoctorInfo();
+                    Task.Factory.StartNew(new Action(this.UpdateDoctorInfo));
                 return;
             }
             Task.Factory.StartNew(new Action(() =>
@@ -418,6 +421,7 @@ namespace JalriNix.ViewModel
                     }
                     onLineDoctorCount = infoList.Count;
                     //  初始化状态
+                    lock (statusLock)
                     try
                     {
                         foreach (DoctorInfo info in currentDocList)
@@ -559,7 +563,9 @@ namespace JalriNix.ViewModel
                 return;
 
             NoDoctor = false;
-            var list = currentDocList.Skip(getSkipNumber()).Take(getTakeNumber());
+            List<DoctorInfo> list;
+            lock (statusLock)
+                list = currentDocList.Skip(getSkipNumber()).Take(getTakeNumber()).ToList();
 
             DispatcherHelper.CheckBeginInvokeOnUI(() =>
             {
