@@ -345,7 +345,10 @@ namespace JalriNix.ViewModel
                     historyItem.Drugs = consultRecord.drugName;
                 }
                 if (!string.IsNullOrEmpty(consultRecord.endTime) && !string.IsNullOrEmpty(consultRecord.startTime))
-                    historyItem.Duration = (DateTime.Parse(consultRecord.endTime) - DateTime.Parse(consultRecord.startTime)).ToString(@"m'分'ss'秒'");
+                {
+                    TimeSpan span = DateTime.Parse(consultRecord.endTime) - DateTime.Parse(consultRecord.startTime);
+                    historyItem.Duration = string.Format("{0}分{1:00}秒", (int)span.TotalMinutes, span.Seconds);
+                }
             }
             return historyItem;
         }
