@@ -45,6 +45,7 @@ namespace JalriNix.ViewModel
                     {
                         App.OSSLog.Info("咨询界面处方信息回显 prescriptionInfo.Length<16");
                         PelveNo.Instance.WriteLog("咨询界面处方信息回显 info[0]=" + info[0], PelveNoTypeEnum.DeBug);
+                        Array.Resize(ref prescriptionInfo, 16);
                     }
                     PrescriptionData.PatientName = prescriptionInfo[7];
                     if (string.Equals(prescriptionInfo[8], "1")) PrescriptionData.Sex = "男";
@@ -87,12 +88,20 @@ namespace JalriNix.ViewModel
                     i++;
                     continue;
                 }
+                long drugId;
+                double drugNum;
+                if (!long.TryParse(drugArr[0], out drugId) || !double.TryParse(drugArr[4], out drugNum))
+                {
+                    PelveNo.Instance.WriteLog("咨询界面药品信息解析失败 info[" + i + "]=" + info[i], PelveNoTypeEnum.DeBug);
+                    i++;
+                    continue;
+                }
                 var drugOne = new Drug(); //因为显示的界面是这一个，clear了数据之后也没有改变引用
-                drugOne.DrugId = Convert.ToInt64(drugArr[0]);
+                drugOne.DrugId = drugId;
                 drugOne.DrugName = (drugArr[1]);
                 drugOne.Spec = drugArr[2];
                 drugOne.CompanyName = drugArr[3];
-                drugOne.DrugNum = Convert.ToDouble(drugArr[4]);
+                drugOne.DrugNum = drugNum;
                 drugOne.Dosage = drugArr[8];
                 drugOne.ApprNumber = (drugArr[9]);
                 if (drugArr[7] != "0")
