@@ -186,6 +186,7 @@ namespace JalriNix.ViewModel
         private int perPageCount = 4;
         private bool needReloadDoctor = false;
         private DateTime lastRefrshTime;
+        private readonly object doctorLock = new object();
         public ObservableCollection<FamousDoctor> Doctors { set; get; }
         public FamousDoctorVM()
         {
@@ -241,6 +242,8 @@ namespace JalriNix.ViewModel
         private List<FamousDoctor> doctorList;        
         private void GetDoctors()
         {
+            lock (doctorLock)
+            {
             if (MainWindow.kMainWindow.needReLoadUrlInfo)
                 MainWindow.kMainWindow.GetUrlInfo();                 //重新获取 url 的值
             int rtv = DradaRio.Service.APPMWebService.Instance.GetFamousDoctors( ref doctorList);
@@ -259,14 +262,17 @@ namespace JalriNix.ViewModel
 
             // 展示页面
             GetPageDoctor();
+            }
         }
 
         private void GetPageDoctor()
         {
+            lock (doctorLock)
+            {
             if (doctorList == null || doctorList.Count == 0)
                 return;
 
-            var doctors = doctorList.Skip(perPageCount * (CurrentPage - 1)).Take(perPageCount);
+            var doctors = doctorList.Skip(perPageCount * (CurrentPage - 1)).Take(perPageCount).ToList();
             GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
             {
                 Doctors.Clear();
@@ -276,10 +282,13 @@ namespace JalriNix.ViewModel
                     Doctors.Add(temp);
                 }
             });
+            }
         }
 
         private void GetOnlineDoctorStatus()
         {
+            lock (doctorLock)
+            {
             if (doctorList == null)
                 doctorList = new List<FamousDoctor>(); 
 
@@ -329,6 +338,7 @@ namespace JalriNix.ViewModel
                 else
                 {
                     doctorList.AddRange(newDoctorList);
+                    TotalPage = (int)Math.Max(1, Math.Ceiling((double)doctorList.Count / perPageCount));
                 }
             }
 
@@ -350,6 +360,7 @@ namespace JalriNix.ViewModel
                     }
                 }
             }            
+            }
         }
        
         private void UpdateDoctorInfo() {
@@ -360,6 +371,8 @@ namespace JalriNix.ViewModel
                 App.OSSLog.Info(string.Format("update doctor busicount grade fail,rtv:{0}", rtv));
                 return;
             }
+            lock (doctorLock)
+            {
             if (variableList != null && variableList.Count > 0)
             {
                 foreach (APPMWebService.DoctorVariable item in variableList)
@@ -372,6 +385,7 @@ namespace JalriNix.ViewModel
                         qDoctor.grade = item.grade.ToString();
                     }
                 }
+            }
             }
         }
     }
