@@ -331,6 +331,9 @@ namespace JalriNix.ViewModel
                     refreshCount = 0;
                     GetDrugInfo();
                     GetPharmacistConfig();
+                    RebuildClassDrugs();
+                    GetOnlineDrugStatus();
+                    GetPageDrug();
                 }
             }
             else
@@ -346,6 +349,8 @@ namespace JalriNix.ViewModel
         private void Init()
         {
             if (drugList == null)
+                GetDrugInfo();
+            if (drugList == null)
             {
                 return;
             }
@@ -358,6 +363,19 @@ namespace JalriNix.ViewModel
             TotalPage = (int)Math.Ceiling((double)currentDrugList.Count / perPageCount);
             GetOnlineDrugStatus();
             GetPageDrug();
+        }
+
+        private void RebuildClassDrugs()
+        {
+            foreach (var key in classDrugs.Keys.ToList())
+                classDrugs[key] = null;
+            if (drugList == null)
+                return;
+            if (currentTitleId == 0)
+                classDrugs[currentTitleId] = new List<DoctorInfo>(drugList);
+            else
+                classDrugs[currentTitleId] = drugList.FindAll((DoctorInfo dr) => dr.titleId == currentTitleId);
+            currentDrugList = classDrugs[currentTitleId];
         }
 
        
@@ -433,8 +451,11 @@ namespace JalriNix.ViewModel
             }
             finally
             {
-                SortDoctorList(infoList);
-                TotalPage = (int)Math.Ceiling((double)currentDrugList.Count / perPageCount);
+                if (currentDrugList != null)
+                {
+                    SortDoctorList(infoList);
+                    TotalPage = (int)Math.Ceiling((double)currentDrugList.Count / perPageCount);
+                }
             }
         }
 
@@ -675,9 +696,10 @@ namespace JalriNix.ViewModel
         {
             if (MainWindow.kMainWindow.needReLoadUrlInfo)
                 MainWindow.kMainWindow.GetUrlInfo();
-            List<DoctorInfo> drugs = DoctorDmn.Instance.drugList?? new List<DoctorInfo>();
+            List<DoctorInfo> drugs = new List<DoctorInfo>();
             int rtn = DradaRio.Service.APPMWebService.Instance.searchDoctorWithServiceArea(0, ref drugs);
-            drugList = drugs;
+            if (rtn == 0 || drugList == null)
+                drugList = drugs;
             if (rtn != 0)
             {
                 App.OSSLog.Error(String.Format("获取药师列表失败,{0}", rtn));
