@@ -216,9 +216,13 @@ namespace JalriNix.ViewModel
                 this.webRequest.ContentType = "application/x-www-form-urlencoded";
                 this.webRequest.Method = "GET";
                 this.webRequest.ReadWriteTimeout = 3000;
-                Stream myResponseStream = this.webRequest.GetResponse().GetResponseStream();
-                StreamReader myStreamReader = new StreamReader(myResponseStream);
-                string retString = myStreamReader.ReadToEnd();
+                string retString;
+                using (WebResponse myResponse = this.webRequest.GetResponse())
+                using (Stream myResponseStream = myResponse.GetResponseStream())
+                using (StreamReader myStreamReader = new StreamReader(myResponseStream))
+                {
+                    retString = myStreamReader.ReadToEnd();
+                }
                 RegistrationResponse myDeserializedObjList = new RegistrationResponse();
                 myDeserializedObjList = (RegistrationResponse)Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(retString, myDeserializedObjList);
                 if (myDeserializedObjList.resultCode == 0)
@@ -263,9 +267,12 @@ namespace JalriNix.ViewModel
                 for (int i = 0; i < count; i++)
                 {
                     RegistrationHistoryItem data = allItems[start + i];
-                    string leftStr = data.cardNum.Substring(0, 6);
-                    string rightStr = data.cardNum.Substring(14, 4);
-                    data.cardNum = leftStr + "********" + rightStr;
+                    if (data.cardNum.Length >= 10)
+                    {
+                        string leftStr = data.cardNum.Substring(0, 6);
+                        string rightStr = data.cardNum.Substring(data.cardNum.Length - 4, 4);
+                        data.cardNum = leftStr + "********" + rightStr;
+                    }
                     Items.Add(data);
                 }
             });
