@@ -272,10 +272,11 @@ namespace JalriNix.ViewModel
             if (MainWindow.kMainWindow.needReLoadUrlInfo) MainWindow.kMainWindow.GetUrlInfo();
             if (doctorList == null) doctorList = new List<DoctorInfo>();
 
-            List<DoctorInfo> doctors = doctorList;
+            List<DoctorInfo> doctors = new List<DoctorInfo>();
             string errorMsg = null;
             int r = GetDoctors(ref doctors,ref errorMsg);
-            doctorList = doctors;
+            if (r == 0)
+                doctorList = doctors;
             if (r != 0)
             {
                 App.OSSLog.Error(string.Format("SpecialSelectDoctorVM 获取医生列表失败,{0}", r));
@@ -754,7 +755,7 @@ namespace JalriNix.ViewModel
                 });
             }
             doctors = infoAllList;
-            return resault;
+            return 0;
         }
 
         private int GetYibaoDoctors(int onlineType, ref List<DoctorInfo> doctors,ref string errorMsg)
