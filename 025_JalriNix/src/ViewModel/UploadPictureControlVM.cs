@@ -247,9 +247,9 @@ namespace JalriNix.ViewModel
             Pictures[Index].ImageUrl = imgUrl;
             Pictures[Index].Status = (int)PictureStatus.Success;
             Count++;
-            if (Index++ > 6)
+            if (Index < Pictures.Count - 1)
             {
-                return;
+                Index++;
             }
             Messenger.Default.Send(true, "UploadPhotoResult");
         }
