@@ -92,6 +92,7 @@ namespace JalriNix
                 MainWindow.AdvertisingWindow = null;
                 PelveNo.Instance.WriteLog("用户点击广告窗口，停止播放广告!", PelveNoTypeEnum.Normal);
                 LORVETRO.Flow.FlowControl.FlowDriverManager.Instance.StartDefaultWhenTimeOut();
+                frame_timer.Stop();
                 this.Close();
             }
             catch(Exception ex)
