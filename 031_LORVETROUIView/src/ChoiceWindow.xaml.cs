@@ -84,8 +84,12 @@ namespace LORVETRO.UI.View
                     // If showing throws, the shared instance is dropped so that Instance builds a
                     // fresh window; that window is shown and its answer is returned.
                     instance = null;
-                    ChoiceWindow.Instance.ShowDialog();
-                    return ChoiceWindow.Instance.messageResult;
+                    ChoiceWindow fresh = ChoiceWindow.Instance;
+                    fresh.title.Text = title;
+                    fresh.content.Text = message ?? string.Empty;
+                    fresh.Owner = this.Owner;
+                    fresh.ShowDialog();
+                    return fresh.messageResult;
                 }
             }
             return messageResult;
