@@ -175,6 +175,10 @@ namespace LORVETRO.UI.View
                         }
                     }
                 }
+                if (this.Day > DateTime.DaysInMonth(this.Year, this.Month))
+                {
+                    this.Day = DateTime.DaysInMonth(this.Year, this.Month);
+                }
             }
         }
 
@@ -184,18 +188,26 @@ namespace LORVETRO.UI.View
             if (this.Year > 1970)
             {
                 this.Year--;
+                if (this.Day > DateTime.DaysInMonth(this.Year, this.Month))
+                {
+                    this.Day = DateTime.DaysInMonth(this.Year, this.Month);
+                }
             }
         }
 
         private void MonthUpButton_Click(object sender, RoutedEventArgs e)
         {
             // In an earlier year, December rolls over to January of the next year with the same
-            // day, because both months have 31 days.
+            // day, because both months have 31 days, unless that day would pass today.
             if (this.Year < DateTime.Now.Year)
             {
                 if (this.Month == 12)
                 {
                     this.Month = 1; this.Year++;
+                    if (this.Year == DateTime.Now.Year && DateTime.Now.Month == 1 && this.Day > DateTime.Now.Day)
+                    {
+                        this.Day = DateTime.Now.Day;
+                    }
                 }
                 else
                 {
