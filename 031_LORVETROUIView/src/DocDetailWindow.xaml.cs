@@ -130,6 +130,10 @@ namespace LORVETRO.UI.View
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            if (DoctorInfo.status == 1)
+            {
+                return;
+            }
             if (Entry == EntryType.DTP)
             {
                 this.btnConsult.Content = "咨询药师";
