@@ -61,7 +61,14 @@ namespace LORVETRO.UI.View
                 }
                 data = _data;
                 if (data.PrescriptionStatus < 0 || string.IsNullOrEmpty(data.Accounts))
-                    SearchPicUrl();
+                {
+                    if (SearchPicUrl() != 0)
+                    {
+                        this.DP_Text.Visibility = Visibility.Visible;
+                        this.DP_Text.Text = "获取处方信息失败!";
+                        return;
+                    }
+                }
 
                 if (data.PrescriptionStatus == 0)
                 {
