@@ -26,6 +26,8 @@ namespace LORVETRO.UI.View
 
         SelectedDrugsWindow selectedDrugsWindow;
 
+        bool scrollHooked;
+
         public Drugs()
         {
             InitializeComponent();
@@ -84,6 +86,11 @@ namespace LORVETRO.UI.View
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             searchInput.Text = "";
+            if (scrollHooked)
+            {
+                return;
+            }
+            scrollHooked = true;
             ScrollViewer scroll = DrugType.Template.FindName("scroll", DrugType) as ScrollViewer;
             scroll.ManipulationBoundaryFeedback += (s, ea) => { ea.Handled = true; };
             this.btnScrollUp.Click += (s, ea) => { scroll.LineUp(); };
