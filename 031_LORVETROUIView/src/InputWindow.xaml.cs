@@ -137,12 +137,15 @@ namespace LORVETRO.UI.View
             errTips.Text = err;
             errTips.Visibility = Visibility.Visible;
             timer.Interval = TimeSpan.FromSeconds(3);
-            timer.Tick += (sender, e) =>
-            {
-                errTips.Visibility = Visibility.Collapsed;
-                timer.Stop();
-            };
+            timer.Tick -= ErrTimer_Tick;
+            timer.Tick += ErrTimer_Tick;
             timer.Start();
+        }
+        private void ErrTimer_Tick(object sender, EventArgs e)
+        {
+            errTips.Visibility = Visibility.Collapsed;
+            timer.Stop();
+            timer.Tick -= ErrTimer_Tick;
         }
         private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
