@@ -76,6 +76,7 @@ namespace LORVETRO.UI.View
             brd.Opacity = 0.3;
             brd.MouseUp += (s, e) =>
             {
+                FingerSDK.CancelRead();
                 Close();
             };
             this.RemoveLogicalChild(ele);
@@ -108,6 +109,7 @@ namespace LORVETRO.UI.View
             brd.Opacity = 0.3;
             brd.MouseUp += (s, e) =>
             {
+                FingerSDK.CancelRead();
                 Close();
             };
             this.RemoveLogicalChild(ele);
@@ -276,7 +278,7 @@ namespace LORVETRO.UI.View
                 PelveNo.Instance.WriteLog(string.Format("获取指纹接口失败 rtv:{0}", i));
                 return;
             }
-            if (this.rsp?.result?.Count == 0)
+            if ((this.rsp?.result?.Count ?? 0) == 0)
             {
                 this.errTips.Visibility = Visibility.Visible;
                 this.errTips.Text = "指纹未采集！";
@@ -380,6 +382,7 @@ namespace LORVETRO.UI.View
         /// </summary>
         private void RemoteRecipeCheck_Click(object sender, RoutedEventArgs e)
         {
+            FingerSDK.CancelRead();
             this.RemoteCheckCallback?.Invoke();
             this.Close();
         }
