@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Aliyun.OSS;
 using Aliyun.OSS.Common;
@@ -279,6 +280,12 @@ namespace LORVETRO.UI.View
                 WaitEvent = new ManualResetEvent(false),
             };
 
+            if (partCount == 0)
+            {
+                CompleteUploadPart(bucketName, objectName, uploadId, ctx.PartETags);
+                return;
+            }
+
             for (var i = 0; i < partCount; i++)
             {
                 // Each part gets its own read-only stream with FileShare.Read, so concurrent parts
@@ -304,7 +311,7 @@ namespace LORVETRO.UI.View
             }
 
             // Blocks the calling thread until UploadPartCallback sets WaitEvent after completing
-            // the upload.
+            // the upload or after a part or the completion request fails.
             ctx.WaitEvent.WaitOne();
         }
 
@@ -315,11 +322,23 @@ namespace LORVETRO.UI.View
         private static void UploadPartCallback(IAsyncResult ar)
         {
             // Runs on an SDK worker thread, once for each finished part.
-            var result = client.EndUploadPart(ar);
             var wrapper = (UploadPartContextWrapper)ar.AsyncState;
-            wrapper.PartStream.Close();
-
             var ctx = wrapper.Context;
+            UploadPartResult result;
+            try
+            {
+                result = client.EndUploadPart(ar);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                ctx.WaitEvent.Set();
+                return;
+            }
+            finally
+            {
+                wrapper.PartStream.Close();
+            }
             // The lock serializes list and counter updates from parts that finish at the same
             // time, and it ensures that only one callback sees the final count.
             lock (ctx.SyncLock)
@@ -340,8 +359,15 @@ namespace LORVETRO.UI.View
                     {
                         completeRequest.PartETags.Add(partETag);
                     }
-                    var completeResult = client.CompleteMultipartUpload(completeRequest);
-                    Console.WriteLine("Async upload multipart result : " + completeResult.Location);
+                    try
+                    {
+                        var completeResult = client.CompleteMultipartUpload(completeRequest);
+                        Console.WriteLine("Async upload multipart result : " + completeResult.Location);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(ex.Message);
+                    }
 
                     // Releases the thread waiting in AsyncUploadParts or
                     // AsyncUploadMultipartWithBreakPoint.
@@ -543,8 +569,11 @@ namespace LORVETRO.UI.View
 
                     // The request is started asynchronously, but WaitOne then blocks, so to the
                     // caller this method behaves as synchronous.
-                    client.BeginPutObject(request, PutObjectCallback, null);
-                    _event.WaitOne();
+                    lock (_event)
+                    {
+                        client.BeginPutObject(request, PutObjectCallback, null);
+                        _event.WaitOne();
+                    }
                 }
             }
             catch (OssException ex)
@@ -678,22 +707,33 @@ namespace LORVETRO.UI.View
                 WaitEvent = new ManualResetEvent(false),
             };
 
-            int skipLen = 0; //this round not start from 0byte;
             if (hasUploadId)
             {
                 //2.如果是断点续传，则首先获取Uploadid，并重新读取已传输的分块数
                 var listPartsRequest = new ListPartsRequest(bucketName, key, uploadId);
                 var listPartsResult = client.ListParts(listPartsRequest);
-                // The next part-number marker is used as the number of parts already sent. A
-                // marker of 3 makes the loop start at i = 3, which is part 4, at byte offset
-                // 3,145,728.
-                skipLen = listPartsResult.NextPartNumberMarker;
+                // The parts already sent are counted and skipped below, also where an earlier
+                // part is missing.
+                foreach (var part in listPartsResult.Parts)
+                {
+                    ctx.PartETags.Add(new PartETag(part.PartNumber, part.ETag));
+                    ctx.CompletedParts += 1;
+                }
+            }
+
+            if (ctx.CompletedParts == ctx.TotalParts)
+            {
+                CompleteUploadPart(bucketName, key, uploadId, ctx.PartETags);
+                return;
             }
 
             // The per-part stream, size and numbering rules are the same as in AsyncUploadParts,
             // so the same 1 MB boundaries line up with the parts already uploaded.
-            for (var i = skipLen; i < partCount; i++)
+            var sentParts = ctx.PartETags.Select(p => p.PartNumber).ToList();
+            for (var i = 0; i < partCount; i++)
             {
+                if (sentParts.Contains(i + 1))
+                    continue;
                 var fs = new FileStream(fileToUpload, FileMode.Open, FileAccess.Read, FileShare.Read);
                 var skipBytes = (long)partSize * i;
                 fs.Seek(skipBytes, SeekOrigin.Begin);

@@ -150,11 +150,11 @@ namespace Aliyun.OSS
         public PartListing ListParts(ListPartsRequest request)
         {
             string dir = ExistingUploadDir(request.BucketName, request.UploadId);
-            int marker = Directory.GetFiles(dir, "*.part")
-                .Select(f => int.Parse(Path.GetFileNameWithoutExtension(f)))
-                .DefaultIfEmpty(0)
-                .Max();
-            return new PartListing { NextPartNumberMarker = marker };
+            var parts = Directory.GetFiles(dir, "*.part")
+                .Select(f => new Part { PartNumber = int.Parse(Path.GetFileNameWithoutExtension(f)), ETag = ETagOf(File.ReadAllBytes(f)) })
+                .OrderBy(p => p.PartNumber)
+                .ToList();
+            return new PartListing { Parts = parts };
         }
 
         /// <summary>Copies the stream (at most length bytes, else to its end) into the file, reporting progress; gives the ETag.</summary>

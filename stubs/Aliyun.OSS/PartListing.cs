@@ -1,9 +1,11 @@
-// Stand-in (see OssClient.cs): the parts of a multipart upload; OssSdk reads only the marker,
-// the highest part number listed.
+// Stand-in (see OssClient.cs): the parts of a multipart upload; OssSdk reads each part's number
+// and ETag.
+using System.Collections.Generic;
+
 namespace Aliyun.OSS
 {
     public class PartListing
     {
-        public int NextPartNumberMarker { get; internal set; }
+        public IEnumerable<Part> Parts { get; internal set; }
     }
 }
