@@ -315,15 +315,18 @@ namespace LORVETRO.UI.View
 
         private void BindButton_Click(object sender, RoutedEventArgs e)
         {
-            this.inputWindow.CloseCallback += delegate (int rtv, string phone)
-            {
-                if (rtv == 0)
-                {
-                    this.bindSuccess.Visibility = Visibility.Visible;
-                    this.phone.Text = phone.Remove(3, 4).Insert(3, "****");
-                }
-            };
+            this.inputWindow.CloseCallback -= this.InputWindow_CloseCallback;
+            this.inputWindow.CloseCallback += this.InputWindow_CloseCallback;
             this.inputWindow.ShowDialog();
+        }
+
+        private void InputWindow_CloseCallback(int rtv, string phone)
+        {
+            if (rtv == 0)
+            {
+                this.bindSuccess.Visibility = Visibility.Visible;
+                this.phone.Text = phone.Remove(3, 4).Insert(3, "****");
+            }
         }
 
         private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -438,7 +441,7 @@ namespace LORVETRO.UI.View
             string reason;
             bool isChinesePres;
             int auditStatus = GetPrescriptionCheckingUrl(out reason, out isChinesePres);
-            if (auditStatus != 0)
+            if (auditStatus > 0)
             {
                 PromptWindow2.Instance.SetPromptText("已有审核结果,不能再次审核!", true);
             }
