@@ -170,6 +170,7 @@ namespace LORVETRO.UI.View.ViewMode
 					if (node.Level == 1)
 					{
 						SecondLevelReasons = null;
+						LevelNodes.Remove(2);
 					}
 					CanSubmit = true;
 				}
