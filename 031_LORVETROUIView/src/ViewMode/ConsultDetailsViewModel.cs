@@ -476,6 +476,8 @@ namespace LORVETRO.UI.View.ViewMode
                 else
                 {
                     PelveNo.Instance.WriteLog("ConsultDetailsViewModel.cs GetRegistrationRecordList()  rsp?.result == null || rsp.resultCode != 0");
+                    TotalItemNumber = 0;
+                    RegistrationRecords = null;
                     Messenger.Default.Send("获取登记记录列表失败!", "ShowModalErrorPrompt");
                 }
             }
