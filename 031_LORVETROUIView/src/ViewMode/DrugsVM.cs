@@ -346,7 +346,7 @@ namespace LORVETRO.UI.View.ViewMode
                     {
                         GetDrugType();
 
-                        Refresh();
+                        CurrentPage = CurrentPage;
                     });
 
                     return;
@@ -406,10 +406,10 @@ namespace LORVETRO.UI.View.ViewMode
                     {
                         #region  存储药品分类信息 
 
-                        Dictionary<string, List<ThreeLevelDrugType>> dicThreeLeavelType = getEJcategoryResult.data.right_category.RightChildsDic;
-
                         if (getEJcategoryResult.data.left_category != null && getEJcategoryResult.data.right_category != null && getEJcategoryResult.data.right_category.childs != null)
                         {
+                            Dictionary<string, List<ThreeLevelDrugType>> dicThreeLeavelType = getEJcategoryResult.data.right_category.RightChildsDic;
+
                             this.ThreeDrugType.Clear();
 
                             ObservableCollection<SecondLevelDrugType> secondTLevelType = new ObservableCollection<SecondLevelDrugType>();
