@@ -47,7 +47,7 @@ namespace LORVETRO.UI.View.ViewMode.DrugstoreCenter
         {
             ObservableCollection<LogisticsItem> LogisticsData = new ObservableCollection<LogisticsItem>();
             var Logistics = new Trade.DTP.Entries.RequestEntry.yyk_dispatchTrachReq();
-            Logistics.dispatchno = DispatchNo;
+            Logistics.dispatchno = logisticsId;
             //调用交易系统服务获取数据
             ITradeInterface tradeService = TradeIocFactory.GetTradeServiceInstance() as ITradeInterface;
             var result = new Trade.DTP.Entries.Result<Trade.DTP.Entries.ResponeEntry.yyk_dispatchTrachRsp>();
