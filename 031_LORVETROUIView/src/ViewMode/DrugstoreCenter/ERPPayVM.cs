@@ -225,6 +225,7 @@ namespace LORVETRO.UI.View.ViewMode.DrugstoreCenter
                 return unLoadCMD ?? (unLoadCMD = new RelayCommand(() =>
                 {
                     CountDownTimerStop();
+                    HttpWebRevImp.Instance.Close();
                 }));
             }
         }
