@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Text;
 using SyreTia.DataDefine.Entity.Drug;
 using SyreTia.Log;
@@ -295,7 +296,8 @@ namespace LORVETRO.UI.View.ViewMode.Home
             CommonDrugItem tmpDrug = drug.Clone() as CommonDrugItem;
             if (SelectedDrugs != null && tmpDrug!=null)
             {
-                if (this.SelectedDrugs.Count < this.DrugTypeNumberLimitSize)
+                if (this.SelectedDrugs.Count < this.DrugTypeNumberLimitSize
+                    || SelectedDrugs.Any(d => drug?.UniqueIdentification != null && d?.UniqueIdentification == drug.UniqueIdentification))
                 {
                     tmpDrug.Number = 1;
                     foreach (CommonDrugItem dr in SelectedDrugs)
@@ -396,7 +398,7 @@ namespace LORVETRO.UI.View.ViewMode.Home
             if (SelectedDrugs != null)
             {
                 SelectedDrugs.Clear();
-                foreach (CommonDrugItem item in SelectedDrugs)
+                foreach (CommonDrugItem item in FoundDrugs)
                 {
                     if (item != null)
                     {
