@@ -66,8 +66,11 @@ namespace LORVETRO.UI.View.ViewMode.Home
             if (callResult == null || callResult.result == null || callResult.result.Url == null || string.IsNullOrEmpty(callResult.result.Url.Trim()))
                 return;
 
-            System.Drawing.Image logoImage = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream);
-            QrCode = QrcodeHelper.CreateQrCode(callResult.result.Url, 140, 140);
+            using (var logoStream = Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream)
+            using (System.Drawing.Image logoImage = System.Drawing.Image.FromStream(logoStream))
+            {
+                QrCode = QrcodeHelper.CreateQrCode(callResult.result.Url, 140, 140);
+            }
             var random = new Random();
             var sec = random.Next(8000, 10000);
             double val = sec / 10000.0;
@@ -89,8 +92,11 @@ namespace LORVETRO.UI.View.ViewMode.Home
             if (callResult == null || callResult.result == null || callResult.result.Url == null || string.IsNullOrEmpty(callResult.result.Url.Trim()))
                 return;
 
-            System.Drawing.Image logoImage = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream);
-            QrCode = QrcodeHelper.CreateQrCode(callResult.result.Url, 140, 140);
+            using (var logoStream = Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream)
+            using (System.Drawing.Image logoImage = System.Drawing.Image.FromStream(logoStream))
+            {
+                QrCode = QrcodeHelper.CreateQrCode(callResult.result.Url, 140, 140);
+            }
         }
 
         private Trade.WeChatSer.Entries.Result<WCOAResult> ExecWCOTrade(int source)
@@ -166,11 +172,11 @@ namespace LORVETRO.UI.View.ViewMode.Home
         public int VerificationInformation(ref string ftId)
         {
             ITradeInterface tradeService = TradeIocFactory.GetTradeServiceInstance() as ITradeInterface;
-            string phone = Phone.Replace(" ", "");
+            string phone = (Phone ?? "").Replace(" ", "");
             SMSVerificationReq req = new SMSVerificationReq()
             {
                 phone = phone,
-                msgCode = VerificationCode.Replace(" ", "")
+                msgCode = (VerificationCode ?? "").Replace(" ", "")
             };
             Trade.Compliance.Entries.Result<SMSVerificationRspData> rsp = new Trade.Compliance.Entries.Result<SMSVerificationRspData>();
             try
