@@ -86,7 +86,7 @@ namespace LORVETRO.UI.View.ViewMode
                                                                         {
                                                                             if (!string.IsNullOrEmpty(Phone))
                                                                             {
-                                                                                GetPageOrder();
+                                                                                CurrentPage = 1;
                                                                             }
                                                                         })); }
         }
