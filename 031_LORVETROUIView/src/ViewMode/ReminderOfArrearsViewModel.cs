@@ -299,6 +299,8 @@ namespace LORVETRO.UI.View.ViewMode
                 catch (Exception ex)
                 {
                     PelveNo.Instance.WriteLog(ex.Message, PelveNoTypeEnum.File);
+                    CountTimer?.Stop();
+                    content = new GetQrcodeResultMessenge { messenge = "获取支付二维码失败！" };
                 }
 
                 Messenger.Default.Send(content, "ERPGetQrcode");
