@@ -44,6 +44,13 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.HuNanMedicalInsurance
             Messenger.Default.Unregister<string>(this, "OnGetDoctorsSuccess", OnGetDoctorsSuccess);
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            Messenger.Default.Unregister<string>(this, "OnGetDoctorsFailed", OnGetDoctorsFailed);
+            Messenger.Default.Unregister<string>(this, "OnGetDoctorsSuccess", OnGetDoctorsSuccess);
+            base.OnClosed(e);
+        }
+
         private void OnGetDoctorsFailed(string errorMsg)
         {
             errMsgTextBlock.Text = errorMsg;
