@@ -199,8 +199,11 @@ namespace LORVETRO.UI.View.Views.AutoVideoConsult
                         break;
                     }
 
-                    WebClient wc = new WebClient();
-                    var bytes = wc.DownloadData(url);
+                    byte[] bytes;
+                    using (WebClient wc = new WebClient())
+                    {
+                        bytes = wc.DownloadData(url);
+                    }
 
                     var folder = Path.Combine(AppDirectory.GetBaseDir(true), "AutoVideo");
                     filePath = Path.Combine(folder, $"{videoResource.ResourceName}.{videoResource.ExtenstionName}");
