@@ -46,14 +46,14 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
         {
             if (buyWindow != null)
             {
-                if (buyWindow.IsActive)
+                if (buyWindow.IsLoaded)
                 {
                     buyWindow.Close();
                 }
             }
             if (detailsWindow != null)
             {
-                if (detailsWindow.IsActive)
+                if (detailsWindow.IsLoaded)
                 {
                     detailsWindow.Close();
                 }
@@ -99,7 +99,7 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
                 {
                     if (buyWindow != null)
                     {
-                        if (buyWindow.IsActive)
+                        if (buyWindow.IsLoaded)
                         {
                             buyWindow.Close();
                         }
@@ -125,14 +125,14 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
             base.ClearResource();
             if (buyWindow != null)
             {
-                if (buyWindow.IsActive)
+                if (buyWindow.IsLoaded)
                 {
                     buyWindow.Close();
                 }
             }
             if (detailsWindow != null)
             {
-                if (detailsWindow.IsActive)
+                if (detailsWindow.IsLoaded)
                 {
                     detailsWindow.Close();
                 }
