@@ -96,5 +96,11 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
         {
             Messenger.Default.Send<string>(null, "ConsultDetailsClear");
         }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            Messenger.Default.Unregister<SearchPicRsp>(this, "ShowPrescription");
+            base.OnClosed(e);
+        }
     }
 }
