@@ -43,6 +43,10 @@ namespace LORVETRO.UI.View.Views.Common
             }
 
             control.root.ColumnDefinitions.Clear();
+            foreach (var _old in control.GetTextBlocks() ?? new List<TextBlock>())
+            {
+                control.root.Children.Remove(_old);
+            }
 
             for (int i = 0; i < _texts.Count; i++)
             {
