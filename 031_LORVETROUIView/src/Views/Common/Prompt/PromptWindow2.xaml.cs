@@ -153,6 +153,11 @@ namespace LORVETRO.UI.View.Views.Common.Prompt
                     else
                     {
                         this.WindowState = WindowState.Normal;
+                        if (null != Owner)
+                        {
+                            this.Height = Owner.ActualHeight;
+                            this.Width = Owner.ActualWidth;
+                        }
                     }
                 }
             }));
