@@ -136,7 +136,10 @@ namespace LORVETRO.UI.View.Views.Common.Prompt
                         modalinstance = null;
                         Interlocked.CompareExchange(ref modalinstance, new PromptWindow4(), null);
                     }
-                    modalinstance.SetBackgroundGrid();
+                    if (!modalinstance.isHaveBackGround)
+                    {
+                        modalinstance.SetBackgroundGrid();
+                    }
                     modalinstance.isModal = true;
                 }
                 return modalinstance;
@@ -361,10 +364,14 @@ namespace LORVETRO.UI.View.Views.Common.Prompt
             {
                 lock (SyncRoot)
                 {
+                    bool wasClosed = this.isClose;
                     this.isClose = true;
                     if (isModal)
                     {
-                        this.DialogResult = result;
+                        if (!wasClosed && this.IsVisible)
+                        {
+                            this.DialogResult = result;
+                        }
                     }
                     else
                     {
