@@ -90,6 +90,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
             catch (Exception ex)
             {
                 PelveNo.Instance.WriteLog("DTP 获取物流数据", ex, PelveNoTypeEnum.Web);
+                this.ShowErrorPromtp("获取物流数据失败！");
                 return null;
             }
 
