@@ -222,7 +222,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
                     }
                     else
                     {
-                        ShowPrompt("获取数据失败！", string.Format("ERP,string.IsNullOrEmpty(rsp?.data?.reason)", rsp?.returnCode));
+                        ShowPrompt("获取数据失败！", string.Format("ERP,string.IsNullOrEmpty(rsp?.data?.reason),returncode={0}", rsp?.returnCode));
                     }
 
                 }
@@ -453,7 +453,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
                             }
                             else if (req.monthlyType == "1")
                             {
-                                if (rsp.data.total <= rsp.data.chainUsed)
+                                if (rsp.data.total <= rsp.data.storeUsed)
                                 {
                                     Data.DrugstoreRemainingNumber = 0;
                                 }
