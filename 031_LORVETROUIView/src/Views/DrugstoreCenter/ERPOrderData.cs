@@ -161,7 +161,7 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
                     }
                     else
                     {
-                        TotalPage = allOrderItems.Count / pageSize;
+                        TotalPage = allOrderItems.Count == 0 ? 1 : allOrderItems.Count / pageSize;
                     }
                     CurrentPage = 1;
                 }
