@@ -59,6 +59,8 @@ namespace LORVETRO.UI.View.Views.DrugstoreCenter
                 }
             });
 
+            this.Closed += (s, e) => Messenger.Default.Unregister(this);
+
             CloseCallBack = null;
         }
 
