@@ -269,6 +269,9 @@ namespace LORVETRO.UI.View.Views.Home
         private void Window_Closed(object sender, EventArgs e)
         {
             Messenger.Default.Unregister<string>(this, "ChooseDrugPrompt");
+            Messenger.Default.Unregister<string>(this, "ChooseDrugVM_ClearResource");
+            Messenger.Default.Unregister<string>(this, "CloseChooseDrugWindow");
+            Messenger.Default.Unregister<List<PcDrug>>(this, "SelectedDrugSubmit");
 
         }
 
