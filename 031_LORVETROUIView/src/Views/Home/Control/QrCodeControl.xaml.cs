@@ -547,6 +547,8 @@ namespace LORVETRO.UI.View.Views.Home.Control
                             else
                             {
                                 PelveNo.Instance.WriteLog("LORVETRO.UI.View.Views.Home.Control.QrCodeControl，回调信息解析失败", PelveNoTypeEnum.Medical);
+                                UserInfoDmn.Instance.IsScaned = false;
+                                data.code = -1;
                             }
                         }
 
