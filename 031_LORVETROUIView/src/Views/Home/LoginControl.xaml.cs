@@ -302,7 +302,10 @@ namespace LORVETRO.UI.View.Views.Home
         /// <param name="e"></param>
         private void phone_GotFocus(object sender, RoutedEventArgs e)
         {
-            textChange(phone, "", 18);
+            if (phone.Text == "请输入手机号" || phone.Text == "手机号格式不正确!")
+            {
+                textChange(phone, "", 18);
+            }
         }
 
         /// <summary>
@@ -393,7 +396,7 @@ namespace LORVETRO.UI.View.Views.Home
         {
             if (phone.Text.Replace(" ", "").Length > 10)
             {
-                phone.Text = phone.Text.Substring(0, 11);
+                phone.Text = phone.Text.Replace(" ", "").Substring(0, 11);
             }
 
             LoingBthIsEnabled();
