@@ -14,6 +14,8 @@ namespace LORVETRO.UI.View.Views.Home
     {
         private bool isFirst = true;
 
+        private bool isConfirmed = false;
+
         public Action<string> InputCallBack;
         public PhoneValidateWindow()
         {
@@ -113,6 +115,7 @@ namespace LORVETRO.UI.View.Views.Home
         void submit_Click(object sender, RoutedEventArgs e)
         {
             string phone = this.tbx_phone.Text.Replace(" ", "");
+            this.isConfirmed = true;
             if (this.InputCallBack != null)
             {
                 this.InputCallBack(phone);
@@ -135,7 +138,12 @@ namespace LORVETRO.UI.View.Views.Home
 
         public string GetPhone()
         {
+            this.isConfirmed = false;
             this.ShowDialog();
+            if (!this.isConfirmed)
+            {
+                return string.Empty;
+            }
             return this.tbx_phone.Text.Replace(" ", "");
         }
     }
