@@ -27,6 +27,10 @@ namespace LORVETRO.UI.View.Views.Home
         }
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            if (string.IsNullOrEmpty(prescriptionUrl))
+            {
+                return;
+            }
             this.WebContain.Visibility = Visibility.Visible;
             this.WebContain.Navigate(new Uri(prescriptionUrl));
             this.WebContain.NavigationFailed += (s, ev) =>
