@@ -448,6 +448,7 @@ namespace LORVETRO.UI.View.Views
                             status = 4;
                             MedicalInsuranceBusinessDmn.Instance.flowId = data.flowId;
                             MedicalInsuranceBusinessDmn.Instance.ybId = data.ybId;
+                            callingInterfaceTimer?.Dispose();
                             callingInterfaceTimer = new Timer(new TimerCallback(callingInterfaceTimer_Tick), null, 0, 5000);
                         }
                         else
