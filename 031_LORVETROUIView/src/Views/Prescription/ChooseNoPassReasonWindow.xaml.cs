@@ -17,6 +17,7 @@ namespace LORVETRO.UI.View.Views.Prescription
         {
             InitializeComponent();
             Messenger.Default.Register<PrescriptionNoPassNode>(this, "ChooseNoPassReasonSuccess", OnSubmit);
+            Closed += (s, e) => Messenger.Default.Unregister<PrescriptionNoPassNode>(this, "ChooseNoPassReasonSuccess");
         }
         public new bool? ShowDialog()
         {
