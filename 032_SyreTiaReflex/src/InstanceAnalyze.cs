@@ -97,7 +97,7 @@ namespace SyreTia.Reflex
                 PropertyInfo destPP = destType.GetProperty(sourcePP.Name);
                 //获得原始对象字段的值
                 object sourcePPValue = sourcePP.GetValue(srcInstance, null);
-                if (destPP != null && sourcePPValue != null)
+                if (destPP != null && sourcePPValue != null && destPP.CanWrite && destPP.PropertyType.IsInstanceOfType(sourcePPValue))
                 {
                     destPP.SetValue(destInstance, sourcePPValue, null);
                 }
@@ -192,7 +192,7 @@ namespace SyreTia.Reflex
             }
             try
             {
-                if (setValue.GetType().IsSubclassOf(propertyInfo.PropertyType) == true)
+                if (propertyInfo.PropertyType.IsInstanceOfType(setValue) == true)
                 {
                     propertyInfo.SetValue(destObj, setValue, null);
                 }
@@ -303,8 +303,7 @@ namespace SyreTia.Reflex
             //递归查询
             if (string.IsNullOrEmpty(surplusPropertyName) == true)//已经是查询字段了
             {
-                SetInstance(destObj, curPropertyName, setValue);
-                return true;
+                return SetInstance(destObj, curPropertyName, setValue);
             }
 
             //如果  不是查询字段
