@@ -137,15 +137,22 @@ namespace LORVETRO.Trade.FTHuNanMIServiceImp
                     responseStream = response.GetResponseStream();
 
                 StreamReader readStream = new StreamReader(responseStream);
-                string strResponseRsb = readStream.ReadToEnd();
-                if (isWriteLog)
-                    PelveNo.Instance.WriteLog("PostHttpData rsbData: " + strResponseRsb, PelveNoTypeEnum.Trace);
-                if (!string.IsNullOrEmpty(strResponseRsb))
+                try
                 {
-                    result = JsonConvert.DeserializeObject<T2>(strResponseRsb);
+                    string strResponseRsb = readStream.ReadToEnd();
+                    if (isWriteLog)
+                        PelveNo.Instance.WriteLog("PostHttpData rsbData: " + strResponseRsb, PelveNoTypeEnum.Trace);
+                    if (!string.IsNullOrEmpty(strResponseRsb))
+                    {
+                        result = JsonConvert.DeserializeObject<T2>(strResponseRsb);
+                    }
                 }
-                responseStream.Close();
-                readStream.Close();
+                finally
+                {
+                    responseStream.Close();
+                    readStream.Close();
+                    response.Close();
+                }
 
             }
             catch (Exception ex)
@@ -159,9 +166,10 @@ namespace LORVETRO.Trade.FTHuNanMIServiceImp
             try
             {
                 //读取xml
-                serInfo = new TradeServiceInfo();
-                ReadTradeConfig(serInfo);
-                serInfo.ServerUrl = baseUrl;
+                TradeServiceInfo newInfo = new TradeServiceInfo();
+                ReadTradeConfig(newInfo);
+                newInfo.ServerUrl = baseUrl;
+                serInfo = newInfo;
             }
             catch (Exception ex)
             {
