@@ -22,6 +22,8 @@ namespace SyreTia.Log
 
         private static PelveNo _Instance = null;
 
+        private static readonly object _fileLock = new object();
+
         public static PelveNo Instance
         {
             get
@@ -83,6 +85,8 @@ namespace SyreTia.Log
             msg.Append("====================\r\n");
             msg.Append(info);
 
+            lock (_fileLock)
+            {
             try
             {
                 //以写的方式打开文件流
@@ -94,6 +98,7 @@ namespace SyreTia.Log
                 }
             }
             catch { }
+            }
 
         }
 
