@@ -82,6 +82,9 @@ namespace Tests
                 string msg = null;
                 Assert.Equal(0, YiBaoService.Instance.GetDocrotStatus("getYibaoDoctors", new GetDoctorsReq { type = 1, online = 1 }, ref yb, ref msg));
                 Assert.Equal("y2", yb.doctors.Single().account);
+                Assert.Equal("y2", APPMWebService.Instance.GetDoctorAccountStrBy(yb.doctors));
+                // Doctors without an account give no accounts, which the insurance steps take as no doctor online.
+                Assert.Equal("", APPMWebService.Instance.GetDoctorAccountStrBy(new List<DoctorStatus> { new DoctorStatus() }));
                 Assert.Equal("H1", ConsultBusinessDmn.Instance.hospitalCode);
                 var waiting = new YiBaoWaitPresListData();
                 Assert.Equal(0, YiBaoService.Instance.GetYiBaoShowWaitPresList(2, 10, ref waiting));

@@ -39,6 +39,8 @@ namespace Tests
                 Assert.Equal(9, row.BusiId);
                 Assert.True(row.CanBind);              // not bound to a phone yet
                 Assert.Equal("2分05秒", row.Duration);
+                Assert.Equal("62分05秒", HistoryItemAndRecordConvert.RecordToHistoryItem(new ConsultRecordAbstract
+                    { busiId = 1, startTime = "2024-03-01 10:00:00", endTime = "2024-03-01 11:02:05" }).Duration);
                 Assert.True(row.CanShowDrug);
                 Assert.Equal("C9", row.Code);
 

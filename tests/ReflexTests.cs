@@ -25,6 +25,10 @@ namespace Tests
             InstanceAnalyze.Instance.SetXmlInstance(XElement.Parse("<drug otc='yes' spec='10mg'/>"), drug);
             Assert.Equal(1, drug.otc);
             Assert.Equal("10mg", drug.spec);
+            // A value of the property's own type that does not convert, such as the consult request's department ids.
+            var req = new DradaRio.Business.ConsultJsonReq<string>();
+            Assert.True(InstanceAnalyze.Instance.SetInstance(req, "dpmtIds", new System.Collections.Generic.List<string> { "7" }));
+            Assert.Equal(new[] { "7" }, req.dpmtIds);
         }
 
         [Fact]

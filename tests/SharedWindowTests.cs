@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using Aliyun.OSS;
 using LORVETRO.UI.View;
 using SyreTia.Utility;
 using Xunit;
@@ -56,6 +58,28 @@ namespace Tests
             string key = Path.Combine("picture1/", "20240102", Path.GetFileName(pic));
             Assert.Equal("https://" + bucket + "." + Host + "/" + key, url);
             Assert.Equal(File.ReadAllBytes(pic), File.ReadAllBytes(Stored(key)));
+        }
+
+        [Fact]
+        public void AnUnfinishedUploadIsResumedAndAnEmptyFileUploaded()
+        {
+            // Part 2 of 3 already went up in an earlier run; parts 1 and 3 are still missing.
+            string pic = Picture(2 * 1024 * 1024 + 500);
+            string key = Path.Combine("picture1/", Path.GetFileName(pic));
+            var client = new OssClient("https://" + Host, "", "", null);
+            string uploadId = client.InitiateMultipartUpload(new InitiateMultipartUploadRequest(bucket, key)).UploadId;
+            using (var fs = File.OpenRead(pic))
+            {
+                fs.Seek(1024 * 1024, SeekOrigin.Begin);
+                client.UploadPart(new UploadPartRequest(bucket, key, uploadId) { InputStream = fs, PartSize = 1024 * 1024, PartNumber = 2 });
+            }
+
+            Assert.True(Task.Run(() => OssSdk.AsyncUploadMultipartWithBreakPoint(pic)).Wait(20000));
+            Assert.Equal(File.ReadAllBytes(pic), File.ReadAllBytes(Stored(key)));
+
+            string empty = Picture(0);
+            Assert.True(Task.Run(() => OssSdk.AsyncUploadMultipart(empty)).Wait(20000));
+            Assert.Empty(File.ReadAllBytes(Stored(Path.Combine("picture1/", Path.GetFileName(empty)))));
         }
     }
 }

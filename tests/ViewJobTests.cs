@@ -157,6 +157,13 @@ namespace Tests
             sent = null;
             vm.SubmitCommand.Execute(null);
             Assert.Null(sent); // nothing chosen, nothing sent
+            // A reason without sub-reasons, chosen after a sub-reason of another, is sent alone.
+            vm.SelectCommand.Execute(first);
+            vm.SelectCommand.Execute(vm.SecondLevelReasons[0]);
+            var other = vm.NoPassReasons.PrescriptionNoPassNodes[2];
+            vm.SelectCommand.Execute(other);
+            vm.SubmitCommand.Execute(null);
+            Assert.Equal(other.Reason, sent.Reason);
             Messenger.Default.Unregister(recipient);
         }
 
