@@ -16,7 +16,7 @@ namespace LORVETRO.UI.VirtualStep
         public override void InitResource()
         {
             base.InitResource();
-            if (confrimWindow != null && confrimWindow.IsActive)
+            if (confrimWindow != null && confrimWindow.IsLoaded)
             {
                 confrimWindow.Close();
             }
@@ -39,7 +39,7 @@ namespace LORVETRO.UI.VirtualStep
         public override void ClearResource()
         {
             base.ClearResource();
-            if (confrimWindow != null && confrimWindow.IsActive)
+            if (confrimWindow != null && confrimWindow.IsLoaded)
             {
                 isTimeOout = true;
                 confrimWindow.Close();

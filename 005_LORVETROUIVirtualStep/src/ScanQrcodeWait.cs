@@ -108,7 +108,7 @@ namespace LORVETRO.UI.VirtualStep
             qrCodeControl.ScanQrcodeCallBack += this.realNameQrcode_ScanQrcodeCallBack;
             qrCodeControl.IsShow = true;
 
-            if (waitWindow != null && waitWindow.IsActive)
+            if (waitWindow != null && waitWindow.IsLoaded)
             {
                 waitWindow.Close();
             }

@@ -161,7 +161,7 @@ namespace LORVETRO.UI.View
                 {
                     this.countDownTimer.Stop();
                 }
-                if (prevConsultw != null&&prevConsultw.IsActive)
+                if (prevConsultw != null&&prevConsultw.IsLoaded)
                 {
                     prevConsultw.Close();
                 }
@@ -223,7 +223,7 @@ namespace LORVETRO.UI.View
                         return;
                     }
                     this.IsWait = true;
-                    if (waitWindow!=null&&waitWindow.IsActive) {
+                    if (waitWindow!=null&&waitWindow.IsLoaded) {
                        waitWindow.Close();
                     }
                     waitWindow = new Views.Home.PhoneRegistrationWaitWindow();

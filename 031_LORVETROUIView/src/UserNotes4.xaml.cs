@@ -112,7 +112,7 @@ namespace LORVETRO.UI.View
 
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
-            if (prevConsultw != null && prevConsultw.IsActive)
+            if (prevConsultw != null && prevConsultw.IsLoaded)
             {
                 prevConsultw.Close();
             }
