@@ -65,6 +65,7 @@ namespace JalriNix
             }
             else if (btn.Content as string == "删除")
             {
+                tbx_phone.Text = tbx_phone.Text.TrimEnd(' ');
                 if (tbx_phone.Text.Length > 0)
                     tbx_phone.Text = tbx_phone.Text.Remove(tbx_phone.Text.Length - 1, 1);
             }

@@ -50,6 +50,7 @@ namespace LORVETRO.UI.View
             }
             else if ((string)qButton.Content == "删除")
             {
+                tbx_phone.Text = tbx_phone.Text.TrimEnd(' ');
                 if (tbx_phone.Text.Length > 0)
                 {
                     tbx_phone.Text = tbx_phone.Text.Remove(tbx_phone.Text.Length - 1, 1);

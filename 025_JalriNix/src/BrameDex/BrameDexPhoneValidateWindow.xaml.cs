@@ -101,6 +101,7 @@ namespace JalriNix.BrameDex
             }
             else if ((string)src.Content == "删除")
             {
+                tbx_phone.Text = tbx_phone.Text.TrimEnd(' ');
                 if (tbx_phone.Text.Length > 0)
                     tbx_phone.Text = tbx_phone.Text.Remove(tbx_phone.Text.Length - 1, 1);
             }

@@ -161,6 +161,7 @@ namespace JalriNix.FamousDoctor
                 }
                 else if ((string)btn.Content == "删除")
                 {
+                    tbx_phone.Text = tbx_phone.Text.TrimEnd(' ');
                     if (tbx_phone.Text.Length > 0) tbx_phone.Text = tbx_phone.Text.Remove(tbx_phone.Text.Length - 1, 1);
                 }
                 else

@@ -1205,6 +1205,7 @@ namespace JalriNix.Home
                 }
                 else if (command == "删除")
                 {
+                    tbx.Text = tbx.Text.TrimEnd(' ');
                     if (tbx.Text.Length > 0)
                         tbx.Text = tbx.Text.Remove(tbx.Text.Length - 1, 1);
                 }

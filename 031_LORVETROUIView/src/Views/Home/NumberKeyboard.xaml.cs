@@ -60,6 +60,7 @@ namespace LORVETRO.UI.View.Views.Home
             }
             if (btn.Content as string == "删除")
             {
+                textBox.Text = textBox.Text.TrimEnd(' ');
                 if (textBox.Text.Length > 0)
                 {
                     textBox.Text = textBox.Text.Remove(textBox.Text.Length - 1, 1);

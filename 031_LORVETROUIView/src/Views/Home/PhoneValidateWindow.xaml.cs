@@ -85,6 +85,7 @@ namespace LORVETRO.UI.View.Views.Home
             }
             else if ((string)btn.Content == "删除")
             {
+                tbx_phone.Text = tbx_phone.Text.TrimEnd(' ');
                 if (this.tbx_phone.Text.Length > 0)
                 {
                     tbx_phone.Text = tbx_phone.Text.Remove(tbx_phone.Text.Length - 1, 1);
