@@ -50,6 +50,7 @@ namespace JalriNix.FamousDoctor
             {
                 this.countDownText.Text = s;
             });
+            this.Closed += (s, e) => GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(this);
         }
 
         public new bool? ShowDialog()

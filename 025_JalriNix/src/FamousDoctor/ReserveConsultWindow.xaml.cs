@@ -34,6 +34,7 @@ namespace JalriNix.FamousDoctor
                     DerectionForUse.Visibility = Visibility.Visible;
                 }
             });
+            this.Closed += (s, e) => Messenger.Default.Unregister(this);
         }
         private void numInput_Click(object sender, RoutedEventArgs e)
         {
@@ -57,6 +58,7 @@ namespace JalriNix.FamousDoctor
                 }
                 else if ((string)btn.Content == "删除")
                 {
+                    tbx_phone.Text = tbx_phone.Text.TrimEnd(' ');
                     if (tbx_phone.Text.Length > 0) tbx_phone.Text = tbx_phone.Text.Remove(tbx_phone.Text.Length - 1, 1);
                 }
                 else

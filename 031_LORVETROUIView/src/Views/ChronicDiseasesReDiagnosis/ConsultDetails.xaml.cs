@@ -178,6 +178,12 @@ namespace LORVETRO.UI.View.Views.ChronicDiseasesReDiagnosis
             Close();
             Messenger.Default.Send<string>(null, "ConsultDetailsClear"); 
         }
+
+		protected override void OnClosed(EventArgs e)
+		{
+			Messenger.Default.Unregister<SearchPicRsp>(this, "ShowPrescription");
+			base.OnClosed(e);
+		}
 	}
 	/// <summary>
 	/// 行序号转为奇偶类型
