@@ -207,8 +207,10 @@ namespace DradaRio
             buffer = null;
             try
             {
-                NewWebClient client = new NewWebClient(5000);
-                buffer = client.DownloadData(url);
+                using (NewWebClient client = new NewWebClient(5000))
+                {
+                    buffer = client.DownloadData(url);
+                }
                 return true;
             }
             catch (Exception ex)

@@ -145,11 +145,13 @@ namespace DradaRio
                 {
                     DispatcherHelper.UIDispatcher.Invoke(DispatcherPriority.Normal, (Action) (() =>
                     {
-                        var iconImage = Image.FromStream(
-                            Application.GetResourceStream(
+                        using (var iconStream = Application.GetResourceStream(
                                 new Uri("pack://application:,,,/JalriNix;component/Image/icon/wechat.png",
-                                    UriKind.RelativeOrAbsolute)).Stream);
-                        result = QrcodeHelper.CreateIconQrcode(url, iconImage, 128, 128);
+                                    UriKind.RelativeOrAbsolute)).Stream)
+                        using (var iconImage = Image.FromStream(iconStream))
+                        {
+                            result = QrcodeHelper.CreateIconQrcode(url, iconImage, 128, 128);
+                        }
                     }));
                 }
                 else

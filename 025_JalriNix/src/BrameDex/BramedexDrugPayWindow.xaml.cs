@@ -456,9 +456,10 @@ namespace JalriNix.BrameDex
                                 //生成二维码
                                 BitmapImage bimp = new BitmapImage(new Uri("pack://application:,,,/BrameDex/Image/zhifubao1.png", UriKind.RelativeOrAbsolute));
 
-                                System.Drawing.Image image = BrameDexWebService.BitmapImage2Bitmap(bimp);
-
-                                zhiFuBao.Source = QrcodeHelper.CreateIconQrcode(urlResponses[i].url, image, 165, 165);
+                                using (System.Drawing.Image image = BrameDexWebService.BitmapImage2Bitmap(bimp))
+                                {
+                                    zhiFuBao.Source = QrcodeHelper.CreateIconQrcode(urlResponses[i].url, image, 165, 165);
+                                }
 
 
 
@@ -468,9 +469,10 @@ namespace JalriNix.BrameDex
                                 //生成二维码
                                 BitmapImage bimp = new BitmapImage(new Uri("pack://application:,,,/Home/Image/wx_pay.png", UriKind.RelativeOrAbsolute));
 
-                                System.Drawing.Image image = BrameDexWebService.BitmapImage2Bitmap(bimp);
-
-                                weiXin.Source = QrcodeHelper.CreateIconQrcode(urlResponses[i].url, image, 150, 150);
+                                using (System.Drawing.Image image = BrameDexWebService.BitmapImage2Bitmap(bimp))
+                                {
+                                    weiXin.Source = QrcodeHelper.CreateIconQrcode(urlResponses[i].url, image, 150, 150);
+                                }
 
                             }
                         }

@@ -97,9 +97,11 @@ namespace JalriNix.Home
             {
                 // The WeChat icon is read from an application resource, and QrcodeHelper encodes
                 // the URL text together with this icon.
-                System.Drawing.Image CenterImage = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream);
-
-                wQrcode.Source = JalriNix.Common.QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
+                using (var iconStream = Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream)
+                using (System.Drawing.Image CenterImage = System.Drawing.Image.FromStream(iconStream))
+                {
+                    wQrcode.Source = JalriNix.Common.QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
+                }
             }
             else
             {
@@ -146,9 +148,11 @@ namespace JalriNix.Home
                             }
                             wechatQrcode = result.result.Url;
 
-                            System.Drawing.Image CenterImage = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream);
-
-                            wQrcode.Source = JalriNix.Common.QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
+                            using (var iconStream = Application.GetResourceStream(new Uri(@"/Home/Image/wechat.png", UriKind.Relative)).Stream)
+                            using (System.Drawing.Image CenterImage = System.Drawing.Image.FromStream(iconStream))
+                            {
+                                wQrcode.Source = JalriNix.Common.QrcodeHelper.CreateIconQrcode(wechatQrcode, CenterImage, 160, 160);
+                            }
                         }
                         else
                         {
