@@ -48,6 +48,7 @@ namespace JalriNix.Home
         public bool IsWait;
         public bool IsMatchChange;
         private System.Threading.Timer getSignatureStatusTimer;
+        private int signatureHandled;
         private bool isInitProgress = false;
         private static long _kTaskId;
         public static long kTaskId
@@ -1774,7 +1775,7 @@ namespace JalriNix.Home
 
         private void getSignatureStatusTimer_Elapsed(object sender)
         {
-            if (IsSignature())
+            if (IsSignature() && Interlocked.Exchange(ref signatureHandled, 1) == 0)
             {
                 getSignatureStatusTimer?.Dispose();
                 prescription.HideWaitDoctorConfirmPrompt();
@@ -1889,6 +1890,7 @@ namespace JalriNix.Home
                 PelveNo.Instance.WriteLog("审方 后台配置 IsGetDoctorSignatureStatus==1 获取医生签名");
                 if (IsCanCheckPrescription())
                 {
+                    Interlocked.Exchange(ref signatureHandled, 0);
                     getSignatureStatusTimer = new System.Threading.Timer(new System.Threading.TimerCallback(getSignatureStatusTimer_Elapsed), null, 0, 6000);
                     prescription.DisplayWaitDoctorConfirmPrompt();
                 }
