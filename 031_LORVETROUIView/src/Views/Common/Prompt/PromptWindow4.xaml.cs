@@ -158,7 +158,11 @@ namespace LORVETRO.UI.View.Views.Common.Prompt
                         Interlocked.CompareExchange(ref modalinstance2, new PromptWindow4(), null);
                     }
 
-                    modalinstance2.SetBackgroundGridNoClose();
+                    if (!modalinstance2.isHaveBackGround)
+                    {
+                        modalinstance2.isHaveBackGround = true;
+                        modalinstance2.SetBackgroundGridNoClose();
+                    }
                     modalinstance2.isModal = true;
                 }
 
