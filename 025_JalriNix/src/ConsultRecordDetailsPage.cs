@@ -49,15 +49,16 @@ namespace JalriNix
 
         void dTimer_Tick(object sender, EventArgs e)
         {
+            System.DateTime now = System.DateTime.Now;
             string theDate = string.Format(
                 "{0}年{1}月{2}日 {3} {4}:{5}:{6}",
-                 System.DateTime.Now.Year.ToString(),
-                 System.DateTime.Now.Month.ToString().PadLeft(2, '0'),
-                 System.DateTime.Now.Day.ToString().PadLeft(2, '0'),
-                 WeekEnum.DayOfWeekConvert((int)System.DateTime.Now.DayOfWeek),
-                 System.DateTime.Now.Hour.ToString().PadLeft(2, '0'),
-                 System.DateTime.Now.Minute.ToString().PadLeft(2, '0'),
-                 System.DateTime.Now.Second.ToString().PadLeft(2, '0'));
+                 now.Year.ToString(),
+                 now.Month.ToString().PadLeft(2, '0'),
+                 now.Day.ToString().PadLeft(2, '0'),
+                 WeekEnum.DayOfWeekConvert((int)now.DayOfWeek),
+                 now.Hour.ToString().PadLeft(2, '0'),
+                 now.Minute.ToString().PadLeft(2, '0'),
+                 now.Second.ToString().PadLeft(2, '0'));
 
             this.LP_DateTime.Text = theDate;
         }

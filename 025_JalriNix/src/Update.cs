@@ -239,9 +239,9 @@ namespace JalriNix
 
                 System.IO.File.WriteAllText(filePath, json);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                PelveNo.Instance.WriteLog("Update, json 写到文件失败");
+                PelveNo.Instance.WriteLog("Update, json 写到文件失败", ex);
             }
         }
 

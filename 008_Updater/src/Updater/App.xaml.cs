@@ -41,7 +41,7 @@ namespace Updater
                     var storeIdArg = e.Args[2];
                     if (!string.IsNullOrEmpty(storeIdArg))
                     {
-                        storeId = Convert.ToInt32(storeIdArg);
+                        storeId = Convert.ToInt64(storeIdArg);
                     }
                 }
                 if (e.Args.Length >= 4)

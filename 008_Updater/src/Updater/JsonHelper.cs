@@ -59,11 +59,12 @@ namespace Updater
                     throw new Exception("文件不存在");
                 }
 
-                var fi = File.OpenRead(fileName);
-                byte[] buff = new byte[fi.Length];
-                fi.Read(buff, 0, (int)fi.Length);
-                fi.Close();
-                fi.Dispose();
+                byte[] buff;
+                using (var fi = File.OpenRead(fileName))
+                {
+                    buff = new byte[fi.Length];
+                    fi.Read(buff, 0, (int)fi.Length);
+                }
 
                 DataContractJsonSerializer json = new DataContractJsonSerializer(typeof(T));
                 MemoryStream stream = new MemoryStream(buff);

@@ -348,7 +348,10 @@ namespace LORVETRO.UI.View.Views.Home
         /// <param name="e"></param>
         private void verificationCode_GotFocus(object sender, RoutedEventArgs e)
         {
-            textChange(verificationCode, "", 18);
+            if (verificationCode.Text == "请输入验证码")
+            {
+                textChange(verificationCode, "", 18);
+            }
         }
 
         /// <summary>
