@@ -246,7 +246,10 @@ namespace JalriNix
                 return -103;
             }
             int code = -104;
-            int.TryParse(result.resultCode, out code);
+            if (!int.TryParse(result.resultCode, out code))
+            {
+                code = -104;
+            }
             return code;
         }
         #endregion

@@ -247,7 +247,7 @@ namespace JalriNix.ViewModel
             if ((ItemsCount % pageCount) > 0)
                 TotalPage = (ItemsCount / pageCount) + 1;
             else
-                TotalPage = (ItemsCount / pageCount);
+                TotalPage = ItemsCount == 0 ? 1 : (ItemsCount / pageCount);
             CurrentPage = 1;
             GetPageData();
         }

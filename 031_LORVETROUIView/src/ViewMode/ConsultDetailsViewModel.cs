@@ -484,6 +484,8 @@ namespace LORVETRO.UI.View.ViewMode
             catch (Exception ex)
             {
                 PelveNo.Instance.WriteLog("ConsultDetailsViewModel.cs GetRegistrationRecordList() ", ex);
+                TotalItemNumber = 0;
+                RegistrationRecords = null;
                 Messenger.Default.Send("获取登记记录列表失败!", "ShowModalErrorPrompt");
             }
 

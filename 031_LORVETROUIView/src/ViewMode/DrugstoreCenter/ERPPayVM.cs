@@ -371,6 +371,7 @@ namespace LORVETRO.UI.View.ViewMode.DrugstoreCenter
                     catch (Exception ex)
                     {
                         PelveNo.Instance.WriteLog(ex.Message, PelveNoTypeEnum.FlowLog);
+                        messenge.status = ERPGetQrcodeResultEnum.other;
                         Messenger.Default.Send(messenge, "ERPGetQrcode");
                     }
                 }));
