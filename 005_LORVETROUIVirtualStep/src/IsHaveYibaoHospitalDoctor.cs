@@ -84,15 +84,15 @@ namespace LORVETRO.UI.VirtualStep
                 }
                 //===end===
 
-                LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<DoctorInfo>> fung = new LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<DoctorInfo>>();
-                int er = YiBaoService.Instance.CallService("GetYibaoHospitalDoctors", reqParm, ref fung);
-                errorMsg = fung?.msg;
+                LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<DoctorInfo>> response = new LORVETRO.Trade.YiBaoService.Entries.Result<GetYibaoHospitalDoctorsData<DoctorInfo>>();
+                int er = YiBaoService.Instance.CallService("GetYibaoHospitalDoctors", reqParm, ref response);
+                errorMsg = response?.msg;
                 if (er != 0)
                 {
                     return -1;
                 }
 
-                ConsultBusinessDmn.Instance.hospitalCode = fung?.result?.fixmedinsCode;
+                ConsultBusinessDmn.Instance.hospitalCode = response?.result?.fixmedinsCode;
                 if (string.IsNullOrEmpty(ConsultBusinessDmn.Instance.hospitalCode))
                 {
                     errorMsg = "没有获取到医生所属医院";
@@ -100,7 +100,7 @@ namespace LORVETRO.UI.VirtualStep
                 }
 
                 doctor = new DoctorInfo();
-                doctor.account = DradaRio.Service.APPMWebService.Instance.GetDoctorAccountStrByDoctorInfo(fung.result?.doctors);
+                doctor.account = DradaRio.Service.APPMWebService.Instance.GetDoctorAccountStrByDoctorInfo(response.result?.doctors);
 
                 if (string.IsNullOrEmpty(doctor.account))
                 {

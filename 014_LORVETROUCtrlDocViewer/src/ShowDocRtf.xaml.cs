@@ -14,8 +14,8 @@ namespace LORVETRO.UCtrl.DocViewer
     {
         private Double tmp = 0;
         private bool IsPressed = false;
-        private TouchPoint downpp;
-        private TouchPoint tempp;
+        private TouchPoint touchDownPoint;
+        private TouchPoint touchPoint;
         private int _curPageCount = 1;
         public ShowDocRtf()
         {
@@ -166,16 +166,16 @@ namespace LORVETRO.UCtrl.DocViewer
         {
             IsPressed = true;
             tmp = this.richTxtBox.VerticalOffset;
-            downpp = e.GetTouchPoint((RichTextBox)this.richTxtBox);
-            tempp = e.GetTouchPoint((RichTextBox)this.richTxtBox);
+            touchDownPoint = e.GetTouchPoint((RichTextBox)this.richTxtBox);
+            touchPoint = e.GetTouchPoint((RichTextBox)this.richTxtBox);
         }
 
         private void richTxtBox_TouchMove(object sender, TouchEventArgs e)
         {
             if (IsPressed == true)
             {
-                tempp = e.GetTouchPoint((RichTextBox)this.richTxtBox);
-                if (tempp.Bounds.Y - downpp.Bounds.Y < 0)
+                touchPoint = e.GetTouchPoint((RichTextBox)this.richTxtBox);
+                if (touchPoint.Bounds.Y - touchDownPoint.Bounds.Y < 0)
                 {
                     if (this.richTxtBox.VerticalOffset != 0)
                     {
@@ -184,7 +184,7 @@ namespace LORVETRO.UCtrl.DocViewer
                     }
                 }
                 else
-                if (tempp.Bounds.Y - downpp.Bounds.Y > 0)
+                if (touchPoint.Bounds.Y - touchDownPoint.Bounds.Y > 0)
                 if (!IsVerticalScrollBarAtButtom)
                 {
                     tmp += 50;

@@ -90,8 +90,8 @@ namespace JalriNix
         {
             if (PART_IncreaseCircle != null)
             {
-                DoubleAnimation darc = new DoubleAnimation(OldAngle, Angle, TimeSpan.FromSeconds(0.2));
-                PART_IncreaseCircle.BeginAnimation(Arc.EndAngleProperty, darc);
+                DoubleAnimation endAngleAnimation = new DoubleAnimation(OldAngle, Angle, TimeSpan.FromSeconds(0.2));
+                PART_IncreaseCircle.BeginAnimation(Arc.EndAngleProperty, endAngleAnimation);
             }
         }
         #endregion

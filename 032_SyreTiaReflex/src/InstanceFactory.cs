@@ -58,20 +58,20 @@ namespace SyreTia.Reflex
         /// <param name="isNew">如果此值为false 优先取缓存中的实例</param>
         public object CreateInstance(string ClassName, string FilePath, string assembleName, bool isNew = false)
         {
-            object ojbValue = null;
+            object objValue = null;
             bool isHaveValue = false;
             //是否是新创建
             if (isNew == false)
             {
-                isHaveValue = instanceCatch.TryGetValue(ClassName, out ojbValue);
+                isHaveValue = instanceCatch.TryGetValue(ClassName, out objValue);
             }
 
             if (isHaveValue == false)
             {
-                ojbValue = CreateInstance(ClassName, FilePath, assembleName);
+                objValue = CreateInstance(ClassName, FilePath, assembleName);
             }
 
-            return ojbValue;
+            return objValue;
         }
 
         /// <summary>
@@ -79,9 +79,9 @@ namespace SyreTia.Reflex
         /// </summary>
         public object GetInstance(string ClassName)
         {
-            object ojbValue = null;
-            instanceCatch.TryGetValue(ClassName, out ojbValue);
-            return ojbValue;
+            object objValue = null;
+            instanceCatch.TryGetValue(ClassName, out objValue);
+            return objValue;
         }
 
         /// <summary>

@@ -297,8 +297,8 @@ namespace JalriNix.DrugstoreCenter
             // ShowDialog blocks until the dialog closes. The name is replaced only when it returns
             // true with non-empty text, so cancelling or leaving the field blank keeps the
             // previous name.
-            bool? xx = dw.ShowDialog();
-            if (xx == true && !string.IsNullOrEmpty(dw?.GetInputText()))
+            bool? confirmed = dw.ShowDialog();
+            if (confirmed == true && !string.IsNullOrEmpty(dw?.GetInputText()))
                 name = dw?.GetInputText();
         }
         /// <summary>
@@ -327,8 +327,8 @@ namespace JalriNix.DrugstoreCenter
             this.inputDrugPriceWindow = new InputDrugPriceWindow();
             // The total is read only when the dialog returns true, and it is saved only if a
             // parameter has arrived.
-            bool? xx = inputDrugPriceWindow.ShowDialog();
-            if (xx == true)
+            bool? confirmed = inputDrugPriceWindow.ShowDialog();
+            if (confirmed == true)
             {
                 double price = inputDrugPriceWindow.DrugSumPrice;
                 if (this.detailParameter != null)

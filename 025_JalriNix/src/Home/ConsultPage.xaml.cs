@@ -1132,11 +1132,11 @@ namespace JalriNix.Home
                             ChooseDrugBtn.IsEnabled = true;
 
 
-                            int tempeat_count = -1;
-                            bool iread_queue = int.TryParse(queueCount.Text, out tempeat_count);
-                            if (iread_queue)
+                            int shownQueueCount = -1;
+                            bool hasShownQueueCount = int.TryParse(queueCount.Text, out shownQueueCount);
+                            if (hasShownQueueCount)
                             {
-                                if ((callbackData.int_val) <= tempeat_count)
+                                if ((callbackData.int_val) <= shownQueueCount)
                                 {
                                     this.queueCount.Text = callbackData.int_val.ToString();
                                     this.UpdateConsultProgressWaitTime(callbackData);

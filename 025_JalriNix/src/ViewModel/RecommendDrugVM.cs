@@ -108,7 +108,7 @@ namespace JalriNix.ViewModel
         public RelayCommand<int> SearchCommand { get; private set; }
 
 
-        public RelayCommand<int> IintCommand { get; private set; }
+        public RelayCommand<int> InitCommand { get; private set; }
         #endregion
 
         #region 绑定项
@@ -182,7 +182,7 @@ namespace JalriNix.ViewModel
             UnloadCommand = new RelayCommand(OnUnLoad);
             ShowPrescriptionCommand = new RelayCommand<RecommendDrugItem>(ShowPrescription);
             SearchCommand = new RelayCommand<int>(SearchRecord);
-            IintCommand = new RelayCommand<int>(OnInit);
+            InitCommand = new RelayCommand<int>(OnInit);
 
             Messenger.Default.Register<object>(this, "ThirdPrescriptionCheckingWindowClose", (o) =>
             {

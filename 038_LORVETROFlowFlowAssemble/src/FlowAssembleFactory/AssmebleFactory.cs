@@ -107,11 +107,11 @@ namespace LORVETRO.Flow.FlowAssemble.FlowAssembleFactory
                 {
                     if (flowNode.SubFlow != null)
                     {
-                        foreach (var asba in flowNode.SubFlow.Values)
+                        foreach (var subFlow in flowNode.SubFlow.Values)
                         {
-                            if (asba != null)
+                            if (subFlow != null)
                             {
-                                Clear((AssembleBase)asba);
+                                Clear((AssembleBase)subFlow);
                             }
                         }
 

@@ -676,10 +676,10 @@ namespace JalriNix.BrameDex.Common
                 temp = JsonConvert.DeserializeAnonymousType(responseJson, temp);
                 if (temp.result == "success")
                 {
-                    byte[] rbts = Convert.FromBase64String(temp.data);
-                    byte[] decbytes = GZipHelper.Decompress(rbts);
-                    var asd = System.Text.Encoding.UTF8.GetString(decbytes);
-                    ResponseData = JsonConvert.DeserializeObject<T>(asd);
+                    byte[] gzipBytes = Convert.FromBase64String(temp.data);
+                    byte[] jsonBytes = GZipHelper.Decompress(gzipBytes);
+                    var dataJson = System.Text.Encoding.UTF8.GetString(jsonBytes);
+                    ResponseData = JsonConvert.DeserializeObject<T>(dataJson);
                 } 
                 else
                 {

@@ -74,12 +74,12 @@ namespace LORVETRO.UI.View.ViewMode.Home
             var random = new Random();
             var sec = random.Next(8000, 10000);
             double val = sec / 10000.0;
-            double filip = 60;
+            double refreshSeconds = 60;
             if (callResult != null && callResult.result != null && callResult.result.ExpireSeconds > 0)
             {
-                filip = callResult.result.ExpireSeconds * val;
+                refreshSeconds = callResult.result.ExpireSeconds * val;
             }
-            dispatcherTimer.Interval = TimeSpan.FromSeconds(filip);
+            dispatcherTimer.Interval = TimeSpan.FromSeconds(refreshSeconds);
             if (!dispatcherTimer.IsEnabled)
             {
                 dispatcherTimer.Start();
