@@ -177,7 +177,7 @@ namespace Tests
                     ctl.ProgressItemDic.Clear();
                     foreach (FlowShowNode si in show.SubShowNodeInfo)
                     {
-                        ConsultProgressItem item = new ConsultProgressItem((int)si.StepNumber, si.FlowStepName, 0, si.StateDic);
+                        ConsultProgressItem item = new ConsultProgressItem(si.StepNumber, si.FlowStepName, 0, si.StateDic);
                         ctl.ProgressItemDic.Add(item.StepIndex, item);
                     }
                     ctl.SetWidth(800); // ConsultProgress.InitDataSource

@@ -261,7 +261,7 @@ namespace LORVETRO.UI.VirtualStep
             DoctorInfo mDoctorInfo = GetDoctorByDoctorstatus(doctorAndPharmListData.doctorList);
             SetFlowResource("DoctorInfo", mDoctorInfo);
 
-            //2020-08-06 处方图 bug处理
+            //把问诊的病历图片交给流程
             if (UserInfoDmn.Instance.caseInfo != null && UserInfoDmn.Instance.caseInfo.casePic != null)
             {
                 SetFlowResource("casePics", UserInfoDmn.Instance.caseInfo?.casePic);

@@ -351,7 +351,7 @@ namespace LORVETRO.Flow.FlowControl
             {
                 return action();
             }
-            return (bool)dispatcher.Invoke(action);
+            return dispatcher.Invoke(action);
         }
     }
 }

@@ -294,7 +294,7 @@ namespace JalriNix.ViewModel
             {
                 App.OSSLog.Error(string.Format("获取医生分类失败,{0}", result));
                 MainWindow.kPromptBox.SetPromptText("获取医生分类失败");
-                Task.Factory.StartNew(new Action(this.GetDoctors));
+                Task.Factory.StartNew(GetDoctors);
                 return;
             }
             if (diseases != null && diseases.Count > 0)
@@ -306,7 +306,7 @@ namespace JalriNix.ViewModel
                     diseaseDoctors.Add(d.id, null);
                 });
             }
-            Task.Factory.StartNew(new Action(this.GetDoctors));
+            Task.Factory.StartNew(GetDoctors);
         }
         /// <summary>
         /// 从服务器获取医生信息.
@@ -368,7 +368,7 @@ namespace JalriNix.ViewModel
             if (needReloadDoctor)//获取医生列表失败
             {
                 //重现获取医生列表
-                Task.Factory.StartNew(new Action(this.GetDoctors));
+                Task.Factory.StartNew(GetDoctors);
                 return;
             }
             refreshCount++;
@@ -379,10 +379,10 @@ namespace JalriNix.ViewModel
                     canDisplayInAllDoctor = null;
                     diseaseDoctors[-1] = null;
                     refreshCount = 0;
-                    Task.Factory.StartNew(new Action(this.GetDoctors));//全部医生列表重新获取
+                    Task.Factory.StartNew(GetDoctors);//全部医生列表重新获取
                 }
                 else
-                    Task.Factory.StartNew(new Action(this.UpdateDoctorInfo));
+                    Task.Factory.StartNew(UpdateDoctorInfo);
                 return;
             }
             Task.Factory.StartNew(new Action(() =>

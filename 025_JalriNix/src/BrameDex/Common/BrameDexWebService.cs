@@ -819,9 +819,7 @@ namespace JalriNix.BrameDex.Common
                 enc.Save(outStream);
                 using (System.Drawing.Bitmap temp = new System.Drawing.Bitmap(outStream))
                 {
-                    System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(temp);
-
-                    return bitmap;
+                    return new System.Drawing.Bitmap(temp);
                 }
             }
         }

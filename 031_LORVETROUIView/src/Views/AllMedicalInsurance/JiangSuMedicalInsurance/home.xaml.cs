@@ -91,10 +91,10 @@ namespace LORVETRO.UI.View.Views.AllMedicalInsurance.JiangSuMedicalInsurance
 
         public override void ClearResource()
         {
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 qrCode.IsShow = false;
-            }));
+            });
         }
 
         private void QrCode_ReGet(object sender, RoutedEventArgs e)
