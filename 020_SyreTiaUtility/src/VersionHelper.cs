@@ -11,7 +11,7 @@ namespace SyreTia.Utility
     {
         public static string GetFileVersion(string sFileName)
         {
-            string sPath = Path.IsPathRooted(sFileName) ? sFileName : AppDomain.CurrentDomain.BaseDirectory + sFileName;
+            string sPath = AppDomain.CurrentDomain.BaseDirectory + sFileName;
             if (!File.Exists(sPath))
             {
                 return "0.0.0.0";

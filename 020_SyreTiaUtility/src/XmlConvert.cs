@@ -135,10 +135,10 @@ namespace SyreTia.Utility
             {
                 // The string is read as text, so the encoding named in its declaration is not
                 // applied again; a null string throws here and yields default(T).
-                var ms = new StringReader(xmlString);
+                var reader = new StringReader(xmlString);
 
                 XmlSerializer ser = new XmlSerializer(typeof(T));
-                var xmlReader = new System.Xml.XmlTextReader(ms)
+                var xmlReader = new System.Xml.XmlTextReader(reader)
                 {
                     XmlResolver = null,
                     WhitespaceHandling = System.Xml.WhitespaceHandling.Significant,

@@ -1240,7 +1240,7 @@ namespace JalriNix
                 foreach (var key in files.AllKeys)
                 {
 
-                    using (var ms = new FileStream(files[key], FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (var ms = new FileStream(files[key], FileMode.Open))
                     {
 
 

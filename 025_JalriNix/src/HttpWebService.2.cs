@@ -21,9 +21,10 @@ namespace JalriNix {
                 requst.Timeout = timeOut;
                 requst.Method = "GET";
 
+                string json;
                 using (HttpWebResponse response = (HttpWebResponse)requst.GetResponse())
-                using (StreamReader stream = new StreamReader(response.GetResponseStream())) {
-                string json = stream.ReadToEnd(); //返回字符串对象                           
+                using (StreamReader stream = new StreamReader(response.GetResponseStream()))
+                    json = stream.ReadToEnd(); //返回字符串对象                           
 
 
                 DataContractJsonSerializer resultData = new DataContractJsonSerializer(typeof(T));
@@ -31,7 +32,6 @@ namespace JalriNix {
                 MemoryStream dataStream = new MemoryStream(Encoding.Unicode.GetBytes(json));
 
                 result = (T)resultData.ReadObject(dataStream);
-                }
 
 
                 return true;
@@ -72,9 +72,10 @@ namespace JalriNix {
 
                 }
 
+                string json;
                 using (HttpWebResponse response = (HttpWebResponse)requst.GetResponse())
-                using (StreamReader stream = new StreamReader(response.GetResponseStream())) {
-                string json = stream.ReadToEnd(); //返回字符串对象
+                using (StreamReader stream = new StreamReader(response.GetResponseStream()))
+                    json = stream.ReadToEnd(); //返回字符串对象
                 if (!String.IsNullOrEmpty(json)) {
                     DataContractJsonSerializer resultData = new DataContractJsonSerializer(typeof(T2));
 
@@ -82,7 +83,6 @@ namespace JalriNix {
 
                     result = (T2)resultData.ReadObject(dataStream);
                     dataStream.Close();
-                }
                 }
             }
             catch (Exception ex) {

@@ -69,9 +69,9 @@ namespace Updater
                         {
                             if (path.Length == 0)
                                 continue;
-                            if (System.IO.File.Exists(baseDirectory + path) || System.IO.Directory.Exists(baseDirectory + path))
+                            string srcPath = baseDirectory + path;
+                            if (System.IO.File.Exists(srcPath) || System.IO.Directory.Exists(srcPath))
                             {
-                                string srcPath = baseDirectory + path;
                                 string dstPath = backupPath + path;
                                 if (path.Substring(path.Length - 1, 1) == "\\")
                                     CopyDirectory(srcPath, dstPath, ref backUpFilePaths);

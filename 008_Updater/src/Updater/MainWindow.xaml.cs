@@ -242,9 +242,11 @@ namespace Updater
        
         public MainWindow(string programeName, string programType, long storeId, string doctAcct)
         {
+            var argsJson = ReadTextFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VersionInfo.json"));
+            this.processParam = DeserializeVersionFromJson(argsJson);
             if (string.IsNullOrEmpty(programeName))
             {
-                programeName = DeserializeVersionFromJson(ReadTextFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VersionInfo.json")))?.programName;
+                programeName = processParam?.programName;
             }
             if (string.IsNullOrEmpty(programeName))
             {
@@ -288,8 +290,6 @@ namespace Updater
             this.currentVersion = ConfigHelper.GetXmlConfig("UpdateConfig.xml", "CurrentVersion");
             this.storeId = storeId;
             this.doctAcct = doctAcct;
-            var argsJson = ReadTextFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VersionInfo.json"));
-            this.processParam = DeserializeVersionFromJson(argsJson);
             InitPropertyFromArgs(processParam);
 
             try

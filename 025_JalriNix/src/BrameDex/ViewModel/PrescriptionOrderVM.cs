@@ -236,7 +236,7 @@ namespace JalriNix.BrameDex.ViewModel
                 if (item.VOrderStatus == "1")
                 {
                     App.OSSLog.Error("得到处方信息失败 PrescriptionOrderVM.GetData");
-                    App.OSSLog.Error("info=" + (pInfo != null ? pInfo.info : ""));
+                    App.OSSLog.Error("info=" + pInfo?.info);
                     MainWindow.kPromptBox.SetPromptText("获取数据失败");
                 }
                 return;
