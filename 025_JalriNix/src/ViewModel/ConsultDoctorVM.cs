@@ -564,8 +564,12 @@ namespace JalriNix.ViewModel
 
             NoDoctor = false;
             List<DoctorInfo> list;
+            string onlineAccounts;
             lock (statusLock)
+            {
                 list = currentDocList.Skip(getSkipNumber()).Take(getTakeNumber()).ToList();
+                onlineAccounts = DoctorDmn.Instance.GetOnlineDoctorAccountsStr(currentDocList);
+            }
 
             DispatcherHelper.CheckBeginInvokeOnUI(() =>
             {
@@ -580,7 +584,7 @@ namespace JalriNix.ViewModel
                         Doctors.Add(new DoctorInfo
                         {
                             //这个账号字段用来下载医生的头像用
-                            account = DoctorDmn.Instance.GetOnlineDoctorAccountsStr(currentDocList)
+                            account = onlineAccounts
                         });                        
                     }
                 }

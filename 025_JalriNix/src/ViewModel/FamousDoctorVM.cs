@@ -246,8 +246,9 @@ namespace JalriNix.ViewModel
             {
             if (MainWindow.kMainWindow.needReLoadUrlInfo)
                 MainWindow.kMainWindow.GetUrlInfo();                 //重新获取 url 的值
-            int rtv = DradaRio.Service.APPMWebService.Instance.GetFamousDoctors( ref doctorList);
-            if (rtv != 0 || doctorList == null)
+            List<FamousDoctor> doctors = null;
+            int rtv = DradaRio.Service.APPMWebService.Instance.GetFamousDoctors( ref doctors);
+            if (rtv != 0 || doctors == null)
             {
                 App.OSSLog.Error(string.Format("获取医生列表失败,{0}", rtv));
                 // 获取医生失败
@@ -255,6 +256,7 @@ namespace JalriNix.ViewModel
                 needReloadDoctor = true;
                 return;
             }
+            doctorList = doctors;
             needReloadDoctor = false;
             TotalPage = (int)Math.Max(1, Math.Ceiling((double)doctorList.Count / perPageCount));
 

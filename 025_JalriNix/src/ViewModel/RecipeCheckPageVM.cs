@@ -320,6 +320,8 @@ namespace JalriNix.ViewModel
             if (needReloadDrug)
             {
                 GetDrugInfo();
+                if (!needReloadDrug)
+                    RebuildClassDrugs();
                 return;
             }
             if ((++refreshCount) % 20 == 0)

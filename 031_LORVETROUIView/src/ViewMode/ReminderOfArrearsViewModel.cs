@@ -300,7 +300,7 @@ namespace LORVETRO.UI.View.ViewMode
                 {
                     PelveNo.Instance.WriteLog(ex.Message, PelveNoTypeEnum.File);
                     CountTimer?.Stop();
-                    content = new GetQrcodeResultMessenge { messenge = "获取支付二维码失败！" };
+                    content.status = ERPGetQrcodeResultEnum.other;
                 }
 
                 Messenger.Default.Send(content, "ERPGetQrcode");

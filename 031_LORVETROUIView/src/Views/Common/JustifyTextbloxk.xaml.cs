@@ -43,10 +43,7 @@ namespace LORVETRO.UI.View.Views.Common
             }
 
             control.root.ColumnDefinitions.Clear();
-            foreach (var _old in control.GetTextBlocks() ?? new List<TextBlock>())
-            {
-                control.root.Children.Remove(_old);
-            }
+            control.root.Children.Clear();
 
             for (int i = 0; i < _texts.Count; i++)
             {
