@@ -57,7 +57,8 @@ namespace Tests
         private const string Step = "IStepNodeValue=\"Tests.FlowTestStep\" DLLFileName=\"Tests.dll\"";
 
         // Steps with next/back numbers, a branch each way, a sub-flow, a FlowStepAttrInfo item and an attached
-        // flow that is merged behind step 3 and renumbered after the highest number of the parent (4).
+        // flow that is merged behind step 3 and renumbered after the highest number of the parent (4). A branch
+        // without NextNumber keeps its step; a step whose sub-flow file is missing fails the whole flow.
         [Fact]
         public void FlowFileAssemblesStepsBranchesSubFlowAndAttachedFlow()
         {
@@ -73,7 +74,7 @@ namespace Tests
                 + "<FlowStepAttrInfo><Item AttrName=\"Kind\" Value=\"7\" Type=\"Int\"/><Item AttrName=\"Title\" Value=\"问诊\" Type=\"String\"/></FlowStepAttrInfo></StepInfo>"
                 + "<StepInfo CurNumber=\"2\" NextNumber=\"3\" BackNumber=\"1\" " + Step + ">"
                 + "<SubFlow FilePath=\"" + sub + "\" AliasName=\"" + sub + "\"/>"
-                + "<SwitchNextNumber><Item ConditionKey=\"医生详情\" NextNumber=\"4\"/></SwitchNextNumber>"
+                + "<SwitchNextNumber><Item ConditionKey=\"医生详情\" NextNumber=\"4\"/><Item ConditionKey=\"无跳转\"/></SwitchNextNumber>"
                 + "<SwitchBackNumber><Item ConditionKey=\"SubFlowEnd\" BackNumber=\"4\"/></SwitchBackNumber></StepInfo>"
                 + "<StepInfo CurNumber=\"3\" NextNumber=\"4\" BackNumber=\"2\" " + Step + "><AttachFlow FilePath=\"" + attach + "\"/></StepInfo>"
                 + "<StepInfo CurNumber=\"4\" BackNumber=\"3\" " + Step + "/></FlowInfo>");
@@ -114,6 +115,17 @@ namespace Tests
             Assert.Equal("问诊", first.GetType().GetProperty("Title").GetValue(first));
 
             Assert.Same(flow, FlowDriverManager.Instance.InitAssmebleByFlowName(main)); // assembled once per flow name
+
+            string broken = Write("测试缺子流程" + tag, "<FlowInfo FlowName=\"测试缺子流程" + tag + "\"><StepInfo CurNumber=\"1\" NextNumber=\"2\" " + Step + "/>"
+                + "<StepInfo CurNumber=\"2\" BackNumber=\"1\" " + Step + "><SubFlow FilePath=\"无此流程" + tag + "\" AliasName=\"无此流程\"/></StepInfo></FlowInfo>");
+            try
+            {
+                Assert.Null(FlowDriverManager.Instance.InitAssmebleByFlowName(broken));
+            }
+            finally
+            {
+                Remove(broken);
+            }
         }
     }
 }

@@ -58,6 +58,8 @@ namespace Tests
         public void PhoneNumberNeedsElevenDigitsAndAKnownPrefix()
         {
             Assert.True(RegexDeal.CheckPhoneNo("13812345678"));
+            Assert.True(RegexDeal.CheckPhoneNo("16612345678"));
+            Assert.True(RegexDeal.CheckPhoneNo("19112345678"));
             Assert.False(RegexDeal.CheckPhoneNo("12812345678"));
             Assert.False(RegexDeal.CheckPhoneNo("1381234567"));
         }

@@ -11,7 +11,7 @@ namespace SyreTia.Utility
         //验证手机号
         public static bool CheckPhoneNo(string strPhone)
         {
-            string regExp = @"^1(3[0-9]|4[579]|5[0-35-9]|7[0-8]|8[0-9]|9[89])\d{8}$";
+            string regExp = @"^1(3[0-9]|4[579]|5[0-35-9]|6[0-9]|7[0-8]|8[0-9]|9[0-9])\d{8}$";
             return Regex.IsMatch(strPhone, regExp);
         }
     }

@@ -85,7 +85,7 @@ namespace JalriNix
             string phone = tbx_phone.Text.Replace(" ", "");
             // The pattern needs a leading 1, then one of the listed second and third digit
             // prefixes, then eight more digits.
-            if (phone.Length != 11 || !Regex.IsMatch(phone, @"^1(3[0-9]|4[57]|5[0-35-9]|7[013678]|8[0-9])\d{8}$"))
+            if (phone.Length != 11 || !Regex.IsMatch(phone, @"^1(3[0-9]|4[57]|5[0-35-9]|6[0-9]|7[013678]|8[0-9]|9[0-9])\d{8}$"))
             {
                 DisplayErr("请输入正确手机号");
                 return;

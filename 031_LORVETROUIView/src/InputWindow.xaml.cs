@@ -83,7 +83,7 @@ namespace LORVETRO.UI.View
         private void ButtonOk_Click(object sender, RoutedEventArgs e)
         {
             var phone = tbx_phone.Text.Replace(" ", "");
-            if (phone.Length != 11 || !Regex.IsMatch(phone, @"^1(3[0-9]|4[57]|5[0-35-9]|7[013678]|8[0-9])\d{8}$"))
+            if (phone.Length != 11 || !Regex.IsMatch(phone, @"^1(3[0-9]|4[57]|5[0-35-9]|6[0-9]|7[013678]|8[0-9]|9[0-9])\d{8}$"))
             {
                 DisplayErr("请输入正确手机号");
                 return;

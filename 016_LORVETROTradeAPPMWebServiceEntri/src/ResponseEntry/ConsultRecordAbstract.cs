@@ -96,49 +96,5 @@ namespace LORVETRO.Trade.APPMWebService.Entries.ResponseEntry
     [DataContract]
     public class YiBaoRecord : ConsultRecordAbstract
     {
-        [DataMember]
-        public long authPicCount;
-
-        [DataMember]
-        public long busiId;
-
-        [DataMember]
-        public long consultTime;
-
-        [DataMember]
-        public string dpmtName;
-
-        [DataMember]
-        public List<string> drugName;
-
-        [DataMember]
-        public string endTime;
-
-        [DataMember]
-        public string startTime;
-
-        [DataMember]
-        public string pharmName;
-
-        [DataMember]
-        public string title;
-
-        [DataMember]
-        public long type;
-
-        [DataMember]
-        public int isBinding;
-
-        [DataMember]
-        public long entry;
-
-        [DataMember]
-        public string phone;
-
-        [DataMember]
-        public string code;
-
-        [DataMember]
-        public string authPic { set; get; }
     }
 }

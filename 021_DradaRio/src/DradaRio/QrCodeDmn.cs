@@ -470,8 +470,8 @@ namespace DradaRio
                 //设置二维码数据失效时间
 
                 qrcodedata.ExpirationTime = res.result.ExpireSeconds >= 3600
-                    ? DateTime.Now.AddSeconds(-(res.result.ExpireSeconds - 1800))
-                    : DateTime.Now.AddSeconds(-(res.result.ExpireSeconds / 2.0));
+                    ? DateTime.Now.AddSeconds(res.result.ExpireSeconds - 1800)
+                    : DateTime.Now.AddSeconds(res.result.ExpireSeconds / 2.0);
             }
             catch (Exception exception)
             {

@@ -208,9 +208,9 @@ namespace JalriNix.BrameDex
         {
             // Spaces are stripped first, so 138 0000 0000 becomes 13800000000: eleven digits with
             // prefix 13, which passes. The number must start with 1 followed by one of the listed
-            // digit pairs, so 16000000000 fails because 6 is not an allowed second digit.
+            // digit pairs, so 12000000000 fails because 2 is not an allowed second digit.
             string phone = userPhone.Text.Replace(" ", "");
-            if (phone.Length != 11 || !Regex.IsMatch(phone, @"^1(3[0-9]|4[57]|5[0-35-9]|7[013678]|8[0-9])\d{8}$"))
+            if (phone.Length != 11 || !Regex.IsMatch(phone, @"^1(3[0-9]|4[57]|5[0-35-9]|6[0-9]|7[013678]|8[0-9]|9[0-9])\d{8}$"))
             {
                 return false;
             }
@@ -377,7 +377,7 @@ namespace JalriNix.BrameDex
             addParam.logcalType = logcalType.ToString();
             addParam.addr = userAddr.Text.Trim();
             addParam.VDeviceNumber = order.VDeviceNumber;
-            addParam.phone = order.userPhone;
+            addParam.phone = userPhone.Text.Replace(" ", "");
             rtv = BrameDexWebService.GetInstance().AddPrescriptionsOrder(addParam, ref orderResponse);
             try
             {

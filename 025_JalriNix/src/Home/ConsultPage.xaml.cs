@@ -342,8 +342,7 @@ namespace JalriNix.Home
                 vm.DoctorInfo = doctor;
             if (DeptSelectId > 0)
             {
-                if (vm?.DoctorInfo != null)
-                    ConsultBusinessDmn.Instance.dept_id = vm.DoctorInfo.supDpmtId;
+                ConsultBusinessDmn.Instance.dept_id = vm?.DoctorInfo?.supDpmtId ?? 0;
             }
             else
             {

@@ -97,6 +97,7 @@ namespace LORVETRO.Flow.FlowAssemble.FlowAssembleFactory
                     Clear(asBase);
                 }
             }
+            _DicAssemble.Clear();
         }
 
         private void Clear(AssembleBase o)
@@ -499,8 +500,8 @@ namespace LORVETRO.Flow.FlowAssemble.FlowAssembleFactory
                     {
                         foreach (var itemSub in nextSkip.Elements())
                         {
-                            string conditionKey = itemSub.Attribute("ConditionKey").Value ?? "";
-                            string step = itemSub.Attribute("NextNumber").Value;
+                            string conditionKey = itemSub.Attribute("ConditionKey")?.Value ?? "";
+                            string step = itemSub.Attribute("NextNumber")?.Value;
                             if (step == null) step = "-1";
                             UInt16 b = 0;
                             UInt16.TryParse(step, out b);
@@ -512,8 +513,8 @@ namespace LORVETRO.Flow.FlowAssemble.FlowAssembleFactory
                     {
                         foreach (var itemSub in backSkip.Elements())
                         {
-                            string conditionKey = itemSub.Attribute("ConditionKey").Value ?? "";
-                            string step = itemSub.Attribute("BackNumber").Value;
+                            string conditionKey = itemSub.Attribute("ConditionKey")?.Value ?? "";
+                            string step = itemSub.Attribute("BackNumber")?.Value;
                             if (step == null) step = "-1";
                             UInt16 b = 0;
                             UInt16.TryParse(step, out b);
@@ -534,6 +535,7 @@ namespace LORVETRO.Flow.FlowAssemble.FlowAssembleFactory
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    throw;
                 }
             }
 
